@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace SYNEVO
+{
+    public class PopupService
+    {
+        private static IPopupService serviceInstance = null;
+
+        public static IPopupService Instance
+        {
+            get
+            {
+                // Created lazily on first access. This is not thread safe, so it should be touched
+                // from the main thread only.
+                if (serviceInstance == null)
+                {
+                    serviceInstance = CreateLocalizationService();
+                }
+                return serviceInstance;
+            }
+        }
+        private static IPopupService CreateLocalizationService()
+        {
+            HappyPopupService happyPopupService = new HappyPopupService();
+            happyPopupService.Initialize();
+            return happyPopupService;
+        }
+    }
+}
