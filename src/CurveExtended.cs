@@ -68,14 +68,13 @@ public class CurveExtended
 			// A resolution of 0 gives an empty curve; a negative value throws.
 			Keyframe[] keyframes = new Keyframe[resolution];
 			float pi2 = 2 * Mathf.PI;
-			// Step between samples is (endTime - startTime)·2π/resolution, and the loop uses it as
-			// time, so keys span about 2π·(endTime - startTime), not endTime. E.g. 0..1 with 10
-			// samples steps 0.628 up to 5.65.
-			float radians = (endTime - startTime) * (pi2 / resolution);
+			// Keys step by (endTime - startTime)/resolution in time and by 2π/resolution in angle,
+			// so one period at speed 1 spans startTime..endTime. E.g. 0..1 with 10 samples steps 0.1.
+			float radians = pi2 / resolution;
 			for (int i = 0; i < resolution; i++)
 			{
-				float time = startTime + i * radians;
-				float value = amplitude * Mathf.Sin(speed * time + phase) + e;
+				float time = startTime + i * (endTime - startTime) / resolution;
+				float value = amplitude * Mathf.Sin(speed * i * radians + phase) + e;
 				keyframes[i] = new Keyframe(time, value);
 			}
 			return new AnimationCurve(keyframes);

@@ -25,6 +25,8 @@ public class DistanceUponVelocity : MonoBehaviour {
 
 	private Vector3 rotationVector = Vector3.forward;
 
+	private Vector3 lastTargetPosition;
+
 	// Use this for initialization
 	void Start () {
 		// Direction from the target to this object. If both start at the same position, this
@@ -32,10 +34,14 @@ public class DistanceUponVelocity : MonoBehaviour {
 		this.rotationVector = this.transform.position - this.target.position;
 		this.rotationVector.Normalize();
 		this.crtVelocity = 0f;
+		this.lastTargetPosition = this.target.position;
 	}
 
 	// Update is called once per frame
 	void LateUpdate () {
+		// The target's speed over the last frame, in units per second.
+		this.crtVelocity = (this.target.position - this.lastTargetPosition).magnitude / Time.deltaTime;
+		this.lastTargetPosition = this.target.position;
 		this.SetDistance();
 	}
 

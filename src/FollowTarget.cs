@@ -15,8 +15,9 @@ public class FollowTarget : MonoTargetOffset
 	/// Turns off its own LookAtTarget so the look-at runs in this LateUpdate after the move, aiming
 	/// from the new position.
 	/// </summary>
-	private void  OnEnable ()
+	protected override void OnEnable ()
 	{
+		base.OnEnable ();
 		m_LookAtScript = GetComponent<LookAtTarget>();
 		
 		if (m_LookAtScript != null){
@@ -30,6 +31,7 @@ public class FollowTarget : MonoTargetOffset
 
 		if (m_LookAtScript != null){
 			m_LookAtScript.Target();
+			m_LookAtScript.UpdateRotation();
 		}
 	}
 

@@ -21,13 +21,12 @@ public class GeoCoord {
 
     public float Longitude {
         get { return _longitude; }
-        // Out-of-range values are reduced with %, which keeps the sign of the left operand: 190
-        // becomes 10 and -190 becomes -10.
+        // Out-of-range values wrap around the globe: 190 becomes -170 and -190 becomes 170.
         set {
             if (value < -180)
-                value = value % -180;
+                value = (value - 180) % 360 + 180;
             else if (180 < value)
-                value = value % 180;
+                value = (value + 180) % 360 - 180;
             _longitude = value;
         }
     }
@@ -73,11 +72,11 @@ public static class Geo {
     }
 
     /// <summary>
-    /// The position is the planet's position plus a radius-length vector. TransformDirection
+    /// The position is the planet's position plus a vector of radius plus altitude. TransformDirection
     /// applies only the planet's rotation, so scaling the planet does not change the radius.
     /// </summary>
     public static Vector3 GeoCoordToVector3(float longitude, float latitude, float altitude, float planetRadius, Transform planetTransform) {
-        Vector3 localVector = GeoCoordToDirection(longitude, latitude) * planetRadius;
+        Vector3 localVector = GeoCoordToDirection(longitude, latitude) * (planetRadius + altitude);
         localVector = planetTransform.TransformDirection(localVector);
         return planetTransform.position + localVector;
     }

@@ -54,7 +54,7 @@ public class LookAtTarget : MonoTargetOffset
 		}
 	}
 
-	private void  UpdateRotation ()
+	public void  UpdateRotation ()
 	{
 		if (_useSlerp){
 			Quaternion curRot = transform.rotation;

@@ -47,9 +47,8 @@ public class MoveSine : MonoBehaviour
         amplitude = maxAmplitude * Mathf.Sin(phase);
 
         Vector3 target = initPos + initForward * length + initRight * amplitude;
-        // dir is taken before the move, so it points from the new position back toward the old
-        // one.
-        Vector3 dir = (transform.position - target).normalized;
+        // dir points from the old position to the new one, so the object faces where it moves.
+        Vector3 dir = (target - transform.position).normalized;
         transform.position = target;
         transform.LookAt(target + dir);
     }

@@ -11,10 +11,7 @@ public class Physic
     public const float PS2kW = 0.735499f;
     public const float PS2W = 735.499f;
     public const float ms2kmh = 3.6f;
-    /// <summary>
-    /// This is a rounded 1/3.6; the exact factor 0.2777778 is used in ForceForVelocityInTime.
-    /// </summary>
-    public const float kmh2ms = 0.277f;
+    public const float kmh2ms = 0.2777778f;
 
     #region Acceleration
 
@@ -187,10 +184,9 @@ public class Physic
 
         for(int i = 1; i < sampleRate; i++)
         {
-            Vector3 v_addGravity = v_dropping + (Physics.gravity * (dt * i));
+            Vector3 v_addGravity = v_dropping + (Physics.gravity * (dt * i * 0.5f));
             Vector3 v_addStraight = v_straight * (dt * i);
-            // The vertical offset is (v0 + g·t)·t, which is twice the usual ½g·t² term, so the arc
-            // drops faster than a real body would.
+            // The vertical offset is (v0 + ½g·t)·t = v0·t + ½g·t².
             v_addStraight += (v_addGravity * (dt * i));
 
             Vector3 p = position + v_addStraight;

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Resources: a TextAsset is read from the Resources folder beside the program (src/Resources/ copied to the output).
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+        public static Object Load(string path)
+        {
+            string full = Path.Combine(Folder, path.Replace('/', Path.DirectorySeparatorChar));
+            string dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir)) return null;
+            string file = Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f, StringComparer.Ordinal).FirstOrDefault();
+            if (file == null) return null;
+            TextAsset asset = new TextAsset(File.ReadAllBytes(file));
+            asset.name = Path.GetFileName(full);
+            return asset;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
+
+        public string text { get { return new System.Text.UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
+    }
+}
