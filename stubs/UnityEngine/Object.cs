@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         [NonSerialized] internal bool destroyed;
         [NonSerialized] string objectName;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class Resources
+    public static partial class Resources
     {
         static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
         public virtual int height { get { return 0; } }
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         Color32[] m_Pixels;
         int m_Width;
