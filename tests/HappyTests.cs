@@ -1,7 +1,9 @@
 using System;
 using Happy.Feedback_;
+using Happy.Localization;
 using Happy.Utils;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The maker's framework Happy as SYNEVO calls it: Feedback, Utils, Localization, Facebook (C5–C7, C11–C13, A15, A18, A27).</summary>
@@ -54,5 +56,45 @@ public class HappyTests : EngineTest
         Texture2D profilePic = new Texture2D(50, 50);
         TextureUtils.ScaleToClosestPowerOfTwo(profilePic, false, true);
         Assert.Equal(new[] { 64, 64 }, new[] { profilePic.width, profilePic.height });
+    }
+
+    [Fact]
+    public void LocalizationFallsBackToEnglishAndPassesUnknownKeysThrough()
+    {
+        ILocalizationService loca = LocalizationService.Instance;
+        loca.Language = SystemLanguage.German;
+        Assert.Equal("OK", loca.GetLocalizedText("ui_ok_btn"));
+        // track names typed by the user and unset popup fields go through unchanged
+        Assert.Equal("MUD 3", loca.GetLocalizedText("MUD 3"));
+        Assert.Equal("", loca.GetLocalizedText(""));
+        Assert.Null(loca.GetLocalizedText(null));
+    }
+
+    [Fact]
+    public void LanguageChangeRaisesItsEventAndRewritesEnabledLocalizedTexts()
+    {
+        LocalizationService loca = LocalizationService.Instance;
+        loca.Language = SystemLanguage.English;
+        int changes = 0;
+        Action count = () => changes++;
+        loca.EventLanguageChanged += count;
+        // RaceResultState: one label localized by id, the other disabled and given a name
+        LocalizedText winner = Add<LocalizedText>("TXT_WinnerTimeLabel");
+        int updates = 0;
+        winner.EventTextUpdated += () => updates++;
+        winner.SetTextId("ui_new_label");
+        Assert.Equal("NEW TIME", winner.GetComponent<Text>().text);
+        LocalizedText loser = Add<LocalizedText>("TXT_LoserTimeLabel");
+        loser.enabled = false;
+        loser.GetComponent<Text>().text = "Anna";
+        winner.GetComponent<Text>().text = "<size=48>NEW TIME";
+
+        loca.Language = SystemLanguage.German;
+        loca.Language = SystemLanguage.German;
+        loca.EventLanguageChanged -= count;
+        Assert.Equal(1, changes);
+        Assert.Equal(2, updates);
+        Assert.Equal("NEW TIME", winner.GetComponent<Text>().text);
+        Assert.Equal("Anna", loser.GetComponent<Text>().text);
     }
 }
