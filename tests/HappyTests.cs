@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using Happy.Facebook;
 using Happy.Feedback_;
 using Happy.Localization;
 using Happy.Utils;
@@ -96,5 +99,32 @@ public class HappyTests : EngineTest
         Assert.Equal(2, updates);
         Assert.Equal("NEW TIME", winner.GetComponent<Text>().text);
         Assert.Equal("Anna", loser.GetComponent<Text>().text);
+    }
+
+    const string BaseUrl = "http://game.example/content/fb/";
+
+    /// <summary>ChallengePostData.Encode's payload: s time, t challenge id, n challenger's Facebook id, c car type.</summary>
+    static string ChallengePayload()
+    {
+        Dictionary<string, object> payload = new Dictionary<string, object>();
+        payload["s"] = 83456;
+        payload["t"] = "5f1e9c0a";
+        payload["n"] = "10150000000000001";
+        payload["c"] = 2;
+        return UrlEncodedData.Encode(payload);
+    }
+
+    [Fact]
+    public void UrlEncodedDataRoundTripsAChallengePayloadAsUrlSafeText()
+    {
+        string encoded = ChallengePayload();
+        Assert.Matches("^[A-Za-z0-9_-]+$", encoded);
+        IDictionary decoded = UrlEncodedData.Decode(encoded) as IDictionary;
+        Assert.Equal(83456L, decoded["s"]);
+        Assert.Equal("5f1e9c0a", decoded["t"]);
+        Assert.Equal("10150000000000001", decoded["n"]);
+        Assert.Equal(2L, decoded["c"]);
+        Assert.Null(decoded["x"]);
+        Assert.ThrowsAny<Exception>(() => UrlEncodedData.Decode("not a payload!"));
     }
 }
