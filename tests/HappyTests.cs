@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Facebook.Unity;
 using Happy.Facebook;
 using Happy.Feedback_;
 using Happy.Localization;
@@ -126,5 +127,80 @@ public class HappyTests : EngineTest
         Assert.Equal(2L, decoded["c"]);
         Assert.Null(decoded["x"]);
         Assert.ThrowsAny<Exception>(() => UrlEncodedData.Decode("not a payload!"));
+    }
+
+    [Fact]
+    public void FacebookServiceLogsInSendsSharesAndReadsRequestsAndAppLinks()
+    {
+        FacebookHost.Reset();
+        FacebookHost.SetUser("1001", "Anna", "Anna Berg");
+        FacebookHost.AddUser("2002", "Ben", "Ben Cole");
+        FacebookService fb = new FacebookService(BaseUrl);
+        List<string> calls = new List<string>();
+        Action<string> error = e => calls.Add("error " + e);
+        fb.Init(null, () => calls.Add("inited"), error);
+        Assert.Null(fb.CurrentUser);
+        fb.Login(user => calls.Add("login " + user.FullName), error);
+        Assert.True(fb.IsLoggedIn);
+        Assert.Equal("Anna", fb.CurrentUser.FirstName);
+
+        // FacebookController.Challenge, Invite and Score
+        string data = ChallengePayload();
+        fb.SendRequest("Can you beat my time?", "Anna drove my track in 1:23.456.", data, id => calls.Add("request " + id), error);
+        fb.Invite("Check out this awesome game!", "I love it so much!", id => calls.Add("invite " + id), error);
+        string score = BaseUrl + "score.php?a=" + data + "&t=83456&l=English&n=" + Uri.EscapeDataString(fb.CurrentUser.FullName);
+        fb.ShareLink(score, post => calls.Add("shared"), error);
+        Assert.Equal(data, FacebookHost.SentRequests[0].Data);
+        Assert.Null(FacebookHost.SentRequests[1].Data);
+        Assert.Equal(new[] { score }, FacebookHost.SharedLinks);
+
+        // ChallengeController.CheckForChallenge: the app link, then the app requests (an invite is deleted)
+        FacebookHost.SetAppLink(score);
+        fb.GetAppLinkData((url, path, args) => calls.Add(path + " " + (args["a"] == data) + " " + args["n"]), error);
+        FacebookHost.AddAppRequest("r1", null);
+        FacebookHost.AddAppRequest("r2", data);
+        List<FacebookRequestData> requests = null;
+        fb.LoadIncomingAppRequests(list => requests = list, error);
+        Assert.Null(requests[0].Data);
+        Assert.Equal(data, requests[1].Data);
+        fb.DeleteAppRequest(requests[0], req => calls.Add("deleted " + (req == requests[0])), (req, e) => calls.Add("error"));
+        Assert.Equal("r2", Assert.Single(FacebookHost.IncomingRequests).Key);
+
+        // the challenger's name and picture (RaceResultState.LoadFacebookData)
+        fb.RequestUserData("2002", user => fb.LoadProfilePicAsTexture(user, new Vector2(96f, 96f), null,
+            tex => calls.Add(user.FirstName + " " + tex.width + "x" + tex.height), null), error);
+        fb.Logout();
+        Assert.False(fb.IsLoggedIn);
+        Assert.Null(fb.CurrentUser);
+        Assert.Equal(new[] { "inited", "login Anna Berg", "request 1", "invite 2", "shared", "score True Anna Berg", "deleted True", "Ben 96x96" }, calls);
+    }
+
+    [Fact]
+    public void FacebookServiceCallsEndInTheirErrorCallbackOnce()
+    {
+        FacebookHost.Reset();
+        FacebookService fb = new FacebookService(BaseUrl);
+        List<string> calls = new List<string>();
+        Action<string> error = e => calls.Add("error");
+        fb.Login(user => calls.Add("login"), error);                         // not initialized
+        fb.Init(null, () => { }, error);
+        fb.Login(user => calls.Add("login"), error);                         // no user: cancelled
+        fb.SendRequest("t", "m", "d", id => calls.Add("request"), error);    // logged out
+        fb.LoadIncomingAppRequests(list => calls.Add("requests"), error);
+        fb.GetAppLinkData((url, path, args) => calls.Add("link"), error);   // no link
+        Assert.Equal(5, calls.Count);
+        Assert.All(calls, c => Assert.Equal("error", c));
+        Assert.False(fb.IsLoggedIn);
+        Assert.Empty(FacebookHost.SentRequests);
+
+        FacebookHost.SetUser("1001", "Anna", "Anna Berg");
+        fb.Login(user => { }, error);
+        calls.Clear();
+        fb.RequestUserData("3003", user => calls.Add("user"), error);
+        FacebookRequestData gone = new FacebookRequestData();
+        gone.Id = "r9";
+        fb.DeleteAppRequest(gone, req => calls.Add("deleted"), (req, e) => calls.Add("error " + req.Id));
+        fb.DeleteAppRequest(gone);
+        Assert.Equal(new[] { "error", "error r9" }, calls);
     }
 }
