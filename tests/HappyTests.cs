@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The maker's framework Happy as SYNEVO calls it: Feedback, Utils, Localization, Facebook (C5–C7, C11–C13, A15, A18, A27).</summary>
+/// <summary>The maker's framework Happy called as SYNEVO calls it: Feedback, Utils, Localization, Facebook over the SDK stand-in.</summary>
 public class HappyTests : EngineTest
 {
     [Fact]
