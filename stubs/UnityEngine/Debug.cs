@@ -11,7 +11,7 @@ namespace UnityEngine
         Exception = 4
     }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static bool isDebugBuild { get; internal set; }
 

@@ -37,22 +37,25 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.BeginFrame(deltaTime);
+            BeginFrameParts(deltaTime);
             RunStarts();
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= fixedDeltaTime && fixedDeltaTime > 0f)
             {
                 fixedAccumulator -= fixedDeltaTime;
                 inFixedStep = true;
-                try { CallAll("FixedUpdate"); }
+                try { CallAll("FixedUpdate"); StepPhysics(); }
                 finally { inFixedStep = false; }
             }
             CallAll("Update");
             RunCoroutines(false);
             RunInvokes();
             CallAll("LateUpdate");
+            RunGui();
             Gizmos.lines.Clear();
             CallAll("OnDrawGizmos");
             RunCoroutines(true);
+            RunLevelLoads();
             RunDestroys();
             Input.EndFrame();
         }
@@ -76,6 +79,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            ResetFrameParts();
         }
 
         /// <summary>The Gizmos lines (from, to) drawn in the last frame's OnDrawGizmos.</summary>

@@ -11,5 +11,7 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
 
         public static void DrawRay(Vector3 from, Vector3 direction) { lines.Add(new KeyValuePair<Vector3, Vector3>(from, from + direction)); }
+
+        public static void DrawLine(Vector3 from, Vector3 to) { lines.Add(new KeyValuePair<Vector3, Vector3>(from, to)); }
     }
 }

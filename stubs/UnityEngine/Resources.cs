@@ -28,6 +28,10 @@ namespace UnityEngine
 
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
+        public TextAsset(string text) : this(new System.Text.UTF8Encoding(false).GetBytes(text)) { }
+
+        public byte[] bytes { get { return m_Bytes; } }
+
         public string text { get { return new System.Text.UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
     }
 }

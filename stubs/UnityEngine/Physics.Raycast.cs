@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine.Physics.Raycast and RaycastHit: the ray is tested against the enabled colliders of active objects
+// on the layers of the mask; the nearest hit is returned.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+
+        internal float distance;
+        internal Collider collider;
+    }
+
+    public static partial class Physics
+    {
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            Ray ray = new Ray(origin, direction);
+            bool found = false;
+            foreach (Collider c in EngineHost.LiveColliders())
+            {
+                float distance;
+                if (((1 << c.gameObject.layer) & layerMask) == 0 || !c.Raycast(ray, out distance) || distance > maxDistance) continue;
+                if (found && distance >= hitInfo.distance) continue;
+                found = true;
+                hitInfo = new RaycastHit { point = origin + ray.direction * distance, distance = distance, collider = c };
+            }
+            return found;
+        }
+    }
+}
