@@ -40,7 +40,7 @@ namespace Norvatia.Camera
 			cameraToUse.fieldOfView = crtFov;
 			// Axis input is negated and mapped to 0..1, then shaped by curve; 0 gives fov0 (90)
 			// and 1 gives fov1 (10).
-			float aimFov = fov0 + (fov1 - fov0) * curve.Evaluate(Norvatia.MathV.MapAxis01(-Input.GetAxis(axisName)));
+			float aimFov = fov0 + (fov1 - fov0) * curve.Evaluate(MathV.MapAxis01(-Input.GetAxis(axisName)));
 			// lerp.time must be non-zero; smaller values move faster, and a factor at or above 1
 			// snaps to aimFov.
 			crtFov = lerp.use ? Mathf.Lerp(crtFov, aimFov, Time.deltaTime / lerp.time) : aimFov;

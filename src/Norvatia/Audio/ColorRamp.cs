@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace Norvatia.Audio
+{
+    /// <summary>
+    /// A colour gradient over 0..1 through evenly spaced colours.
+    /// </summary>
+    [System.Serializable]
+    public class ColorRamp
+    {
+        public Color[] colors = new Color[] { Color.blue, Color.green, Color.red };
+
+        public ColorRamp()
+        {
+        }
+
+        public virtual Color Evaluate(float t)
+        {
+            if (colors.Length == 1)
+                return colors[0];
+            float position = Mathf.Clamp01(t) * (colors.Length - 1);
+            int index = Mathf.Min(Mathf.FloorToInt(position), colors.Length - 2);
+            float f = position - index;
+            Color a = colors[index];
+            Color b = colors[index + 1];
+            return new Color(a.r + (b.r - a.r) * f, a.g + (b.g - a.g) * f, a.b + (b.b - a.b) * f, a.a + (b.a - a.a) * f);
+        }
+    }
+}
