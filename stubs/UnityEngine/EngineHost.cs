@@ -69,7 +69,7 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine, timer and input, and sets the clock to 0.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects) go.destroyed = true;
+            foreach (GameObject go in objects) { go.destroyed = true; go.components.ForEach(c => c.destroyed = true); }
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
