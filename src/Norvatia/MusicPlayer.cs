@@ -70,8 +70,8 @@ namespace Norvatia
                 // second.
                 source.volume = volume * initialFadeInCurve.Evaluate(initialFadeTime);
                 initialFadeTime += Time.deltaTime;
-                // The fade only finishes once the source volume reaches 1.
-                if (1f <= source.volume)
+                // The fade finishes once the source volume reaches the player's volume.
+                if (volume <= source.volume)
                 {
                     Debug.Log("MusicPlayer finished fading in initially.");
                     fadeInInitially = false;
