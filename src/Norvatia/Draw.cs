@@ -706,10 +706,10 @@ namespace Norvatia
       float offset = circle/(float)samples;
       float val = 0;
       
-      while(val < circle)
+      for(int i=1; i<=samples; i++)
       {
         points.Add(pos + radius * (dirUp * Mathf.Sin(val) + dirRight * Mathf.Cos(val)));
-        val += offset; 
+        val = offset * i; 
       }   
        
       return points;    

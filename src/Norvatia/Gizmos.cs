@@ -198,11 +198,11 @@ namespace Norvatia {
 
             // front ring of cone
             var points = Draw.GetRingPoints(pos, dirUp, dirRight, radius, samples);
-            DrawCircle(pos, ref points);
+            DrawCircle(Vector3.zero, ref points);
 
             // end ring of cone
             points = Draw.GetRingPoints(pos + dirForward * length, dirUp, dirRight, radius, samples);
-            DrawCircle(pos, ref points);
+            DrawCircle(Vector3.zero, ref points);
         }
 
         public static void DrawLineConeWithRing(Vector3 pos, Vector3 dirForward, Vector3 dirUp, float length, float radius, int samples) {
