@@ -9,13 +9,13 @@ namespace Norvatia
 		{
 		}
 		/// <summary>
-		/// The speed argument is never stored; interval is assigned to itself.
+		/// The speed argument is stored as the interval of one full turn.
 		/// </summary>
 		public Cosine(float offset, float amplitude, float phase, float speed)
 		{
 			this.phase = phase;
 			this.amplitude = amplitude;
-			this.interval = interval;
+			this.interval = speed;
 			this.offset = offset;
 		}
 		public override float Update(float dTime)
