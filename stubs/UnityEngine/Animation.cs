@@ -23,7 +23,7 @@ namespace UnityEngine
         }
 
         /// <summary>Seconds up to the last key of any curve.</summary>
-        public float length
+        internal float length
         {
             get { return curves.Select(c => c.Value.length == 0 ? 0f : c.Value.keys[c.Value.length - 1].time).DefaultIfEmpty(0f).Max(); }
         }
@@ -69,22 +69,20 @@ namespace UnityEngine
             this.name = name;
         }
 
-        public AnimationClip clip { get; private set; }
+        internal AnimationClip clip { get; private set; }
 
-        public string name { get; private set; }
+        internal string name { get; private set; }
 
         public bool enabled { get; set; }
 
         public float weight { get; set; }
 
-        public float time { get; set; }
-
-        public float length { get { return clip.length; } }
+        internal float time { get; set; }
 
         public float normalizedTime
         {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
+            get { return clip.length > 0f ? time / clip.length : 0f; }
+            set { time = value * clip.length; }
         }
     }
 

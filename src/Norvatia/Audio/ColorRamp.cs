@@ -16,13 +16,13 @@ namespace Norvatia.Audio
 
         public virtual Color Evaluate(float t)
         {
-            if (colors.Length == 1)
-                return colors[0];
-            float position = Mathf.Clamp01(t) * (colors.Length - 1);
-            int index = Mathf.Min(Mathf.FloorToInt(position), colors.Length - 2);
+            if (this.colors.Length == 1)
+                return this.colors[0];
+            float position = Mathf.Clamp01(t) * (this.colors.Length - 1);
+            int index = Mathf.Min(Mathf.FloorToInt(position), this.colors.Length - 2);
             float f = position - index;
-            Color a = colors[index];
-            Color b = colors[index + 1];
+            Color a = this.colors[index];
+            Color b = this.colors[index + 1];
             return new Color(a.r + (b.r - a.r) * f, a.g + (b.g - a.g) * f, a.b + (b.b - a.b) * f, a.a + (b.a - a.a) * f);
         }
     }
