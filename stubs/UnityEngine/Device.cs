@@ -18,10 +18,7 @@ namespace UnityEngine
 
     public enum DeviceType
     {
-        Unknown,
-        Handheld,
-        Console,
-        Desktop
+        Desktop = 3
     }
 
     public enum NPOTSupport
