@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Debug's line drawing: DrawLine records the lines of the frame (nothing is drawn).
+// Stand-in for UnityEngine.Debug's line drawing: DrawLine and DrawRay record the lines of the frame (nothing is drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,5 +11,9 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { lines.Add(new KeyValuePair<Vector3, Vector3>(start, end)); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { DrawLine(start, end, color); }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { DrawLine(start, start + dir, color); }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { DrawLine(start, start + dir, color); }
     }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine
         static void RunGui()
         {
             GUILayout.labels.Clear();
-            CallAll("OnGUI");
+            RunGuiPasses();
         }
 
         internal static IEnumerable<Collider> LiveColliders()
@@ -45,6 +45,7 @@ namespace UnityEngine
         /// collider is a trigger and one of them has a Rigidbody; each side gets the other collider.</summary>
         static void StepPhysics()
         {
+            MoveBodies();
             List<Collider> colliders = LiveColliders().ToList();
             HashSet<long> now = new HashSet<long>();
             for (int i = 0; i < colliders.Count; i++)
@@ -66,6 +67,7 @@ namespace UnityEngine
                 Collider a = pair.Value.Key, b = pair.Value.Value;
                 if (a && b && a.gameObject.live && b.gameObject.live) SendTrigger("OnTriggerExit", a, b);
             }
+            StepCollisions(colliders);
         }
 
         static long PairKey(Collider a, Collider b)
@@ -103,6 +105,9 @@ namespace UnityEngine
         static void ResetFrameParts()
         {
             touching.Clear();
+            colliding.Clear();
+            GL.Clear();
+            ResetGui();
             Debug.lines.Clear();
             GUILayout.labels.Clear();
             Application.ResetLevels();

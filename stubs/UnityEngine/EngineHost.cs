@@ -1,6 +1,6 @@
 // The engine stand-in's own frame driver, no Unity API: the host (example/, tests) runs frames with a delta it chooses,
 // sets the input and resets the world. One frame: Start, FixedUpdate at a fixed step, Update, coroutines, Invoke timers,
-// LateUpdate, OnDrawGizmos, end-of-frame coroutines, destroys.
+// LateUpdate, OnPostRender, OnGUI, OnDrawGizmos, end-of-frame coroutines, destroys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,6 +51,7 @@ namespace UnityEngine
             RunCoroutines(false);
             RunInvokes();
             CallAll("LateUpdate");
+            RunPostRender();
             RunGui();
             Gizmos.lines.Clear();
             CallAll("OnDrawGizmos");

@@ -1,12 +1,12 @@
-// Stand-in for UnityEngine.GUILayout: records the labels asked for in the frame's OnGUI (nothing is drawn).
+// Stand-in for UnityEngine.GUILayout: records the labels drawn in the frame's OnGUI (nothing is drawn); the other controls are in GUI.Controls.cs.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static class GUILayout
+    public static partial class GUILayout
     {
         internal static readonly List<string> labels = new List<string>();
 
-        public static void Label(string text) { labels.Add(text); }
+        public static void Label(string text) { GUI.Record(text); }
     }
 }

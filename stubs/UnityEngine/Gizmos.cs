@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Gizmos: records the lines asked for in the frame's OnDrawGizmos (nothing is drawn).
+// Stand-in for UnityEngine.Gizmos: records the lines asked for in the frame's OnDrawGizmos and keeps the matrix (nothing is
+// drawn: spheres and cubes leave no trace).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,5 +14,11 @@ namespace UnityEngine
         public static void DrawRay(Vector3 from, Vector3 direction) { lines.Add(new KeyValuePair<Vector3, Vector3>(from, from + direction)); }
 
         public static void DrawLine(Vector3 from, Vector3 to) { lines.Add(new KeyValuePair<Vector3, Vector3>(from, to)); }
+
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+        public static void DrawSphere(Vector3 center, float radius) { }
+
+        public static void DrawCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -7,7 +7,9 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
 
         internal float distance;
-        internal Collider collider;
+        public Vector3 normal { get; internal set; }
+
+        public Collider collider { get; internal set; }
     }
 
     public static partial class Physics
@@ -23,7 +25,8 @@ namespace UnityEngine
                 if (((1 << c.gameObject.layer) & layerMask) == 0 || !c.Raycast(ray, out distance) || distance > maxDistance) continue;
                 if (found && distance >= hitInfo.distance) continue;
                 found = true;
-                hitInfo = new RaycastHit { point = origin + ray.direction * distance, distance = distance, collider = c };
+                Vector3 point = origin + ray.direction * distance;
+                hitInfo = new RaycastHit { point = point, normal = c.NormalAt(point), distance = distance, collider = c };
             }
             return found;
         }

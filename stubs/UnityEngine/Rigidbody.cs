@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine.Rigidbody: its position is its transform's position; it keeps its velocity.
+// Stand-in for UnityEngine.Rigidbody: its position and rotation are its transform's; it keeps its velocity (forces in Rigidbody.Forces.cs).
 namespace UnityEngine
 {
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
 

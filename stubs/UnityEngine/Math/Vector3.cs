@@ -115,5 +115,10 @@ namespace UnityEngine
         {
             return "(" + FloatFormat.F(x, 1) + ", " + FloatFormat.F(y, 1) + ", " + FloatFormat.F(z, 1) + ")";
         }
+
+        public string ToString(string format)
+        {
+            return "(" + x.ToString(format) + ", " + y.ToString(format) + ", " + z.ToString(format) + ")";
+        }
     }
 }

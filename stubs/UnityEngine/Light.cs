@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Light: its intensity, kept (nothing is lit).
+namespace UnityEngine
+{
+    public sealed class Light : Behaviour
+    {
+        public float intensity { get; set; } = 1f;
+    }
+}
