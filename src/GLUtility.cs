@@ -5,7 +5,8 @@ public class GLUtility
     public enum LineType
     {
         Thin,
-        Thick
+        Thick,
+        Normal
     }
 
     /// <summary>

@@ -1,12 +1,12 @@
 using UnityEngine;
 
-public class TransformExtended {
+public static class TransformExtended {
 	
 	/// <summary>
 	/// Walks up the hierarchy, starting with t itself. It returns the first Rigidbody found, or
 	/// null after the root.
 	/// </summary>
-	public static Rigidbody FindParentRigidbody(Transform t){
+	public static Rigidbody FindParentRigidbody(this Transform t){
 		if(t.rigidbody != null) return t.rigidbody;
 		if(t.parent != null) return FindParentRigidbody(t.parent);
 		return null;
