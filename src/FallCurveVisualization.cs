@@ -66,9 +66,9 @@ public class FallCurveVisualization : MonoBehaviour
         }
         if (_cachedRigidbody != null)
         {
-            fallVelocity = rigidbody.velocity.magnitude;
-            fallPosition = rigidbody.position;
-            fallDirection = rigidbody.velocity.normalized;
+            fallVelocity = _cachedRigidbody.velocity.magnitude;
+            fallPosition = _cachedRigidbody.position;
+            fallDirection = _cachedRigidbody.velocity.normalized;
         }
         return Physic.GetFallCurvePoints(fallPosition, fallVelocity, fallDirection, _sec, _samplingRate);
     }
