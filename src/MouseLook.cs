@@ -78,6 +78,6 @@ public class MouseLook : MonoBehaviour
 	   	if (rigidbody)
 			rigidbody.freezeRotation = true;
 
-		rotationX = transform.localRotation.y;
+		rotationX = transform.localEulerAngles.y;
 	}
 }
