@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>The Debug.DrawLine lines (from, to) of the last frame.</summary>
         public static IList<KeyValuePair<Vector3, Vector3>> DebugLines { get { return Debug.lines.AsReadOnly(); } }
 
-        /// <summary>The GUILayout labels of the last frame's OnGUI.</summary>
+        /// <summary>The texts of the labels and text areas drawn in the last frame's OnGUI.</summary>
         public static IList<string> GuiLabels { get { return GUILayout.labels.AsReadOnly(); } }
 
         /// <summary>How many particles the system was asked to emit so far.</summary>

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.GUI and GUILayout's controls: a button returns true in the pass of the host's click on its text (or
 // its image's name), the focused text field (else the first one of the pass) takes the host's typed characters, key focus is
-// kept by control name, windows call their function; labels are recorded in the Repaint pass (nothing is drawn).
+// kept by control name, windows call their function; the texts of labels and text areas are recorded in the Repaint pass (nothing is drawn).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>Before each OnGUI pass.</summary>
         internal static void BeginPass() { fieldSeen = false; nextName = ""; }
 
-        internal static void ResetState() { focused = ""; nextName = ""; }
+        internal static void ResetState() { focused = ""; nextName = ""; windows.Clear(); }
 
         internal static void Record(string text)
         {
@@ -57,7 +57,7 @@ namespace UnityEngine
 
         public static string TextField(Rect position, string text) { return Field(text); }
 
-        public static string TextArea(Rect position, string text) { TakeName(); return text; }
+        public static string TextArea(Rect position, string text) { TakeName(); Record(text); return text; }
 
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 
@@ -67,11 +67,21 @@ namespace UnityEngine
 
         public static void EndGroup() { }
 
-        /// <summary>Calls the window's function; the window is not dragged, so its rect comes back as it was.</summary>
+        static readonly List<KeyValuePair<int, WindowFunction>> windows = new List<KeyValuePair<int, WindowFunction>>();
+
+        /// <summary>The window's function is called once the pass's OnGUI calls are over, as Unity draws windows last; the
+        /// window is not dragged, so its rect comes back as it was.</summary>
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
-            func(id);
+            windows.Add(new KeyValuePair<int, WindowFunction>(id, func));
             return clientRect;
+        }
+
+        internal static void RunWindows()
+        {
+            KeyValuePair<int, WindowFunction>[] pending = windows.ToArray();
+            windows.Clear();
+            foreach (KeyValuePair<int, WindowFunction> w in pending) w.Value(w.Key);
         }
 
         public static void DragWindow(Rect position) { }
@@ -89,7 +99,7 @@ namespace UnityEngine
 
         public static string TextField(string text, GUIStyle style) { return GUI.Field(text); }
 
-        public static string TextArea(string text, GUIStyle style) { return text; }
+        public static string TextArea(string text, GUIStyle style) { GUI.Record(text); return text; }
 
         public static bool Button(Texture image, GUIStyle style) { return GUI.Clicked(image != null ? image.name : null); }
 
@@ -137,6 +147,7 @@ namespace UnityEngine
                 Event.current = e;
                 GUI.BeginPass();
                 CallAll("OnGUI");
+                GUI.RunWindows();
             }
             Event.current = null;
         }
