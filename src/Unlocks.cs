@@ -19,7 +19,7 @@ public class Unlocks : IJsonSerializable<UnlockData> {
 		public Unlocks() {
 			// The file is read synchronously. The constructor throws if the file is missing or has
 			// no "Unlocks" array.
-			data = FromJsonString(File.ReadAllText(Application.persistentDataPath + "unlocks.json"));		
+			data = FromJsonString(File.ReadAllText(Application.persistentDataPath + "/unlocks.json"));		
 		}
 	
 		public string[] AllUnlocks {
