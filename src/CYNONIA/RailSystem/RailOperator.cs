@@ -88,7 +88,7 @@ namespace CYNONIA.RailSystem
 
             // Areas are evaluated every frame even when _useAreas is off, so IsTargetInsideArea
             // and CurrentArea stay current.
-            EvaluateTargetInArea();
+            EvaluateTargetInArea(position);
             if (_useAreas && IsTargetInsideArea)
             {
                 // Vector3.Lerp clamps t to 0..1. At 60 fps with _lerpDelta 1, each frame covers
@@ -274,7 +274,7 @@ namespace CYNONIA.RailSystem
         /// The first matching area in array order wins. CurrentArea is cleared only when areas
         /// exist and none match.
         /// </summary>
-        void EvaluateTargetInArea()
+        void EvaluateTargetInArea(Vector3 position)
         {
             if (_railAreas == null)
             {
@@ -291,7 +291,7 @@ namespace CYNONIA.RailSystem
             for (int i = 0; i < _railAreas.Length; i++)
             {
                 RailArea area = _railAreas[i];
-                if (area.EvaluateIsTargetInside(_targetToFollow.position))
+                if (area.EvaluateIsTargetInside(position))
                 {
                     CurrentArea = area;
                     IsTargetInsideArea = true;
