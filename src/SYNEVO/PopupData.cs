@@ -9,7 +9,8 @@ namespace SYNEVO
     public enum PopupType : byte
     {
         CloseOnly,
-        YesNo
+        YesNo,
+        Confirmation = CloseOnly
     }
 
     [System.Serializable]

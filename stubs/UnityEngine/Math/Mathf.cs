@@ -104,7 +104,7 @@ namespace UnityEngine
             return value + 1;
         }
 
-        internal static float Repeat(float t, float length)
+        public static float Repeat(float t, float length)
         {
             return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         }

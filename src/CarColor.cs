@@ -1,0 +1,5 @@
+public enum CarColor
+{
+    None = 0,
+    Silver
+}

@@ -1,0 +1,8 @@
+namespace SYNEVO
+{
+    public enum ChallengeType
+    {
+        None,
+        Challenge
+    }
+}

@@ -1,0 +1,9 @@
+namespace SYNEVO
+{
+    public enum TrackButtonType
+    {
+        TrackBuilder,
+        PredefinedTrack,
+        CustomTrack
+    }
+}
