@@ -361,7 +361,7 @@ namespace SYNEVO {
 		}
 		
 		void ShowLoading() {
-			RaceAnywhere.Instance.UI.GetPanel("Loading", show: true, add: true);
+			RaceAnywhere.Instance.UI.GetPanel("Loading", showIfInvisible: true, addIfNotExistent: true);
 		}
 
 		void HideLoading() {
@@ -374,7 +374,7 @@ namespace SYNEVO {
 		void ShowChallengePanel(ChallengeData challenge, FacebookUser fbUser) {
 			HideLoading();
 			
-			panel = (UIPanel_ChallengeAccept)RaceAnywhere.Instance.UI.GetPanel(PanelName, show: true, add: true);
+			panel = (UIPanel_ChallengeAccept)RaceAnywhere.Instance.UI.GetPanel(PanelName, showIfInvisible: true, addIfNotExistent: true);
 			
 			DisplayChallengerName(fbUser.FullName);
 			DisplayCarType(challenge.carType);
@@ -425,7 +425,7 @@ namespace SYNEVO {
 		}
 
 		void DisplayTime(int milliseconds) {
-			panel.GetGraphic<Text>("TextTime").text = SYNEVOUtils.FormatTimeMs(milliseconds, withHundreds: false);
+			panel.GetGraphic<Text>("TextTime").text = SYNEVOUtils.FormatTimeMs(milliseconds, false);
 		}
 
 		void DisplayTrackName(string trackName) {

@@ -1,4 +1,3 @@
-using Happy.Storage;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -21,10 +21,10 @@ namespace SYNEVO
         public event Action<IGameState>     EventRunFinished            = x => { };
 
         /// <summary>
-        /// Creates the service itself and hands it back through the ref parameter, so the caller
+        /// Creates the service itself and hands it back through the out parameter, so the caller
         /// shares this same instance.
         /// </summary>
-        public FacebookController(ref FacebookService fbService)
+        public FacebookController(out FacebookService fbService)
         {
             fbInstance = new FacebookService(BASE_URL);
             fbService = fbInstance;

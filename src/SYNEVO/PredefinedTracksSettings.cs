@@ -1,6 +1,5 @@
 using UnityEngine;
 using Norvatia;
-using SYNEVO.LandscapeRace;
 using Happy.Utils;
 
 namespace SYNEVO {

@@ -2,14 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Happy;
-using SYNEVO.GLUI;
-using Happy.Container;
 using Happy.Utils;
 using Happy.Feedback_;
 using Norvatia;
 using Happy.Localization;
 using Norvatia.Backend;
-using Bridge = SYNEVO.GLUI.Bridge;
 using ResourceManager = Norvatia.ResourceManager;
 using System.Linq;
 

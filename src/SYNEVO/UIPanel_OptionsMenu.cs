@@ -1,4 +1,3 @@
-using ComponentPrefabs;
 using UnityEngine;
 using UnityEngine.UI;
 

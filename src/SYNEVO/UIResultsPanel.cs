@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Happy.Localization;
 using Happy;
 using Happy.Facebook;
-using SYNEVO.Replays;
 
 namespace SYNEVO
 {

@@ -153,3 +153,40 @@ public class MegaShapeFollow : MonoBehaviour
         transform.position = GetPosDist(distance);
     }
 }
+
+public class MegaLoftLayerBase
+{
+    public MegaShape layerPath;
+    public MegaShape layerSection;
+    public Material material;
+}
+
+/// <summary>Lofts the section along the path: a strip as wide as the section, built into the MeshFilter of its object.</summary>
+public class MegaShapeLoft : MonoBehaviour
+{
+    public MegaLoftLayerBase[] Layers = { new MegaLoftLayerBase() };
+
+    const int Samples = 64;
+
+    public void BuildMeshFromLayersNew()
+    {
+        MeshFilter filter = GetComponent<MeshFilter>();
+        MegaLoftLayerBase layer = Layers[0];
+        if (filter == null || layer.layerPath == null) return;
+        MegaSpline path = layer.layerPath.splines[0];
+        float halfWidth = 0f;
+        if (layer.layerSection != null)
+            foreach (MegaKnot k in layer.layerSection.splines[0].knots) halfWidth = Mathf.Max(halfWidth, Mathf.Abs(k.p.x));
+        Vector3[] vertices = new Vector3[(Samples + 1) * 2];
+        for (int i = 0; i <= Samples; i++)
+        {
+            Vector3 p = path.PointAtDistance(path.length * i / Samples);
+            Vector3 next = path.PointAtDistance(path.length * (i + 1) / Samples);
+            Vector3 side = Vector3.Cross(next - p, Vector3.up).normalized * halfWidth;
+            vertices[2 * i] = p - side;
+            vertices[2 * i + 1] = p + side;
+        }
+        if (filter.sharedMesh == null) filter.sharedMesh = new Mesh();
+        filter.sharedMesh.vertices = vertices;
+    }
+}

@@ -22,10 +22,28 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; }
 
+        public static bool isPlaying { get { return true; } }
+
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
+
         internal static bool quitCalled;
 
         public static void Quit() { quitCalled = true; }
 
-        internal static void Reset() { quitCalled = false; }
+        internal static readonly System.Collections.Generic.List<string> openedUrls = new System.Collections.Generic.List<string>();
+
+        public static void OpenURL(string url) { openedUrls.Add(url); }
+
+        internal static void Reset()
+        {
+            quitCalled = false;
+            openedUrls.Clear();
+        }
+    }
+
+    public enum ThreadPriority
+    {
+        Low = 0,
+        BelowNormal = 1
     }
 }

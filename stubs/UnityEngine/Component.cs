@@ -35,6 +35,8 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 
+        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
+
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 
         /// <summary>Keeps the component's messages in line with its object's active state.</summary>

@@ -11,5 +11,7 @@ namespace UnityEngine
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { lines.Add(new KeyValuePair<Vector3, Vector3>(start, end)); }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { DrawLine(start, end, color); }
+
+        public static void DrawRay(Vector3 start, Vector3 dir) { DrawLine(start, start + dir, Color.white); }
     }
 }

@@ -106,6 +106,7 @@ namespace UnityEngine
             Debug.lines.Clear();
             GUILayout.labels.Clear();
             Application.ResetLevels();
+            Resources.ResetPrefabs();
         }
     }
 }

@@ -88,6 +88,9 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested { get { return Application.quitCalled; } }
 
+        /// <summary>The URLs Application.OpenURL was given.</summary>
+        public static IList<string> OpenedUrls { get { return Application.openedUrls.AsReadOnly(); } }
+
         public static void SetPersistentDataPath(string path) { Application.persistentDataPath = path; }
 
         public static void SetDebugBuild(bool value) { Debug.isDebugBuild = value; }

@@ -8,5 +8,8 @@ namespace UnityEngine
         internal static readonly List<string> labels = new List<string>();
 
         public static void Label(string text) { labels.Add(text); }
+
+        /// <summary>Nobody drags it here: the value stays.</summary>
+        public static float HorizontalSlider(float value, float leftValue, float rightValue) { return value; }
     }
 }

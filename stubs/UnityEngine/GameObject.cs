@@ -80,6 +80,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            if (typeof(Transform).IsAssignableFrom(componentType)) return ReplaceTransform(componentType);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 if (!req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -87,6 +88,20 @@ namespace UnityEngine
             components.Add(c);
             c.RefreshState();
             return c;
+        }
+
+        /// <summary>A UI object's transform is a RectTransform: it takes the place of the Transform, with its pose and hierarchy.</summary>
+        Transform ReplaceTransform(Type transformType)
+        {
+            if (transformType.IsInstanceOfType(m_Transform)) return m_Transform;
+            Transform old = m_Transform;
+            Transform t = (Transform)Activator.CreateInstance(transformType, true);
+            t.Attach(this);
+            t.TakePlaceOf(old);
+            components[components.IndexOf(old)] = t;
+            m_Transform = t;
+            old.destroyed = true;
+            return t;
         }
 
         public Component GetComponent(Type type)
@@ -108,6 +123,12 @@ namespace UnityEngine
             List<T> found = new List<T>();
             CollectInChildren(found);
             return found.ToArray();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            T[] found = GetComponentsInChildren<T>();
+            return found.Length > 0 ? found[0] : default(T);
         }
 
         void CollectInChildren<T>(List<T> found)
@@ -158,6 +179,7 @@ namespace UnityEngine
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(name, false);
+            copy.ReplaceTransform(m_Transform.GetType());
             copy.m_Active = m_Active;
             copy.tag = tag;
             copy.layer = layer;

@@ -6,12 +6,20 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
 
-        internal float distance;
-        internal Collider collider;
+        public float distance { get; internal set; }
+
+        public Collider collider { get; internal set; }
+
+        public Transform transform { get { return collider.transform; } }
     }
 
     public static partial class Physics
     {
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            return Raycast(origin, direction, out hitInfo, maxDistance, ~(1 << 2));
+        }
+
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();

@@ -9,7 +9,13 @@ namespace UnityEngine
     {
         static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
+        /// <summary>The TextAsset of a data file at the path, else the prefab stand-in there.</summary>
         public static Object Load(string path)
+        {
+            return (Object)LoadTextAsset(path) ?? Prefab(path, null);
+        }
+
+        static TextAsset LoadTextAsset(string path)
         {
             string full = Path.Combine(Folder, path.Replace('/', Path.DirectorySeparatorChar));
             string dir = Path.GetDirectoryName(full);

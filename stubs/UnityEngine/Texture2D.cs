@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Texture and UnityEngine.Texture2D: a size and real pixels.
 namespace UnityEngine
 {
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public virtual int width { get { return 0; } }
 

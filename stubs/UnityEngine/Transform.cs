@@ -14,6 +14,23 @@ namespace UnityEngine
 
         internal Transform() { }
 
+        /// <summary>Takes the pose, the parent's slot and the children of the transform it replaces.</summary>
+        internal void TakePlaceOf(Transform old)
+        {
+            m_LocalPosition = old.m_LocalPosition;
+            m_LocalRotation = old.m_LocalRotation;
+            m_LocalScale = old.m_LocalScale;
+            m_Parent = old.m_Parent;
+            if (m_Parent != null) m_Parent.children[m_Parent.children.IndexOf(old)] = this;
+            foreach (Transform child in old.children)
+            {
+                child.m_Parent = this;
+                children.Add(child);
+            }
+            old.children.Clear();
+            old.m_Parent = null;
+        }
+
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
 
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }

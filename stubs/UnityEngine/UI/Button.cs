@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public partial class Button : MonoBehaviour
+    public partial class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent

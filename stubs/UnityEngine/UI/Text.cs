@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.UI.Graphic and UnityEngine.UI.Text: a UI element's colour and text, kept (nothing is drawn).
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour
+    [RequireComponent(typeof(RectTransform))]
+    public partial class Graphic : MonoBehaviour
     {
         public Color color { get; set; } = Color.white;
     }
