@@ -589,7 +589,7 @@ namespace SYNEVO
                 RemovePanels( PANELS_GAME_ONLY );
                 PreloadPanels( PANELS_MENU_ONLY );
                 // preload dialogs..
-                RaceAnywhere.Instance.UI.GetPanel("OptionsMenuPopup").PreloadHideImmediately();
+                RaceAnywhere.Instance.UI.GetPanel("OptionsMenuPopup", false).PreloadHideImmediately();
                 // refetch start screen, to trigger update animation
                 RaceAnywhere.Instance.UI.GetPanel("StartScreen");
                 RaceAnywhere.Instance.UI.GetPanel("Options");
@@ -618,7 +618,7 @@ namespace SYNEVO
         {
             for (int i = 0; i < panels.Length; i += 1)
             {
-                RaceAnywhere.Instance.UI.GetPanel(panels[i]).PreloadHideImmediately();
+                RaceAnywhere.Instance.UI.GetPanel(panels[i], false).PreloadHideImmediately();
             }
         }
 

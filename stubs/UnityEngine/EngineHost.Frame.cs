@@ -107,6 +107,7 @@ namespace UnityEngine
             GUILayout.labels.Clear();
             Application.ResetLevels();
             Resources.ResetPrefabs();
+            Animator.events.Clear();
         }
     }
 }

@@ -48,6 +48,7 @@ namespace UnityEngine
                 finally { inFixedStep = false; }
             }
             CallAll("Update");
+            StepAnimators();
             RunCoroutines(false);
             RunInvokes();
             CallAll("LateUpdate");
@@ -103,6 +104,8 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 
         internal static void Register(GameObject go) { objects.Add(go); }
+
+        internal static void Unregister(GameObject go) { objects.Remove(go); }
 
         internal static List<GameObject> SceneObjects() { return objects.Where(o => !o.destroyed).ToList(); }
 

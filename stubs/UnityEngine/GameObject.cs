@@ -76,6 +76,14 @@ namespace UnityEngine
             foreach (Transform child in m_Transform.children) child.gameObject.RegisterInScene();
         }
 
+        /// <summary>Under a prefab template an object is part of the asset, no longer of the scene.</summary>
+        internal void LeaveScene()
+        {
+            inScene = false;
+            EngineHost.Unregister(this);
+            foreach (Transform child in m_Transform.children) child.gameObject.LeaveScene();
+        }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type componentType)

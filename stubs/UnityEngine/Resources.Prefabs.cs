@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.Resources' prefabs: a Component type (or GameObject) at a path is an inactive-in-no-scene template GameObject
-// named after the path's last part, holding the root component types the host registered for the path (EngineHost.RegisterPrefab)
-// and the requested type, with their fields' defaults; Instantiate clones it. Unloading assets does nothing here.
+// Stand-in for UnityEngine.Resources' prefabs: a Component type (or GameObject) at a path is a template GameObject in no scene,
+// named after the path's last part, holding the requested type with its fields' defaults and what the host built into it for the
+// path (EngineHost.RegisterPrefab); Instantiate clones it. Unloading assets does nothing here.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,7 @@ namespace UnityEngine
     public static partial class Resources
     {
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        internal static readonly Dictionary<string, Type[]> registeredPrefabs = new Dictionary<string, Type[]>();
+        internal static readonly Dictionary<string, Action<GameObject>> registeredPrefabs = new Dictionary<string, Action<GameObject>>();
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
@@ -27,9 +27,8 @@ namespace UnityEngine
             if (!prefabs.TryGetValue(path, out template))
             {
                 template = new GameObject(path.Substring(path.LastIndexOf('/') + 1), false);
-                Type[] types;
-                if (registeredPrefabs.TryGetValue(path, out types))
-                    foreach (Type t in types) template.AddComponent(t);
+                Action<GameObject> build;
+                if (registeredPrefabs.TryGetValue(path, out build)) build(template);
                 prefabs[path] = template;
             }
             if (requested != null && template.GetComponent(requested) == null) template.AddComponent(requested);
@@ -49,10 +48,10 @@ namespace UnityEngine
 
     public static partial class EngineHost
     {
-        /// <summary>The root component types of the prefab at a Resources path, for loads that expect more than the type they ask for.</summary>
-        public static void RegisterPrefab(string path, params Type[] rootComponents)
+        /// <summary>Builds what the prefab at a Resources path holds beyond the type a load asks for, once, into its template.</summary>
+        public static void RegisterPrefab(string path, Action<GameObject> build)
         {
-            Resources.registeredPrefabs[path] = rootComponents;
+            Resources.registeredPrefabs[path] = build;
         }
     }
 }

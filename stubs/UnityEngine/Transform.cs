@@ -107,7 +107,11 @@ namespace UnityEngine
                 Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
                 m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            if (parent != null && parent.gameObject.inScene && !gameObject.inScene) gameObject.RegisterInScene();
+            if (parent != null && parent.gameObject.inScene != gameObject.inScene)
+            {
+                if (parent.gameObject.inScene) gameObject.RegisterInScene();
+                else gameObject.LeaveScene();
+            }
             gameObject.UpdateActivation();
         }
 
