@@ -148,13 +148,14 @@ namespace Example
             return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
         }
 
-        /// <summary>The texts and button groups of a popup, as its inspector references them.</summary>
+        /// <summary>The texts and button groups of a popup, as its inspector references them, in its content.</summary>
         static void PopupViews(Popup popup)
         {
+            GameObject content = Child(popup.gameObject, "Content", typeof(RectTransform));
             foreach (string text in new[] { "_messageTxt", "_titleTxt", "_confirmBtnTxt", "_okBtnTxt", "_cancelBtnTxt" })
-                Set(popup, text, Child(popup.gameObject, text.Substring(1), typeof(RectTransform)).AddComponent<Text>());
-            Set(popup, "_yesNoGrp", Child(popup.gameObject, "YesNoGroup", typeof(RectTransform)));
-            Set(popup, "_cofirmGrp", Child(popup.gameObject, "ConfirmGroup", typeof(RectTransform)));
+                Set(popup, text, Child(content, text.Substring(1), typeof(RectTransform)).AddComponent<Text>());
+            Set(popup, "_yesNoGrp", Child(content, "YesNoGroup", typeof(RectTransform)));
+            Set(popup, "_cofirmGrp", Child(content, "ConfirmGroup", typeof(RectTransform)));
         }
     }
 }

@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using Norvatia;
+using SYNEVO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The game's own classes that came with SYNEVO, through the running game: the car selection and its clamp,
+/// popups, the loading screen, the menu camera and backgrounds, the sound volumes.</summary>
+public class GameClassTests : GameTest
+{
+    [Fact]
+    public void CarSelectionCyclesThroughTheCarsAndClampsTheType()
+    {
+        StartToMainMenu();
+        UIPanel carSelect = RaceAnywhere.Instance.UI.GetPanel("CarSelect");
+        CarSelectorController selector = CarSelectorController.Instance;
+        List<CarType> seen = new List<CarType>();
+        for (int i = 0; i < 3; i++)
+        {
+            carSelect.SelectNextCar();
+            Frames(10);
+            seen.Add(RaceAnywhere.Instance.GetSelectedCarType());
+            Assert.True(selector.ActiveCar.gameObject.activeSelf);
+        }
+        Assert.Equal(new[] { CarType.PoloGTI, CarType.Polo, CarType.PoloRWRC }, seen);
+        carSelect.SelectPreviousCar();
+        Frames(10);
+        Assert.Equal(CarType.Polo, selector.ActiveCar.carType);
+        Assert.Equal(1, System.Array.FindAll(selector.cars, c => c.gameObject.activeSelf).Length);
+
+        RaceAnywhere.Instance.SetSelectedCarType((CarType)99);
+        Assert.Equal(CarType.Polo, RaceAnywhere.Instance.GetSelectedCarType());
+        RaceAnywhere.Instance.SetSelectedCarType(CarType.None);
+        Assert.Equal(CarType.PoloRWRC, RaceAnywhere.Instance.GetSelectedCarType());
+    }
+
+    [Fact]
+    public void ConfirmationPopupShowsOneButtonAndReportsItsClose()
+    {
+        StartToMainMenu();
+        PopupCloseType closed = PopupCloseType.None;
+        PopupService.Instance.ShowPopupInstant(new PopupData { ConfirmationType = PopupType.Confirmation, Title = "Saved" }, p => closed = p.closeType);
+        Frames(3);
+        UIPanel panel = RaceAnywhere.Instance.UI.GetPanel("GenericPopup", false, false);
+        Assert.True(panel.transform.Find("Content/ConfirmGroup").gameObject.activeSelf);
+        Assert.False(panel.transform.Find("Content/YesNoGroup").gameObject.activeSelf);
+        Assert.Equal("Saved", panel.transform.Find("Content/titleTxt").GetComponent<Text>().text);
+        panel.GetComponent<Popup>().OnConfirmed();
+        Frames(5);
+        Assert.Equal(PopupCloseType.Confirmed, closed);
+        Assert.Null(RaceAnywhere.Instance.UI.GetPanelIfExists("GenericPopup"));
+    }
+
+    [Fact]
+    public void LoadingScreenPreparesBeforeLoadingAndCallsBackOnTheNewScene()
+    {
+        StartToMainMenu();
+        List<string> calls = new List<string>();
+        Loadingscreen.Instance.LoadScene("MainMenu", name => calls.Add("before " + name + " in " + (CarSelectorController.Instance != null)),
+            () => calls.Add("loaded " + CarSelectorController.Instance.GetInstanceID()));
+        int oldSelector = CarSelectorController.Instance.GetInstanceID();
+        Frames(5);
+        Assert.Equal(2, calls.Count);
+        Assert.Equal("before MainMenu in True", calls[0]);
+        Assert.NotEqual("loaded " + oldSelector, calls[1]);
+    }
+
+    [Fact]
+    public void MenuCameraAndBackgroundFollowTheMenu()
+    {
+        StartToMainMenu();
+        MenuCameraBehaviour cam = RaceAnywhere.Instance.menuCam;
+        Assert.NotNull(cam);
+        RaceAnywhere.Instance.UI.GetPanel("StartScreen").SetPornCamState("Side");
+        Assert.True(cam.animator.GetCurrentAnimatorStateInfo(0).IsName("Side"));
+
+        BackgroundSelectorController backgrounds = BackgroundSelectorController.Instance;
+        Assert.True(backgrounds.backgrounds[(int)SurfaceType.None].activeSelf);
+        backgrounds.onBackgroundChange(SurfaceType.Snow);
+        Assert.True(backgrounds.backgrounds[(int)SurfaceType.Snow].activeSelf);
+        Assert.False(backgrounds.backgrounds[(int)SurfaceType.None].activeSelf);
+    }
+
+    [Fact]
+    public void VolumesAreKeptShownAndPersisted()
+    {
+        StartToMainMenu();
+        UIPanel_OptionsMenu options = (UIPanel_OptionsMenu)RaceAnywhere.Instance.UI.GetPanel("OptionsMenuPopup");
+        options.SetMusicVolume(0.25f);
+        options.SetSoundVolume(2f);
+        Assert.Equal(0.25f, options.GetSelectable<Slider>("SliderMusic").normalizedValue, 4);
+        Assert.Equal(1f, options.GetSelectable<Slider>("SliderSound").normalizedValue, 4);
+        Frames(300);
+        Assert.Equal(0.25f, RaceAnywhere.Instance.audioController.musicPlayer.source.volume, 2);
+        RaceAnywhere.Instance.audioController.Init();
+        Assert.Equal(0.25f, RaceAnywhere.Instance.audioController.musicPlayer.volume, 4);
+    }
+
+    [Fact]
+    public void TextInputPopupDataIsLocalizedWithItsPlaceholder()
+    {
+        StartToMainMenu();
+        TextInputPopupData data = PopupService.Instance.LocalizePopupData(new TextInputPopupData { Title = "ui_tracksave_title", placeHolderText = "ui_new_label", defaultText = "MUD 3" });
+        Assert.NotEqual("ui_tracksave_title", data.Title);
+        Assert.NotEqual("ui_new_label", data.placeHolderText);
+        Assert.Equal("MUD 3", data.defaultText);
+    }
+
+    [Fact]
+    public void CarsRaceAnimationRaisesItsEventOnceItIsOver()
+    {
+        StartToMainMenu();
+        SelectableCarBehaviour car = CarSelectorController.Instance.ActiveCar;
+        int raised = 0;
+        System.Action<SelectableCarBehaviour> handler = null;
+        handler = c => { raised++; car.EventRaceAnimationFinsihed -= handler; };
+        car.EventRaceAnimationFinsihed += handler;
+        car.animator.Play("Race");
+        Frames(1);
+        Assert.Equal(0, raised);
+        Frames(3);
+        Assert.Equal(1, raised);
+    }
+}
