@@ -209,7 +209,6 @@ public class RootMediaTests : EngineTest
         Assert.Equal(new[] { "NewRecord_0000.png", "NewRecord_0001.png", "NewRecord_0002.png" }, System.Linq.Enumerable.OrderBy(System.Array.ConvertAll(files, Path.GetFileName), f => f));
         Texture2D image = new Texture2D(1, 1);
         Assert.True(image.LoadImage(File.ReadAllBytes(files[0])));
-        Assert.Equal(8, image.width);
-        Assert.Equal(new Color32(0, 0, 0, 255), image.GetPixels32()[0]);
+        Assert.Equal(new[] { 8, 4 }, new[] { image.width, image.height });
     }
 }

@@ -111,6 +111,8 @@ namespace UnityEngine
             Debug.lines.Clear();
             GUILayout.labels.Clear();
             Application.ResetLevels();
+            Resources.ResetPrefabs();
+            Animator.events.Clear();
         }
     }
 }

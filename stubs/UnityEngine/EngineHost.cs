@@ -48,6 +48,7 @@ namespace UnityEngine
                 finally { inFixedStep = false; }
             }
             CallAll("Update");
+            StepAnimators();
             RunCoroutines(false);
             RunInvokes();
             CallAll("LateUpdate");
@@ -89,6 +90,9 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested { get { return Application.quitCalled; } }
 
+        /// <summary>The URLs Application.OpenURL was given.</summary>
+        public static IList<string> OpenedUrls { get { return Application.openedUrls.AsReadOnly(); } }
+
         public static void SetPersistentDataPath(string path) { Application.persistentDataPath = path; }
 
         public static void SetDebugBuild(bool value) { Debug.isDebugBuild = value; }
@@ -101,6 +105,8 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 
         internal static void Register(GameObject go) { objects.Add(go); }
+
+        internal static void Unregister(GameObject go) { objects.Remove(go); }
 
         internal static List<GameObject> SceneObjects() { return objects.Where(o => !o.destroyed).ToList(); }
 

@@ -76,10 +76,19 @@ namespace UnityEngine
             foreach (Transform child in m_Transform.children) child.gameObject.RegisterInScene();
         }
 
+        /// <summary>Under a prefab template an object is part of the asset, no longer of the scene.</summary>
+        internal void LeaveScene()
+        {
+            inScene = false;
+            EngineHost.Unregister(this);
+            foreach (Transform child in m_Transform.children) child.gameObject.LeaveScene();
+        }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type componentType)
         {
+            if (typeof(Transform).IsAssignableFrom(componentType)) return ReplaceTransform(componentType);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 if (!req.m_Type0.IsAbstract && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
@@ -87,6 +96,20 @@ namespace UnityEngine
             components.Add(c);
             c.RefreshState();
             return c;
+        }
+
+        /// <summary>A UI object's transform is a RectTransform: it takes the place of the Transform, with its pose and hierarchy.</summary>
+        Transform ReplaceTransform(Type transformType)
+        {
+            if (transformType.IsInstanceOfType(m_Transform)) return m_Transform;
+            Transform old = m_Transform;
+            Transform t = (Transform)Activator.CreateInstance(transformType, true);
+            t.Attach(this);
+            t.TakePlaceOf(old);
+            components[components.IndexOf(old)] = t;
+            m_Transform = t;
+            old.destroyed = true;
+            return t;
         }
 
         public Component GetComponent(Type type)
@@ -108,6 +131,12 @@ namespace UnityEngine
             List<T> found = new List<T>();
             CollectInChildren(found);
             return found.ToArray();
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            T[] found = GetComponentsInChildren<T>();
+            return found.Length > 0 ? found[0] : default(T);
         }
 
         void CollectInChildren<T>(List<T> found)
@@ -158,6 +187,7 @@ namespace UnityEngine
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(name, false);
+            copy.ReplaceTransform(m_Transform.GetType());
             copy.m_Active = m_Active;
             copy.tag = tag;
             copy.layer = layer;

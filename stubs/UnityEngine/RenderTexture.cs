@@ -1,13 +1,7 @@
-// Stand-in for UnityEngine.RenderTexture and Texture2D.ReadPixels: a render target's size and the active target; nothing is
-// rendered, so ReadPixels copies a blank (opaque black) image of the screen or the active target.
+// Stand-in for UnityEngine.RenderTexture and Texture2D.ReadPixels: a render target of a size; nothing is rendered, so reading pixels reads a blank screen.
 namespace UnityEngine
 {
-    public enum TextureFormat
-    {
-        RGB24 = 3
-    }
-
-    public class RenderTexture : Texture
+    public partial class RenderTexture : Texture
     {
         readonly int m_Width;
         readonly int m_Height;
@@ -16,6 +10,7 @@ namespace UnityEngine
         {
             m_Width = width;
             m_Height = height;
+            this.depth = depth;
         }
 
         public override int width { get { return m_Width; } }
@@ -25,22 +20,27 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
     }
 
+    public partial class Camera
+    {
+        /// <summary>Renders into the target texture; nothing is drawn here, so the target stays blank.</summary>
+        public void Render() { }
+    }
+
     public partial class Texture2D
     {
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public Color GetPixel(int x, int y)
+        {
+            x = Mathf.Clamp(x, 0, m_Width - 1);
+            y = Mathf.Clamp(y, 0, m_Height - 1);
+            return m_Pixels[y * m_Width + x];
+        }
 
-        /// <summary>Copies the source rectangle (clipped to the active target or the screen and to this texture) to destX, destY.</summary>
+        /// <summary>Copies the rect of the active render target (blank here) into the pixels at the destination.</summary>
         public void ReadPixels(Rect source, int destX, int destY)
         {
-            int sourceWidth = RenderTexture.active != null ? RenderTexture.active.width : Screen.width;
-            int sourceHeight = RenderTexture.active != null ? RenderTexture.active.height : Screen.height;
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++)
-                {
-                    int sx = (int)source.x + x, sy = (int)source.y + y, dx = destX + x, dy = destY + y;
-                    if (sx < 0 || sy < 0 || sx >= sourceWidth || sy >= sourceHeight || dx >= m_Width || dy >= m_Height) continue;
-                    m_Pixels[dy * m_Width + dx] = new Color32(0, 0, 0, 255);
-                }
+                    if (destX + x < m_Width && destY + y < m_Height) m_Pixels[(destY + y) * m_Width + destX + x] = new Color32(0, 0, 0, 0);
         }
     }
 }
