@@ -37,6 +37,24 @@ public class RootDataTests : EngineTest
         Assert.Contains("Log: Wrapped vectors = {\"v2\":{\"x\":0,\"y\":0},\"v3\":{\"x\":0,\"y\":0,\"z\":0}}", Logs);
     }
 
+    public class Waypoints : JsonData<Waypoints>
+    {
+        public string name;
+        public Vector3 start;
+        public System.Collections.Generic.List<Vector2> points;
+    }
+
+    [Fact]
+    public void DataObjectsRoundTripThroughJson()
+    {
+        Waypoints w = new Waypoints { name = "loop", start = new Vector3(1, 2.5f, 3), points = new System.Collections.Generic.List<Vector2> { new Vector2(0.5f, 1) } };
+        string json = w.ToJson();
+        Assert.Equal("{\"name\":\"loop\",\"start\":{\"x\":1,\"y\":2.5,\"z\":3},\"points\":[{\"x\":0.5,\"y\":1}]}", json);
+        Waypoints back = Waypoints.FromJson(json);
+        Assert.Equal(w.start, back.start);
+        Assert.Equal(w.points, back.points);
+    }
+
     [Fact]
     public void UnlocksAreReadFromTheDataFolderAndRaiseTheirEvents()
     {
