@@ -56,15 +56,15 @@ public class RootPhysicsTests : EngineTest
     {
         ThrowRigidbody thrower = Add<ThrowRigidbody>("ball");
         Rigidbody body = thrower.rigidbody;
-        body.mass = 50f;
         thrower._throwNow = true;
         Frames(1);
-        Near(new Vector3(0, 10, 0), body.velocity);
-        Near(new Vector3(-4, 8, 2), body.angularVelocity);
+        // Impulses on a body of 1 kg.
+        Near(new Vector3(0, 500, 0), body.velocity);
+        Near(new Vector3(-200, 400, 100), body.angularVelocity);
         Assert.False(thrower._throwNow);
         EngineHost.SetButton("RB_1", true);
         Frames(1);
-        Near(new Vector3(0, 20, 0), body.velocity);
+        Near(new Vector3(0, 1000, 0), body.velocity);
     }
 
     [Fact]

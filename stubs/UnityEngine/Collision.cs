@@ -1,12 +1,8 @@
-// Stand-in for UnityEngine.Collision and ContactPoint: what OnCollisionEnter/Stay/Exit get (one contact at the middle of the overlap).
+// Stand-in for UnityEngine.Collision and ContactPoint: what OnCollisionEnter/Stay/Exit get (one contact, naming the other collider).
 namespace UnityEngine
 {
     public struct ContactPoint
     {
-        public Vector3 point { get; internal set; }
-
-        public Collider thisCollider { get; internal set; }
-
         public Collider otherCollider { get; internal set; }
     }
 

@@ -1,6 +1,5 @@
 // The engine stand-in's own frame driver, no Unity API (continued): in the fixed step Rigidbodies move by their velocities,
 // then OnCollisionEnter/Stay/Exit go to the pairs of solid colliders whose bounds overlap, where one has a Rigidbody.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -42,13 +41,10 @@ namespace UnityEngine
 
         static void SendCollision(string message, Collider a, Collider b)
         {
-            Bounds ab = a.bounds, bb = b.bounds;
-            Vector3 lo = ab.min, hi = ab.max, olo = bb.min, ohi = bb.max;
-            Vector3 point = new Vector3(Math.Max(lo.x, olo.x) + Math.Min(hi.x, ohi.x), Math.Max(lo.y, olo.y) + Math.Min(hi.y, ohi.y), Math.Max(lo.z, olo.z) + Math.Min(hi.z, ohi.z)) * 0.5f;
             foreach (Collider self in new[] { a, b })
             {
                 Collider other = self == a ? b : a;
-                Collision collision = new Collision { contacts = new[] { new ContactPoint { point = point, thisCollider = self, otherCollider = other } } };
+                Collision collision = new Collision { contacts = new[] { new ContactPoint { otherCollider = other } } };
                 foreach (MonoBehaviour mb in self.gameObject.GetComponents<MonoBehaviour>()) if (!mb.destroyed) Invoke(mb, message, collision, true);
             }
         }

@@ -12,6 +12,8 @@ namespace UnityEngine
 
     public class RectOffset
     {
+        readonly int left, right, top, bottom;
+
         public RectOffset(int left, int right, int top, int bottom)
         {
             this.left = left;
@@ -19,11 +21,6 @@ namespace UnityEngine
             this.top = top;
             this.bottom = bottom;
         }
-
-        public int left { get; set; }
-        public int right { get; set; }
-        public int top { get; set; }
-        public int bottom { get; set; }
     }
 
     public class GUIStyleState

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static partial class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        const int DefaultRaycastLayers = ~(1 << 2);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {

@@ -12,7 +12,8 @@ namespace UnityEngine
 
     public partial class Rigidbody
     {
-        public float mass { get; set; } = 1f;
+        /// <summary>No caller sets it: every body weighs 1 kg.</summary>
+        internal float mass = 1f;
 
         /// <summary>Radians per second around each world axis.</summary>
         public Vector3 angularVelocity { get; set; }
