@@ -109,6 +109,7 @@ namespace UnityEngine
             GL.Clear();
             ResetGui();
             Debug.lines.Clear();
+            Gizmos.lines.Clear();
             GUILayout.labels.Clear();
             Application.ResetLevels();
             Resources.ResetPrefabs();
