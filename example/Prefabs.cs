@@ -18,6 +18,20 @@ namespace Example
             EngineHost.RegisterPrefab("Track/MegaLoft", go => { go.AddComponent<MeshFilter>(); go.AddComponent<Animator>(); });
             EngineHost.RegisterPrefab("Track/Point", go => go.AddComponent<Animator>());
             EngineHost.RegisterPrefab("Track/StartPoint", go => go.AddComponent<Animator>());
+            foreach (string car in new[] { "Polo", "PoloGTI", "PoloR" })
+                foreach (string ghost in new[] { "", "Ghost" })
+                    EngineHost.RegisterPrefab("Car/" + ghost + car + "Behaviour", go =>
+                    {
+                        go.AddComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4f);
+                        go.AddComponent<Rigidbody>();
+                        go.AddComponent<CarBehaviour>().carModel = Child(go, "Model").transform;
+                    });
+            foreach (string effect in new[] { "DriveTarmac", "DriftTarmac", "DriveGravel", "DriftGravel", "DriveMud", "DriftMud", "DriveSnow", "DriftSnow", "DriftBoost" })
+                EngineHost.RegisterPrefab("Effects/PFX" + effect, go =>
+                {
+                    go.AddComponent<ParticleEmissionAdapter>().particleSystemSlots = new ParticleEmissionAdapter.ParticleSystemSlot[0];
+                    Child(go, "Particles", typeof(ParticleSystem));
+                });
             RegisterPanels();
         }
 

@@ -30,6 +30,8 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return held.Contains("mouse:" + button); }
 
+        public static bool GetMouseButtonDown(int button) { return down.Contains("mouse:" + button); }
+
         public static bool GetMouseButtonUp(int button) { return up.Contains("mouse:" + button); }
 
         internal static void SetHeld(string name, bool isHeld)
