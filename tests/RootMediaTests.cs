@@ -176,6 +176,11 @@ public class RootMediaTests : EngineTest
         colorizable.colorTextMesh = Color.green;
         Frames(1);
         Assert.Equal(Color.green, own.GetColor("_Color"));
+
+        DarkOverlayImage overlay = Add<UnityEngine.UI.Image>("overlay").gameObject.AddComponent<DarkOverlayImage>();
+        overlay._OverlayTransparency = 0.3f;
+        Frames(1);
+        Assert.Equal(0.3f, overlay.GetComponent<UnityEngine.UI.Image>().material.GetFloat("_OverlayTransparency01"));
     }
 
     [Fact]

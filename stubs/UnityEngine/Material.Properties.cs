@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material's shader and named colours, and UnityEngine.Shader: kept by name.
+// Stand-in for UnityEngine.Material's shader and named colours and floats, and UnityEngine.Shader: kept by name.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,6 +11,7 @@ namespace UnityEngine
     public partial class Material
     {
         Dictionary<string, Color> m_Colors = new Dictionary<string, Color> { { "_Color", Color.white } };
+        Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
         /// <summary>A material with a shader made from its source text.</summary>
         public Material(string contents) { shader = new Shader(contents); }
@@ -20,6 +21,7 @@ namespace UnityEngine
         {
             shader = source.shader;
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
+            m_Floats = new Dictionary<string, float>(source.m_Floats);
         }
 
         public Shader shader { get; set; }
@@ -32,6 +34,15 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
+
+        public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
+
+        /// <summary>0 for a float never set.</summary>
+        public float GetFloat(string propertyName)
+        {
+            float f;
+            return m_Floats.TryGetValue(propertyName, out f) ? f : 0f;
+        }
 
         public bool SetPass(int pass) { return true; }
 

@@ -11,7 +11,16 @@ namespace UnityEngine.UI
 
     public partial class Graphic
     {
+        Material m_Material;
+
         public RectTransform rectTransform { get { return transform as RectTransform; } }
+
+        /// <summary>The graphic's material, a default one until one is set.</summary>
+        public Material material
+        {
+            get { return m_Material ?? (m_Material = new Material()); }
+            set { m_Material = value; }
+        }
     }
 
     public class Image : Graphic
