@@ -1,9 +1,9 @@
 // Stand-in for the settings of UnityEngine.Camera that the game reads and describes: plain values the camera keeps, and its matrices computed for real from its pose and lens.
 namespace UnityEngine
 {
-    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2 }
+    public enum RenderingPath { UsePlayerSettings = -1, Forward = 1 }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1 }
 
     public enum DepthTextureMode { None = 0 }
 

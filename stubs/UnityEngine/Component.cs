@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }

@@ -62,11 +62,6 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        /// <summary>Runs frames of deltaTime until seconds have passed.</summary>
-        public static void Run(float seconds, float deltaTime)
-        {
-            for (float t = 0f; t < seconds; t += deltaTime) Step(deltaTime);
-        }
 
         /// <summary>Forgets every object, coroutine, timer and input, and sets the clock to 0.</summary>
         public static void Reset()

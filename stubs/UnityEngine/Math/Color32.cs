@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Color32 (engine RGBA byte colour value type), computed for real.
-using System;
-
 namespace UnityEngine
 {
     public struct Color32
@@ -18,20 +16,9 @@ namespace UnityEngine
             this.a = a;
         }
 
-        // Each channel clamped to [0, 1] and rounded to the nearest byte.
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
         public static implicit operator Color(Color32 c)
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        }
-
-        private static byte ToByte(float f)
-        {
-            return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
         }
     }
 }

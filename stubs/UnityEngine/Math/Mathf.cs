@@ -79,10 +79,6 @@ namespace UnityEngine
             return a + delta * Clamp01(t);
         }
 
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
-        }
 
         // A tie between the two neighbouring powers goes to the upper one: 1536 gives 2048.
         public static int ClosestPowerOfTwo(int value)

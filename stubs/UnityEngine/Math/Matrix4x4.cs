@@ -58,19 +58,6 @@ namespace UnityEngine
         }
 
         // Full projective transform of a point (divides by w).
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            Vector3 r;
-            r.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            r.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            r.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            r.x *= w;
-            r.y *= w;
-            r.z *= w;
-            return r;
-        }
 
         // Affine transform of a point (ignores the bottom row).
         public Vector3 MultiplyPoint3x4(Vector3 point)

@@ -18,11 +18,5 @@ namespace UnityEngine
         }
 
         // max exclusive; min when the two are equal; (max, min] when max is below min.
-        public static int Range(int min, int max)
-        {
-            if (max > min) return min + s_Random.Next(max - min);
-            if (max < min) return min - s_Random.Next(min - max);
-            return min;
-        }
     }
 }
