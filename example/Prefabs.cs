@@ -37,7 +37,9 @@ namespace Example
 
         static void RegisterPanels()
         {
-            foreach (string name in new[] { "Intro", "Options", "CarSelect", "InGame", "TrackBuilderPopupSource", "TrackBuilderDrawing",
+            // the options button stays over the other panels, out of their stack
+            Panel<UIPanel>("Options", p => p.ignoreInActiveStack = true);
+            foreach (string name in new[] { "Intro", "CarSelect", "InGame", "TrackBuilderPopupSource", "TrackBuilderDrawing",
                 "TutorialTexts", "RaceTutorialTexts", "DriftTutorialTexts", "BoostTutorialTexts" })
                 Panel<UIPanel>(name, null);
             Panel<UIPanel>("Init", p => View<Text>(p, "OnelinerInfo"));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Norvatia;
 using SYNEVO;
 using UnityEngine;
@@ -75,8 +76,9 @@ public class GameClassTests : GameTest
         RaceAnywhere.Instance.UI.GetPanel("StartScreen").SetPornCamState("Side");
         Assert.True(cam.animator.GetCurrentAnimatorStateInfo(0).IsName("Side"));
 
+        // entering the menu shows the backdrop of the selected surface only
         BackgroundSelectorController backgrounds = BackgroundSelectorController.Instance;
-        Assert.True(backgrounds.backgrounds[(int)SurfaceType.None].activeSelf);
+        Assert.Equal(new[] { true, false, false, false, false }, backgrounds.backgrounds.Select(b => b.activeSelf).ToArray());
         backgrounds.onBackgroundChange(SurfaceType.Snow);
         Assert.True(backgrounds.backgrounds[(int)SurfaceType.Snow].activeSelf);
         Assert.False(backgrounds.backgrounds[(int)SurfaceType.None].activeSelf);

@@ -561,7 +561,15 @@ namespace SYNEVO
             this.InternalPrepareLoading(sceneName);
 
 			Debug.Log( String.Format( "RA- Loading scene {0}", sceneName ) );
-			Application.LoadLevel( sceneName );
+            this.slaveObject.StartCoroutine(this.Co_LoadScene(sceneName, callback));
+        }
+
+        /// <summary>
+        /// A level loads at the end of the frame, so the callback waits for the new scene.
+        /// </summary>
+        private System.Collections.IEnumerator Co_LoadScene( String sceneName, Action callback )
+        {
+			yield return Application.LoadLevelAsync( sceneName );
 
             this.InternalPostLoading(sceneName);
 
