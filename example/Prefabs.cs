@@ -16,8 +16,15 @@ namespace Example
             EngineHost.RegisterPrefab("MusicPlayer", go => go.AddComponent<AudioSource>());
             EngineHost.RegisterPrefab("DynamicRaceCamera", go => go.AddComponent<Camera>());
             EngineHost.RegisterPrefab("Track/MegaLoft", go => { go.AddComponent<MeshFilter>(); go.AddComponent<Animator>(); });
-            EngineHost.RegisterPrefab("Track/Point", go => go.AddComponent<Animator>());
-            EngineHost.RegisterPrefab("Track/StartPoint", go => go.AddComponent<Animator>());
+            EngineHost.RegisterPrefab("Track/Point", TrackPoint);
+            EngineHost.RegisterPrefab("Track/StartPoint", TrackPoint);
+            EngineHost.RegisterPrefab("Track/MegaCross", go =>
+            {
+                // the track's cross section: a line across, lofted along the drawn path
+                MegaSpline section = go.AddComponent<MegaShape>().splines[0];
+                section.knots.Add(new MegaKnot { p = new Vector3(-1f, 0f, 0f), invec = new Vector3(-1f, 0f, 0f), outvec = new Vector3(-1f, 0f, 0f) });
+                section.knots.Add(new MegaKnot { p = new Vector3(1f, 0f, 0f), invec = new Vector3(1f, 0f, 0f), outvec = new Vector3(1f, 0f, 0f) });
+            });
             foreach (string car in new[] { "Polo", "PoloGTI", "PoloR" })
                 foreach (string ghost in new[] { "", "Ghost" })
                     EngineHost.RegisterPrefab("Car/" + ghost + car + "Behaviour", go =>
@@ -131,6 +138,17 @@ namespace Example
                 View<Button>(p, "BTN_Race");
                 View<Animator>(p, "TrackRegularElements");
             });
+        }
+
+        /// <summary>A marker of the drawn track: its image, its Animator and the fade that starts once the marker is behind.</summary>
+        static void TrackPoint(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            go.AddComponent<Animator>();
+            AlphaFadeOut fade = go.AddComponent<AlphaFadeOut>();
+            fade._fadeOutCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            fade._graphicsToFadeOut = new Graphic[] { go.AddComponent<Image>() };
+            fade.enabled = false;
         }
 
         /// <summary>The panel prefab UI/Panel&lt;name&gt;: its panel script and the Animator that plays its In and Out.</summary>

@@ -30,6 +30,7 @@ public abstract class GameTest : EngineTest
         Forget(typeof(ResourceManager), "Index");
         Forget(typeof(PopupService), "serviceInstance");
         Forget(typeof(FacebookController), "LastReceivedAppLink", "");
+        Forget(typeof(RaceAnywhere), "runtimeQuality", RaceAnywhere.RuntimeQuality.Default);
         FacebookHost.Reset();
         Game = Game.Start(DataPath);
     }
