@@ -63,6 +63,8 @@ namespace Example
                 p._builderBtn = View<Button>(p, "BTN_Builder").gameObject;
                 p._challengeAcceptBtn = View<Button>(p, "BTN_ChallengeAccept").gameObject;
                 p._contentObject = View<RectTransform>(p, "Content");
+                // the row starts a screen's width left of the view, so its five buttons lie inside the recycling bounds
+                p._contentObject.localPosition = new Vector3(-1280f, 0f, 0f);
                 p._scrollRect = View<ScrollRect>(p, "Scroll");
                 p._deleteFillUpAnim = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
                 p._buttonPrefab = Resources.Load<UITrackButton>("UI/TrackButton").gameObject;
@@ -94,8 +96,8 @@ namespace Example
             EngineHost.RegisterPrefab("UI/PredefinedTracksThumbnails", go =>
             {
                 PredefinedTracksThumbnails t = go.AddComponent<PredefinedTracksThumbnails>();
-                t.Images = new Sprite[0];
-                t.Paths = new Sprite[0];
+                t.Images = new[] { Blank(), Blank() };
+                t.Paths = new[] { Blank(), Blank() };
             });
             Panel<UIPanel_TrackBuilderTrackType>("TrackBuilderTrackType", p => p._continueButtonAnimator = View<Animator>(p, "BTN_Continue"));
             Panel<UIPanel_OptionsMenu>("OptionsMenuPopup", p =>

@@ -31,6 +31,7 @@ public abstract class GameTest : EngineTest
         Forget(typeof(PopupService), "serviceInstance");
         Forget(typeof(FacebookController), "LastReceivedAppLink", "");
         Forget(typeof(RaceAnywhere), "runtimeQuality", RaceAnywhere.RuntimeQuality.Default);
+        Forget(typeof(Happy.Localization.LocalizationService), "instance");
         FacebookHost.Reset();
         Game = Game.Start(DataPath);
     }
@@ -51,6 +52,41 @@ public abstract class GameTest : EngineTest
         StartGame();
         Until(() => UnityEngine.Object.FindObjectOfType<RaceAnywhereBehaviour>() != null && RaceAnywhere.Instance.CurrentGameState is MainMenuState && Application.loadedLevelName == "MainMenu" && CarSelectorController.Instance != null);
         Frames(10);
+    }
+
+    /// <summary>The next run of the game in the same persistent folder, as a new process would start it.</summary>
+    protected void Restart()
+    {
+        Game.Dispose();
+        StartToMainMenu();
+    }
+
+    protected static UIPanel Panel(string name) { return RaceAnywhere.Instance.UI.GetPanel(name, false, false); }
+
+    /// <summary>The popup on the panel once it shows, and the click lock lifted as a reader's pause lifts it.</summary>
+    protected static Popup ShownPopup(string panel)
+    {
+        Until(() => RaceAnywhere.Instance.UI.GetPanelIfExists(panel) != null && Panel(panel).shown);
+        Frames(10);
+        return Panel(panel).GetComponent<Popup>();
+    }
+
+    /// <summary>A custom track as the builder leaves it once named: a drawn square on its photo, with both thumbnails.</summary>
+    protected static TrackData SaveCustomTrack(string name, SurfaceType type)
+    {
+        TrackData track = new TrackData { type = type, points = new[] { new Vector2(0.2f, 0.2f), new Vector2(1.1f, 0.2f), new Vector2(1.1f, 0.9f), new Vector2(0.2f, 0.9f) } };
+        track.id = SYNEVOIdProvider.GetRandomIdFor(track);
+        track.name = name;
+        Texture2D photo = new Texture2D(400, 300), thumb = new Texture2D(40, 51), path = new Texture2D(51, 40);
+        track.imageId = SYNEVOIdProvider.GetRandomIdFor(photo);
+        track.thumbImageId = SYNEVOIdProvider.GetRandomIdFor(thumb);
+        track.thumbPathId = SYNEVOIdProvider.GetRandomIdFor(path);
+        TrackController tracks = RaceAnywhere.Instance.trackController;
+        tracks.SaveTrack(track);
+        tracks.SaveTrackImage(track, photo);
+        tracks.SaveImageThumbnail(track, thumb);
+        tracks.SavePathThumbnail(track, path);
+        return track;
     }
 
     public override void Dispose()

@@ -14,15 +14,6 @@ public class TrackBuilderTests : GameTest
 
     State Now { get { return states.Count == 0 ? State.Idle : states[states.Count - 1]; } }
 
-    static UIPanel Panel(string name) { return RaceAnywhere.Instance.UI.GetPanel(name, false, false); }
-
-    static Popup ShownPopup(string panel)
-    {
-        Until(() => RaceAnywhere.Instance.UI.GetPanelIfExists(panel) != null && Panel(panel).shown);
-        Frames(10);
-        return Panel(panel).GetComponent<Popup>();
-    }
-
     /// <summary>The track list's builder button, from the menu of a game whose builder tutorial is done unless asked.</summary>
     void OpenBuilder(bool tutorialDone = true)
     {

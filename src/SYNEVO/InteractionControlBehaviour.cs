@@ -21,9 +21,9 @@ namespace SYNEVO
 		}
 		
 		/// <summary>
-		/// Unity calls OnDisable, not Disable, so only OnDestroy removes the handler.
+		/// A disabled button lets go of the lock; OnEnable takes it up again.
 		/// </summary>
-		private void Disable()
+		private void OnDisable()
 		{
 			Deregister();
 		}

@@ -529,7 +529,7 @@ namespace SYNEVO
 
                     // The active stack is popped only if the removed panel is on top. Deeper
                     // entries with the same name stay on the stack.
-                    if (panelName == RaceAnywhere.Instance.UI.GetActivePanel())
+                    if (panelCombinedName == RaceAnywhere.Instance.UI.GetActivePanel())
                         RaceAnywhere.Instance.UI.PopActivePanel();
 
                     return true;
