@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen, SystemInfo and QualitySettings: plain values of a desktop device that the host may set (EngineHost.SetScreenSize).
+// Stand-in for UnityEngine.Screen, SystemInfo and QualitySettings: plain values of a desktop device that the host may set (EngineHost.SetScreenSize, SetDevice).
 using System;
 
 namespace UnityEngine
@@ -32,7 +32,7 @@ namespace UnityEngine
     {
         public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 
-        public static string deviceModel { get { return "Headless"; } }
+        public static string deviceModel { get; internal set; } = "Headless";
 
         public static string deviceName { get { return Environment.MachineName; } }
 
@@ -46,7 +46,7 @@ namespace UnityEngine
             }
         }
 
-        public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
+        public static NPOTSupport npotSupport { get; internal set; } = NPOTSupport.Full;
 
         public static int graphicsShaderLevel { get { return 30; } }
 
@@ -75,6 +75,13 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
+        }
+
+        /// <summary>The device's model name and its GPU's support of textures whose sides are no power of two.</summary>
+        public static void SetDevice(string model, NPOTSupport npotSupport)
+        {
+            SystemInfo.deviceModel = model;
+            SystemInfo.npotSupport = npotSupport;
         }
     }
 }

@@ -4,6 +4,7 @@ namespace UnityEngine
     public enum EventType
     {
         MouseUp = 1,
+        MouseDrag = 3,
         KeyDown = 4,
         KeyUp = 5,
         Repaint = 7,
@@ -36,6 +37,10 @@ namespace UnityEngine
 
         /// <summary>The text of the button a click is meant for.</summary>
         internal string target;
+
+        /// <summary>A drag's slider (its place among the pass's sliders) and the value dragged to.</summary>
+        internal int slider;
+        internal float sliderValue;
 
         public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
         static bool fieldSeen;
 
         /// <summary>Before each OnGUI pass.</summary>
-        internal static void BeginPass() { fieldSeen = false; nextName = ""; }
+        internal static void BeginPass() { fieldSeen = false; nextName = ""; GUILayout.sliders = 0; }
 
         internal static void ResetState() { focused = ""; nextName = ""; windows.Clear(); }
 
@@ -122,6 +122,9 @@ namespace UnityEngine
 
         /// <summary>Clicks the GUI button with that text (or image name) in the next frame's OnGUI.</summary>
         public static void ClickGuiButton(string text) { guiEvents.Add(new Event(EventType.MouseUp) { target = text }); }
+
+        /// <summary>Drags the slider (counted in the order OnGUI draws them, from 0) to the value in the next frame's OnGUI.</summary>
+        public static void DragGuiSlider(int slider, float value) { guiEvents.Add(new Event(EventType.MouseDrag) { slider = slider, sliderValue = value }); }
 
         /// <summary>Presses and releases a key in the next frame's OnGUI.</summary>
         public static void PressGuiKey(KeyCode key)
