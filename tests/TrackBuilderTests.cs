@@ -245,7 +245,7 @@ public class TrackBuilderTests : GameTest
     }
 
     [Fact]
-    public void TutorialPopupsGuideTheFirstBuildOnce()
+    public void TutorialPopupsGuideTheFirstBuild()
     {
         OpenBuilder(tutorialDone: false);
         Popup source = ShownPopup("TutorialPopup");
