@@ -16,8 +16,15 @@ namespace Example
             EngineHost.RegisterPrefab("MusicPlayer", go => go.AddComponent<AudioSource>());
             EngineHost.RegisterPrefab("DynamicRaceCamera", go => go.AddComponent<Camera>());
             EngineHost.RegisterPrefab("Track/MegaLoft", go => { go.AddComponent<MeshFilter>(); go.AddComponent<Animator>(); });
-            EngineHost.RegisterPrefab("Track/Point", go => go.AddComponent<Animator>());
-            EngineHost.RegisterPrefab("Track/StartPoint", go => go.AddComponent<Animator>());
+            EngineHost.RegisterPrefab("Track/Point", TrackPoint);
+            EngineHost.RegisterPrefab("Track/StartPoint", TrackPoint);
+            EngineHost.RegisterPrefab("Track/MegaCross", go =>
+            {
+                // the track's cross section: a line across, lofted along the drawn path
+                MegaSpline section = go.AddComponent<MegaShape>().splines[0];
+                section.knots.Add(new MegaKnot { p = new Vector3(-1f, 0f, 0f), invec = new Vector3(-1f, 0f, 0f), outvec = new Vector3(-1f, 0f, 0f) });
+                section.knots.Add(new MegaKnot { p = new Vector3(1f, 0f, 0f), invec = new Vector3(1f, 0f, 0f), outvec = new Vector3(1f, 0f, 0f) });
+            });
             foreach (string car in new[] { "Polo", "PoloGTI", "PoloR" })
                 foreach (string ghost in new[] { "", "Ghost" })
                     EngineHost.RegisterPrefab("Car/" + ghost + car + "Behaviour", go =>
@@ -58,6 +65,8 @@ namespace Example
                 p._builderBtn = View<Button>(p, "BTN_Builder").gameObject;
                 p._challengeAcceptBtn = View<Button>(p, "BTN_ChallengeAccept").gameObject;
                 p._contentObject = View<RectTransform>(p, "Content");
+                // the row starts a screen's width left of the view, so its five buttons lie inside the recycling bounds
+                p._contentObject.localPosition = new Vector3(-1280f, 0f, 0f);
                 p._scrollRect = View<ScrollRect>(p, "Scroll");
                 p._deleteFillUpAnim = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
                 p._buttonPrefab = Resources.Load<UITrackButton>("UI/TrackButton").gameObject;
@@ -89,8 +98,8 @@ namespace Example
             EngineHost.RegisterPrefab("UI/PredefinedTracksThumbnails", go =>
             {
                 PredefinedTracksThumbnails t = go.AddComponent<PredefinedTracksThumbnails>();
-                t.Images = new Sprite[0];
-                t.Paths = new Sprite[0];
+                t.Images = new[] { Blank(), Blank() };
+                t.Paths = new[] { Blank(), Blank() };
             });
             Panel<UIPanel_TrackBuilderTrackType>("TrackBuilderTrackType", p => p._continueButtonAnimator = View<Animator>(p, "BTN_Continue"));
             Panel<UIPanel_OptionsMenu>("OptionsMenuPopup", p =>
@@ -133,6 +142,17 @@ namespace Example
                 View<Button>(p, "BTN_Race");
                 View<Animator>(p, "TrackRegularElements");
             });
+        }
+
+        /// <summary>A marker of the drawn track: its image, its Animator and the fade that starts once the marker is behind.</summary>
+        static void TrackPoint(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            go.AddComponent<Animator>();
+            AlphaFadeOut fade = go.AddComponent<AlphaFadeOut>();
+            fade._fadeOutCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            fade._graphicsToFadeOut = new Graphic[] { go.AddComponent<Image>() };
+            fade.enabled = false;
         }
 
         /// <summary>The panel prefab UI/Panel&lt;name&gt;: its panel script and the Animator that plays its In and Out.</summary>
