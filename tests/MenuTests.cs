@@ -351,7 +351,7 @@ public class MenuTests : GameTest
         label.AddComponent(System.Type.GetType("SYNEVO.DpiAdjustFontSizeTags, Assembly-CSharp"));
         Frames(1);
         Assert.Equal("<size=48>SYNEVO</size> <size=31>GO</size>", label.GetComponent<Text>().text);
-        LocalizationService.Instance.Language = SystemLanguage.French;
+        LocalizationService.Instance.Language = SystemLanguage.German;
         Assert.Equal("<size=48>SYNEVO</size> <size=31>GO</size>", label.GetComponent<Text>().text);
     }
 
