@@ -109,6 +109,7 @@ namespace Example
                 View<Button>(p, "BTN_FacebookChallenge");
                 View<Button>(p, "BTN_FacebookShare");
                 View<Animator>(p, "Results");
+                p.eulaPopupTemplate = Template(PopupType.YesNo, "ui_eula_title", "ui_eula_desc");
             });
             Panel<UIPanel_RaceStart>("RaceStart", p => View<Text>(p, "TXT_Countdown"));
             foreach (string name in new[] { "GenericPopup", "GenericPopupScrolling", "TutorialPopup", "TallPopup" })
@@ -128,8 +129,11 @@ namespace Example
                 foreach (string text in new[] { "TXT_Username", "TextTime", "TextTrackName" }) View<Text>(p, text);
                 View<Text>(p, "TXT_CarName").gameObject.AddComponent<Happy.Localization.LocalizedText>();
                 View<Slider>(p, "LoadingBar");
-                View<Button>(p, "BTN_Race");
+                // the race button sits in a group, so showing the panel leaves it as the state set it
+                View<Button>(p, "BTN_Race").transform.SetParent(Child(p.gameObject, "Buttons", typeof(RectTransform)).transform, false);
                 View<Animator>(p, "TrackRegularElements");
+                p.connectionLossPopup = Template(PopupType.YesNo, "ui_genericerror_title", "ui_genericerror_desc");
+                p.errorPopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_genericerror_desc");
             });
         }
 
