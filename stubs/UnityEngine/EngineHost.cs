@@ -81,6 +81,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            PlayerPrefs.Reset();
             ResetFrameParts();
         }
 
