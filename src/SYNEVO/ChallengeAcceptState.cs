@@ -462,6 +462,9 @@ namespace SYNEVO {
 					OnError(message);
 				}
 				else {
+					if (panel == null) {
+						panel = (UIPanel_ChallengeAccept)RaceAnywhere.Instance.UI.GetPanel(PanelName, true, false);
+					}
 					PopupData popupData = new PopupData(panel.connectionLossPopup._data);
 					
 					PopupService.Instance.LocalizePopupData(popupData);
