@@ -66,4 +66,26 @@ public class ChallengeTests : OnlineGameTest
         Assert.True(Ra.challengeController.HasChallengeForTrack(track.id));
         Assert.DoesNotContain(Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
     }
+
+    /// <summary>A wall post's link opens the game: the challenge it names is not on the server, so the download
+    /// offers a retry and then gives up to the menu, where the link is not taken again and invites are deleted.</summary>
+    [Fact]
+    public void AppLinkChallengeIsTakenOnceAndAFailedDownloadOffersRetry()
+    {
+        StartGame();
+        FacebookHost.SetUser("2002", "Ben", "Ben Cole");
+        string payload = new ChallengePostData(61000, "0123456789abcdef", "1001", CarType.Polo).Encode();
+        FacebookHost.SetAppLink("http://game.example/content/fb/score.php?a=" + payload + "&t=61000&l=English&n=Anna%20Berg");
+        FacebookHost.AddAppRequest("r1", null);
+        FacebookHost.AddAppRequest("r2", "not-a-challenge");
+        Until(() => Started && Ra.CurrentGameState is ChallengeAcceptState);
+        Shown("GenericPopup").OnOK();
+        Assert.Contains("Log: [ChallengeCtr] Downloading Challenge ScorePost (Ms: 61000, Challenge: 0123456789abcdef, Player: 1001, Car: Polo) for 2002", Logs);
+        Until(() => Game.Server.Asked.Count(r => r == "downloadChallenge.php") == 2);
+        Shown("GenericPopup").OnCanceled();
+        Until(() => Ra.CurrentGameState is MainMenuState && Application.loadedLevelName == "MainMenu");
+        Assert.Null(Ra.GetPendingChallenge());
+        Assert.Contains(Logs, l => l.Contains("Ignoring applink"));
+        Assert.Equal(new[] { "r2" }, FacebookHost.IncomingRequests.Select(r => r.Key));
+    }
 }
