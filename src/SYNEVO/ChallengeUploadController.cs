@@ -204,6 +204,9 @@ namespace SYNEVO
 
         private void OnUploadError(String message)
         {
+            // An aborted request answers null after Abort has reported the cancel and reset.
+            if (errorCb == null)
+                return;
             FinishWithCallback(errorCb, message);
         }
 
