@@ -501,8 +501,8 @@ namespace SYNEVO
                             nameTooShortPopup.confirmButtonText = "ui_ok_btn";
                             PopupService.Instance.LocalizePopupData(nameTooShortPopup);
 
-                            // A name that is too short does not re-prompt. Closing the error goes
-                            // to the main menu, and neither onCompleted nor onAborted is ever
+                            // Closing the error calls GotoMainMenu, which on the results panel
+                            // asks for the name again; neither onCompleted nor onAborted is ever
                             // called on this path.
                             PopupService.Instance.ShowPopupInstant(nameTooShortPopup, (Popup p) =>
                             {
