@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Facebook.Unity;
 using Norvatia;
@@ -64,6 +65,21 @@ public class ChallengeTests : OnlineGameTest
         UntilResults();
         Assert.Equal(new[] { "Anna", "Ben" }, new[] { "TXT_WinnerTimeLabel", "TXT_LoserTimeLabel" }.Select(t => Ra.UI.GetText("Results", t)));
         Assert.True(Ra.challengeController.HasChallengeForTrack(track.id));
+
+        // back in the menu the track list offers the kept challenge, accepted from the files on the device
+        ((UIResultsPanel)Ra.UI.GetPanel("Results")).ContinueFromRaceResults();
+        Until(() => Ra.CurrentGameState is MainMenuState && CarSelectorController.Instance != null);
+        Frames(10);
+        int asked = Game.Server.Asked.Count;
+        UITrackButton button = OpenTrackList(track);
+        Assert.True(button.HasChallenge && button._challengeIcon.enabled);
+        button.OnTrackButtonClicked();
+        Frames(10);
+        ((UITrackSelectionPanel)Ra.UI.GetPanel("TrackSelect")).AcceptChallenge();
+        Until(() => Ra.CurrentGameState is ChallengeAcceptState && Ra.UI.GetPanelIfExists("ChallengeAccept") != null
+            && Ra.UI.GetPanelIfExists("ChallengeAccept").GetSelectable<Button>("BTN_Race").gameObject.activeSelf);
+        Assert.Equal(asked, Game.Server.Asked.Count);
+        Assert.Equal("Anna Berg", Ra.UI.GetText("ChallengeAccept", "TXT_Username"));
         Assert.DoesNotContain(Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
     }
 
@@ -87,5 +103,62 @@ public class ChallengeTests : OnlineGameTest
         Assert.Null(Ra.GetPendingChallenge());
         Assert.Contains(Logs, l => l.Contains("Ignoring applink"));
         Assert.Equal(new[] { "r2" }, FacebookHost.IncomingRequests.Select(r => r.Key));
+    }
+
+    static ChallengeData Challenge(TrackData track, int ms)
+    {
+        return new ChallengeData { id = IdProvider.GetShaHashStringFor(track.id + ms), trackId = track.id, challengerId = "1001", lapTimes = new List<int> { ms } };
+    }
+
+    [Fact]
+    public void ChallengesAreKeptOnePerTrackAcrossRestarts()
+    {
+        StartToMainMenu();
+        TrackData track = SaveTrack(), other = SaveTrack("TARMAC 2");
+        ChallengeData first = Challenge(track, 50000), second = Challenge(track, 40000), third = Challenge(other, 30000);
+        ChallengeController challenges = Ra.challengeController;
+        challenges.Save(first);
+        challenges.Save(second);
+        challenges.Save(third);
+        Assert.False(ResourceManager.FileExists(first.id + ".challenge"));
+        Assert.Equal(second.id, challenges.GetChallengeForTrack(track.id).id);
+        challenges.Delete(third);
+        Assert.False(challenges.HasChallengeForTrack(other.id) || ResourceManager.FileExists(third.id + ".challenge"));
+        // a second file for the same track, as an interrupted replacement leaves it, goes at the next start
+        ResourceManager.SaveTextfile("0ther.challenge", Challenge(track, 45000).ToJson().Replace(Challenge(track, 45000).id, "0ther"));
+
+        Restart();
+        challenges = Ra.challengeController;
+        Assert.Equal(40000, challenges.GetChallengeForTrack(track.id).GetBestTime());
+        Assert.Equal(second.lapTimes, challenges.Load(second.id).lapTimes);
+        Assert.Equal(new[] { second.id + ".challenge" }, System.IO.Directory.GetFiles(DataPath, "*.challenge").Select(System.IO.Path.GetFileName));
+    }
+
+    [Fact]
+    public void BestTimeSurvivesARestartAndIsChallengedFromTheTrackList()
+    {
+        StartToMainMenu();
+        TrackData track = SaveTrack(), undriven = SaveTrack("TARMAC 2");
+        Ra.highscoreController.SetHighscoreForTrack(track, new HighscoreEntry { carType = CarType.Polo, lapTimes = new List<int> { 30500, 30500 } });
+        Restart();
+        Assert.False(Ra.highscoreController.HasHighscoreForTrack(undriven));
+        Assert.Equal(61000, Ra.highscoreController.GetHighscoreForTrack(track).GetBestTime());
+        UITrackButton button = OpenTrackList(track);
+        Assert.Equal("1:01.000", button._textTime.text);
+
+        // no best time, no challenge
+        Object.FindObjectsOfType<UITrackButton>().First(b => b.Data != null && b.Data.TrackId == undriven.id).OnTrackShareClicked();
+        Shown("GenericPopup").OnConfirmed();
+        Assert.Equal(new[] { "signup.php" }, Game.Server.Asked);
+
+        FacebookHost.SetUser("1001", "Anna", "Anna Berg");
+        Frames(10);
+        button.OnTrackShareClicked();
+        Until(() => FacebookHost.SentRequests.Count == 1);
+        ChallengePostData post = ChallengePostData.Decode(FacebookHost.SentRequests[0].Data);
+        Assert.Equal(new object[] { 61000, CarType.Polo }, new object[] { post.Milliseconds, post.CarType });
+        Assert.Equal("uploadChallenge.php", Game.Server.Asked.Last());
+        Frames(10);
+        Assert.False(Ra.UI.GetPanel("GenericPopupProgress", false, false).shown);
     }
 }

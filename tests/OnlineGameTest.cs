@@ -88,6 +88,23 @@ public abstract class OnlineGameTest : GameTest
         return Ra.UI.GetPanelIfExists(panel).GetComponent<Popup>();
     }
 
+    /// <summary>The game quit and started again on the same device.</summary>
+    protected void Restart()
+    {
+        Game.Dispose();
+        StartToMainMenu();
+    }
+
+    /// <summary>The start screen's way to the track list (declining the tutorial race once); the track's button there.</summary>
+    protected static UITrackButton OpenTrackList(TrackData track)
+    {
+        ((UIPanel_StartScreen)Ra.UI.GetPanel("StartScreen")).GotoTrackSelection();
+        if (!Ra.tutorial.raceDone) Shown("GenericPopup").OnCanceled();
+        Until(() => Ra.UI.GetPanel("TrackSelect", false, false).shown);
+        Frames(10);
+        return Object.FindObjectsOfType<UITrackButton>().First(b => b.Data != null && b.Data.TrackId == track.id);
+    }
+
     /// <summary>Another device: the player's files and settings are gone; the server's folder stays.</summary>
     protected void NewDevice()
     {
