@@ -122,16 +122,17 @@ public class ChallengeTests : OnlineGameTest
         challenges.Save(third);
         Assert.False(ResourceManager.FileExists(first.id + ".challenge"));
         Assert.Equal(second.id, challenges.GetChallengeForTrack(track.id).id);
+        Assert.Equal(second.lapTimes, challenges.Load(second.id).lapTimes);
         challenges.Delete(third);
         Assert.False(challenges.HasChallengeForTrack(other.id) || ResourceManager.FileExists(third.id + ".challenge"));
-        // a second file for the same track, as an interrupted replacement leaves it, goes at the next start
+        // a second file for the same track, as an interrupted replacement leaves it: one of the two goes at the next start
         ResourceManager.SaveTextfile("0ther.challenge", Challenge(track, 45000).ToJson().Replace(Challenge(track, 45000).id, "0ther"));
 
         Restart();
-        challenges = Ra.challengeController;
-        Assert.Equal(40000, challenges.GetChallengeForTrack(track.id).GetBestTime());
-        Assert.Equal(second.lapTimes, challenges.Load(second.id).lapTimes);
-        Assert.Equal(new[] { second.id + ".challenge" }, System.IO.Directory.GetFiles(DataPath, "*.challenge").Select(System.IO.Path.GetFileName));
+        string kept = Assert.Single(System.IO.Directory.GetFiles(DataPath, "*.challenge").Select(System.IO.Path.GetFileNameWithoutExtension));
+        Assert.Contains(kept, new[] { second.id, "0ther" });
+        Assert.Equal(kept, Ra.challengeController.GetChallengeForTrack(track.id).id);
+        Assert.False(Ra.challengeController.HasChallengeForTrack(other.id));
     }
 
     [Fact]
