@@ -47,6 +47,7 @@ namespace Example
                 View<Button>(p, "BTN_FacebookLogin");
                 View<Button>(p, "BTN_FacebookInvite");
                 p.devRect = View<RectTransform>(p, "DevButtons");
+                View<Text>(p, "TXT_BeSwitch");
                 p.playTutorialTemplate = Template(PopupType.YesNo, "ui_track_tutorial_label", "");
             });
             Panel<UITrackSelectionPanel>("TrackSelect", p =>
