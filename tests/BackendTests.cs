@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using LitJson;
+using Norvatia;
+using Norvatia.Backend;
+using Norvatia.Canvas;
+using StandIns;
+using SYNEVO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>C1–C3, C18–C20: the game server's client, its requests and the screens that use it directly.</summary>
+public class BackendTests : OnlineGameTest
+{
+    [Fact]
+    public void RequestsGoOutOneASecondWithTheirStatusAndAnAbortedOneAnswersNull()
+    {
+        StartToMainMenu();
+        BackendClient.Response[] answers = new BackendClient.Response[3];
+        bool[] answered = new bool[3];
+        float[] sent = new float[3];
+        string[] paths = { "index.php", "index.php", "nothing.php" };
+        for (int i = 0; i < 3; i++)
+        {
+            int n = i;
+            BackendClient.Request request = new BackendClient.Request(paths[n], r => { answers[n] = r; answered[n] = true; })
+                .SetDequeueCallback(r => sent[n] = Time.time);
+            // the second is aborted by the user as soon as it is sent
+            if (n == 1) request.SetWwwStartCallback(w => BackendClient.AbortCurrentRequest());
+            BackendClient.AddRequest(request);
+        }
+        Until(() => answered.All(a => a));
+        Assert.Equal(new[] { 200, 404 }, new[] { answers[0].code, answers[2].code });
+        Assert.True(answers[0].isSuccessCode && answers[2].isErrorCode);
+        Assert.Null(answers[1]);
+        Assert.Equal(new[] { 1.0, 1.0 }, new[] { sent[1] - sent[0], sent[2] - sent[1] }.Select(d => System.Math.Round(d, 1)));
+        Assert.Contains("Log: Sending " + Game.Server.BaseAddress + "nothing.php", Logs);
+        Assert.Contains("Warning: Aborted request " + Game.Server.BaseAddress + "index.php .", Logs);
+    }
+
+    [Fact]
+    public void PingAsksTheServersIndex()
+    {
+        StartToMainMenu();
+        Assert.True(SYNEVO.Backend.isReady);
+        Assert.Equal(Game.Server.BaseAddress + "index.php", SYNEVO.Backend.GetUrlFor("index.php"));
+        BackendClient.Response pong = null;
+        SYNEVO.Backend.Ping(r => pong = r);
+        Until(() => pong != null);
+        JsonData index = JsonMapper.ToObject(pong.www.text);
+        Assert.Equal(new[] { "OK", "1" }, new[] { (string)index["Status"], (string)index["Tokens"] });
+    }
+
+    static string Description(Popup popup) { return popup.GetComponentsInChildren<Text>().First(t => t.name == "messageTxt").text; }
+
+    [Fact]
+    public void MerchantFinderOpensTheServersUrlAfterAskingOrTellsItFoundNone()
+    {
+        StartToMainMenu();
+        UIPanel start = Ra.UI.GetPanel("StartScreen");
+        start.OpenMerchantFinder();
+        Popup leave = Shown("GenericPopup");
+        Assert.Equal("Find a dealer near you on " + Game.Server.MerchantFinderUrl + ". This leaves the game. Open it?", Description(leave));
+        leave.OnOK();
+        Until(() => start.shown);
+        Assert.Equal(new[] { Game.Server.MerchantFinderUrl }, EngineHost.OpenedUrls);
+
+        Frames(10);
+        Game.Server.MerchantFinderUrl = null;
+        start.OpenMerchantFinder();
+        Popup error = Shown("GenericPopup");
+        Assert.Equal("Something went wrong: 404 - No Merchant Finder found!", Description(error));
+        error.OnConfirmed();
+        Until(() => start.shown);
+        Assert.Single(EngineHost.OpenedUrls);
+        Assert.Equal(2, Game.Server.Asked.Count(r => r == "merchantFinder.php"));
+    }
+
+    [Fact]
+    public void SwitchBackendSendsToTheLiveServerAndBack()
+    {
+        StartToMainMenu();
+        using BackendServer live = BackendServer.Start(Path.Combine(DataPath, ".live"));
+        BackendClient.instance.liveAddress = live.BaseAddress;
+        UIPanel start = Ra.UI.GetPanel("StartScreen");
+        foreach (BackendClient.Stage stage in new[] { BackendClient.Stage.Live, BackendClient.Stage.Development })
+        {
+            start.SwitchBackend();
+            Assert.Equal(stage, BackendClient.instance.stage);
+            Assert.Equal("Switch BE\n(" + stage + ")", Ra.UI.GetText("StartScreen", "TXT_BeSwitch"));
+            BackendClient.Response pong = null;
+            SYNEVO.Backend.Ping(r => pong = r);
+            Until(() => pong != null);
+            Assert.Equal(stage == BackendClient.Stage.Live ? "0" : "1", (string)JsonMapper.ToObject(pong.www.text)["Tokens"]);
+        }
+        Assert.Equal(new[] { "index.php" }, live.Asked);
+    }
+}
