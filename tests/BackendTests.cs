@@ -98,4 +98,75 @@ public class BackendTests : OnlineGameTest
         }
         Assert.Equal(new[] { "index.php" }, live.Asked);
     }
+
+    static JsonData Answer(System.Action<System.Action<BackendClient.Response>> send)
+    {
+        BackendClient.Response response = null;
+        send(r => response = r);
+        Until(() => response != null);
+        return JsonMapper.ToObject(response.www.text);
+    }
+
+    /// <summary>The backend test screen beside the running game, with its texts, buttons and list button prefab.</summary>
+    [Fact]
+    public void BackendTestScreenListsSignsUpUploadsAndDownloadsTheChain()
+    {
+        StartToMainMenu();
+        TrackData track = SaveTrack();
+        FacebookHost.SetUser("1001", "Anna", "Anna Berg");
+        Ra.UI.GetPanel("StartScreen").FbConnect();
+        EngineHost.RegisterPrefab("BackendTest/Button", go =>
+        {
+            go.AddComponent<Button>();
+            go.AddComponent<ButtonBehaviour>();
+            new GameObject("Label").AddComponent<Text>().transform.SetParent(go.transform, false);
+        });
+        GameObject screen = new GameObject("BackendTest");
+        screen.SetActive(false);
+        BackendTestBehaviour test = screen.AddComponent<BackendTestBehaviour>();
+        test.contentRect = new GameObject("Content").AddComponent<RectTransform>();
+        test.btnPrefab = Resources.Load<ButtonBehaviour>("BackendTest/Button");
+        Text[] texts = new[] { "Overview", "TrackDetails", "ChallengeDetails", "UploadLog", "DownloadLog" }.Select(n => new GameObject(n).AddComponent<Text>()).ToArray();
+        test.overviewTxt = texts[0];
+        test.trackDetailsTxt = texts[1];
+        test.challengeDetailsTxt = texts[2];
+        test.uploadLog = texts[3];
+        test.challengeDownloadLog = texts[4];
+        test.signupBtn = new GameObject("Signup").AddComponent<Button>();
+        test.uploadBtn = new GameObject("Upload").AddComponent<Button>();
+        test.checkChallenge = new GameObject("Download").AddComponent<Button>();
+        screen.SetActive(true);
+        Frames(1);
+
+        Assert.Equal("Resources in total: " + ResourceManager.Index.Count, test.overviewTxt.text);
+        ButtonBehaviour[] rows = test.contentRect.GetComponentsInChildren<ButtonBehaviour>();
+        Assert.Equal(ResourceManager.Index.Count(r => r.extension != ".png"), rows.Length);
+        rows.Single(r => r.label.text == track.id + "(.json)").GetButton().onClick.Invoke();
+        Assert.Equal("Track\nId " + track.id + "\nImageId " + track.imageId + "\nName TARMAC 1\nSurfaceType Tarmac", test.trackDetailsTxt.text);
+        Assert.EndsWith("\nTrackId " + track.id + "\nChallengerId 1001", test.challengeDetailsTxt.text);
+
+        test.signupBtn.onClick.Invoke();
+        Until(() => test.uploadLog.text.Length > 0);
+        Assert.Equal("Signed up with token " + SYNEVO.Backend.token, test.uploadLog.text);
+        test.uploadBtn.onClick.Invoke();
+        Until(() => Game.Server.Asked.Last() == "uploadTrack.php");
+        Assert.EndsWith("\nUploading track " + track.id + " ...", test.uploadLog.text);
+        test.checkChallenge.onClick.Invoke();
+        Assert.Equal("Start downloading challenge ..\nYou did not select a challenge to download yet!", test.challengeDownloadLog.text);
+
+        // what the screen's image and challenge upload steps would keep (nothing calls them): urls and the uploaded challenge
+        Ra.cache.lastImageUrl = (string)Answer(cb => SYNEVO.Backend.UploadImage(new Texture2D(400, 300), ImageEncoding.JPG, null, cb))["cdnUrl"];
+        Ra.cache.lastImageId = track.imageId;
+        Ra.cache.lastTrackUrl = (string)Answer(cb => SYNEVO.Backend.DownloadCdnLink(track.id, null, cb))["cdnLink"];
+        JsonData uploaded = Answer(cb => SYNEVO.Backend.UploadChallenge(SYNEVO.Factory.CreateChallenge(track, new List<int> { 20000 }, CarType.Polo, CarColor.Silver).ToJson(), null, cb));
+        Ra.SetLastUploadedChallengeData(new ChallengeUploadedData { fbid = (string)uploaded["fbid"], unityid = (string)uploaded["unityid"] });
+        ResourceManager.DeleteFile(track.id + ".json");
+        ResourceManager.DeleteFile(track.imageId + ".jpg");
+        test.checkChallenge.onClick.Invoke();
+        Until(() => Application.loadedLevelName == "RaceStatic");
+        Assert.Equal(new[] { "downloadChallenge.php", "getCdnDownloadLink.php" }, Game.Server.Asked.Skip(Game.Server.Asked.Count - 4).Take(2));
+        Assert.Equal(track.id, Ra.cache.selectedChallenge.trackId);
+        Assert.True(ResourceManager.FileExists(track.id + ".json") && ResourceManager.FileExists(track.imageId + ".jpg"));
+        Assert.Equal(track.id, Ra.GetSelectedTrackId());
+    }
 }

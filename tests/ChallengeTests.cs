@@ -54,6 +54,7 @@ public class ChallengeTests : OnlineGameTest
         Assert.True(Ra.trackController.IsTrackComplete(track.id));
         Assert.Equal(uploaded.url, Ra.trackController.LoadTrack(track.id).url);
         ChallengeData challenge = Ra.challengeController.GetChallengeForTrack(track.id);
+        Assert.Matches("^[0-9a-f]{40}$", challenge.id);
         Assert.True(ResourceManager.FileExists(challenge.id + ".challenge"));
         Assert.Equal(new object[] { "1001", best, car }, new object[] { challenge.challengerId, challenge.GetBestTime(), Ra.GetSelectedCarType() });
         Assert.Equal(new[] { "Anna Berg", SYNEVOUtils.FormatTimeMs(best, false), "TARMAC 1" },

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>C5, C9, C10, C12, C13, B26: the Facebook login, sharing from the results and naming a built track there.</summary>
+/// <summary>C5, C8, C9, C10, C12, C13, B26: the Facebook login, sharing from the results and naming a built track there.</summary>
 public class FacebookTests : OnlineGameTest
 {
     [Fact]
@@ -28,6 +28,7 @@ public class FacebookTests : OnlineGameTest
         Assert.True(Ra.FB.IsLoggedIn);
         Assert.False(login.activeSelf);
         Assert.Equal(new[] { "Anna Berg", "1001" }, new[] { Ra.facebookController.Alias, Ra.facebookController.Id });
+        Assert.Equal(Convert.ToHexStringLower(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes("1001"))), SYNEVO.Factory.GetNewUsername());
         Ra.facebookController.Invite();
         FacebookHost.SentRequest invite = Assert.Single(FacebookHost.SentRequests);
         Assert.Equal(new[] { "Check out this awesome game!", "I love it so much! Even more than you!", null }, new[] { invite.Title, invite.Message, invite.Data });
