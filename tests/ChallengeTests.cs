@@ -10,6 +10,13 @@ using Xunit;
 /// <summary>C6–C11, C14–C16, B15, B16: challenges from one player's results to another player's race.</summary>
 public class ChallengeTests : OnlineGameTest
 {
+    /// <summary>Until the challenge screen offers its race button.</summary>
+    static void UntilReadyToRace()
+    {
+        Until(() => Started && Ra.CurrentGameState is ChallengeAcceptState && Ra.UI.GetPanelIfExists("ChallengeAccept") != null
+            && Ra.UI.GetPanelIfExists("ChallengeAccept").GetSelectable<Button>("BTN_Race").gameObject.activeSelf);
+    }
+
     [Fact]
     public void ChallengeGoesFromOnePlayersResultsToTheFriendsRace()
     {
@@ -46,12 +53,12 @@ public class ChallengeTests : OnlineGameTest
         FB.LogInWithReadPermissions();
         FacebookHost.AddUser("1001", "Anna", "Anna Berg");
         FacebookHost.AddAppRequest("r1", request.Data);
-        Until(() => Started && Ra.CurrentGameState is ChallengeAcceptState && Ra.UI.GetPanelIfExists("ChallengeAccept") != null
-            && Ra.UI.GetPanelIfExists("ChallengeAccept").GetSelectable<Button>("BTN_Race").gameObject.activeSelf);
+        UntilReadyToRace();
         Assert.Empty(FacebookHost.IncomingRequests);
         Assert.Equal("downloadChallenge.php", Game.Server.Asked[1]);
         Assert.Equal(new[] { uploaded.url, uploaded.thumbImageUrl, uploaded.thumbPathUrl, uploaded.imageUrl }, Game.Server.Asked.Skip(2).Select(r => Game.Server.BaseAddress + r));
         Assert.True(Ra.trackController.IsTrackComplete(track.id));
+        Assert.True(Ra.trackController.LoadTrack(track.id).isUploaded);
         Assert.Equal(uploaded.url, Ra.trackController.LoadTrack(track.id).url);
         ChallengeData challenge = Ra.challengeController.GetChallengeForTrack(track.id);
         Assert.Matches("^[0-9a-f]{40}$", challenge.id);
@@ -77,8 +84,7 @@ public class ChallengeTests : OnlineGameTest
         button.OnTrackButtonClicked();
         Frames(10);
         ((UITrackSelectionPanel)Ra.UI.GetPanel("TrackSelect")).AcceptChallenge();
-        Until(() => Ra.CurrentGameState is ChallengeAcceptState && Ra.UI.GetPanelIfExists("ChallengeAccept") != null
-            && Ra.UI.GetPanelIfExists("ChallengeAccept").GetSelectable<Button>("BTN_Race").gameObject.activeSelf);
+        UntilReadyToRace();
         Assert.Equal(asked, Game.Server.Asked.Count);
         Assert.Equal("Anna Berg", Ra.UI.GetText("ChallengeAccept", "TXT_Username"));
         Assert.DoesNotContain(Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
