@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using SYNEVO;
 using UnityEngine;
-using Xunit;
 
 /// <summary>Base of the tests of the game's online part: a player's custom track, raced to the results, and the panels
 /// and popups the player answers.</summary>
