@@ -78,7 +78,8 @@ public class FacebookTests : OnlineGameTest
         }).ToArray();
         Assert.NotEqual(challenges[0], challenges[1]);
 
-        Frames(10);
+        // a request goes out each second: clicked now, the challenge upload starts after the click's lock is off
+        Until(() => !UIPanel.IsBlocked());
         Ra.UI.GetPanel("Results").FbChallenge();
         Until(() => Ra.challengeUploadController.isUploading && !UIPanel.IsBlocked());
         ((UIPanel_LoadingPopup)Ra.UI.GetPanel("GenericPopupProgress", false, false)).OnPressCancel();
