@@ -76,6 +76,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            PlayerPrefs.Reset();
             ResetFrameParts();
         }
 
