@@ -47,27 +47,34 @@ namespace UnityEngine
         {
             MoveBodies();
             List<Collider> colliders = LiveColliders().ToList();
+            StepContacts(colliders, touching, (a, b) => a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && (a.Body() != null || b.Body() != null), "OnTrigger", SendTrigger);
+            StepContacts(colliders, colliding, (a, b) => !a.isTrigger && !b.isTrigger && a.Body() != b.Body(), "OnCollision", SendCollision);
+        }
+
+        /// <summary>One kind of contact: the pairs that count and whose bounds overlap get message + Enter, then Stay; a pair
+        /// that no longer overlaps gets message + Exit.</summary>
+        static void StepContacts(List<Collider> colliders, Dictionary<long, KeyValuePair<Collider, Collider>> state, Func<Collider, Collider, bool> counts,
+            string message, Action<string, Collider, Collider> send)
+        {
             HashSet<long> now = new HashSet<long>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || (a.Body() == null && b.Body() == null)) continue;
-                    if (!a.bounds.Intersects(b.bounds)) continue;
+                    if (!counts(a, b) || !a.bounds.Intersects(b.bounds)) continue;
                     long key = PairKey(a, b);
                     now.Add(key);
-                    bool stays = touching.ContainsKey(key);
-                    touching[key] = new KeyValuePair<Collider, Collider>(a, b);
-                    SendTrigger(stays ? "OnTriggerStay" : "OnTriggerEnter", a, b);
+                    bool stays = state.ContainsKey(key);
+                    state[key] = new KeyValuePair<Collider, Collider>(a, b);
+                    send(message + (stays ? "Stay" : "Enter"), a, b);
                 }
-            foreach (KeyValuePair<long, KeyValuePair<Collider, Collider>> pair in touching.ToList())
+            foreach (KeyValuePair<long, KeyValuePair<Collider, Collider>> pair in state.ToList())
             {
                 if (now.Contains(pair.Key)) continue;
-                touching.Remove(pair.Key);
+                state.Remove(pair.Key);
                 Collider a = pair.Value.Key, b = pair.Value.Value;
-                if (a && b && a.gameObject.live && b.gameObject.live) SendTrigger("OnTriggerExit", a, b);
+                if (a && b && a.gameObject.live && b.gameObject.live) send(message + "Exit", a, b);
             }
-            StepCollisions(colliders);
         }
 
         static long PairKey(Collider a, Collider b)
