@@ -23,9 +23,8 @@ namespace UnityEngine
 
     public enum NPOTSupport
     {
-        None,
-        Restricted,
-        Full
+        None = 0,
+        Full = 2
     }
 
     public static class SystemInfo

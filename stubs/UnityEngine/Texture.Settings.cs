@@ -1,9 +1,9 @@
 // Stand-in for the sampling settings of UnityEngine textures and render textures: plain values they keep (nothing is sampled on a GPU).
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Bilinear = 1 }
 
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+    public enum TextureWrapMode { Repeat = 0 }
 
     public enum TextureFormat { RGB24 = 3, ARGB32 = 5, DXT5 = 12 }
 
