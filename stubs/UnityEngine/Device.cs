@@ -24,6 +24,7 @@ namespace UnityEngine
     public enum NPOTSupport
     {
         None = 0,
+        Restricted = 1,
         Full = 2
     }
 
