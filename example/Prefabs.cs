@@ -12,6 +12,10 @@ namespace Example
     {
         static void RegisterPrefabs()
         {
+            // the prefabs that hold nothing beyond the type the code loads
+            foreach (string path in new[] { "Controller/RaController", "UI/RaCanvas", "AudioPlayer", "AudioListener", "AudioController",
+                "Effects/SpeedTrail", "Track/StartFinish", "Track/DriftPoint", "Track/SpeedArea", "Track/MegaShape" })
+                EngineHost.RegisterPrefab(path, null);
             EngineHost.RegisterPrefab("UI/EventSystem", go => go.AddComponent<EventSystem>());
             EngineHost.RegisterPrefab("MusicPlayer", go => go.AddComponent<AudioSource>());
             EngineHost.RegisterPrefab("DynamicRaceCamera", go => go.AddComponent<Camera>());
@@ -53,9 +57,12 @@ namespace Example
             Panel<UIPanel_StartScreen>("StartScreen", p =>
             {
                 View<Text>(p, "TXT_Quit");
-                View<Button>(p, "BTN_FacebookLogin");
-                View<Button>(p, "BTN_FacebookInvite");
+                // the login, invite and dev buttons sit in a group, so showing the panel leaves them as the panel set them
+                Transform buttons = Child(p.gameObject, "Buttons", typeof(RectTransform)).transform;
+                View<Button>(p, "BTN_FacebookLogin").transform.SetParent(buttons, false);
+                View<Button>(p, "BTN_FacebookInvite").transform.SetParent(buttons, false);
                 p.devRect = View<RectTransform>(p, "DevButtons");
+                p.devRect.SetParent(buttons, false);
                 View<Text>(p, "TXT_BeSwitch");
                 p.playTutorialTemplate = Template(PopupType.YesNo, "ui_track_tutorial_label", "");
             });
@@ -123,7 +130,12 @@ namespace Example
                 View<Animator>(p, "Results");
                 p.eulaPopupTemplate = Template(PopupType.YesNo, "ui_eula_title", "ui_eula_desc");
             });
-            Panel<UIPanel_RaceStart>("RaceStart", p => View<Text>(p, "TXT_Countdown"));
+            Panel<UIPanel_RaceStart>("RaceStart", p =>
+            {
+                View<Text>(p, "TXT_Countdown");
+                // the countdown's controller: its one state is the countdown, which the panel's show plays
+                EngineHost.SetAnimatorStates(p.animators[0], "RaceStart");
+            });
             foreach (string name in new[] { "GenericPopup", "GenericPopupScrolling", "TutorialPopup", "TallPopup" })
                 Panel<UIPanel_Popup>(name, p => PopupViews(p.gameObject.AddComponent<Popup>()));
             Panel<UIPanel_Popup>("TextInputPopup", p =>

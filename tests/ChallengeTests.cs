@@ -29,7 +29,10 @@ public class ChallengeTests : OnlineGameTest
 
         // the results' challenge button: the upload terms once, the login, the uploads, the friend request
         Ra.UI.GetPanel("Results").FbChallenge();
-        Shown("GenericPopup").OnOK();
+        Popup terms = Shown("GenericPopup");
+        Assert.Equal(new[] { "UPLOAD TERMS", "Your track, its photo and your time are uploaded so that your friends can race it. Do you agree?" },
+            new[] { "titleTxt", "messageTxt" }.Select(t => terms.transform.Find("Content/" + t).GetComponent<Text>().text));
+        terms.OnOK();
         Until(() => FacebookHost.SentRequests.Count == 1);
         Assert.True(Ra.HasAcceptedUploadEULA);
         Assert.Equal(new[] { "uploadImage.php", "uploadImage.php", "uploadImage.php", "uploadTrack.php", "uploadChallenge.php" }, Game.Server.Asked.Skip(1));

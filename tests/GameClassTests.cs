@@ -41,15 +41,28 @@ public class GameClassTests : GameTest
     {
         StartToMainMenu();
         PopupCloseType closed = PopupCloseType.None;
-        PopupService.Instance.ShowPopupInstant(new PopupData { ConfirmationType = PopupType.Confirmation, Title = "Saved" }, p => closed = p.closeType);
+        PopupService.Instance.ShowPopupInstant(new PopupData { ConfirmationType = PopupType.Confirmation, PanelType = PanelType.Tutorial, Title = "Saved" }, p => closed = p.closeType);
         Frames(3);
-        UIPanel panel = RaceAnywhere.Instance.UI.GetPanel("GenericPopup", false, false);
+        UIPanel panel = RaceAnywhere.Instance.UI.GetPanel("TutorialPopup", false, false);
         Assert.True(panel.transform.Find("Content/ConfirmGroup").gameObject.activeSelf);
         Assert.False(panel.transform.Find("Content/YesNoGroup").gameObject.activeSelf);
         Assert.Equal("Saved", panel.transform.Find("Content/titleTxt").GetComponent<Text>().text);
+        // two popups queued meanwhile wait for it, then show one after the other, each close to its own handler
+        PopupService.Instance.ShowPopup(new PopupData { ConfirmationType = PopupType.Confirmation, Title = "First" });
+        PopupService.Instance.ShowPopup(new PopupData { ConfirmationType = PopupType.Confirmation, Title = "Second" });
         panel.GetComponent<Popup>().OnConfirmed();
         Frames(5);
         Assert.Equal(PopupCloseType.Confirmed, closed);
+        Assert.Null(RaceAnywhere.Instance.UI.GetPanelIfExists("TutorialPopup"));
+        foreach (string title in new[] { "First", "Second" })
+        {
+            Popup popup = ShownPopup("GenericPopup");
+            Assert.Equal(title, popup.transform.Find("Content/titleTxt").GetComponent<Text>().text);
+            int closes = AudioController.Played.Count(id => id == "ClosePopup");
+            popup.OnConfirmed();
+            Assert.Equal(closes + 1, AudioController.Played.Count(id => id == "ClosePopup"));
+        }
+        Frames(5);
         Assert.Null(RaceAnywhere.Instance.UI.GetPanelIfExists("GenericPopup"));
     }
 

@@ -74,15 +74,17 @@ public class MenuTests : GameTest
         Assert.Equal("Quit\n12", start.GetGraphic<Text>("TXT_Quit").text);
         Assert.True(start.devRect.gameObject.activeSelf);
         Assert.True(start.GetSelectable<Button>("BTN_FacebookLogin").gameObject.activeSelf);
+        Assert.False(start.GetSelectable<Button>("BTN_FacebookInvite").gameObject.activeSelf);
         EngineHost.SetDebugBuild(false);
         FacebookHost.SetUser("1001", "Ann", "Ann Driver");
         start.FbConnect();
         Until(() => RaceAnywhere.Instance.FB.IsLoggedIn);
         Assert.False(start.GetSelectable<Button>("BTN_FacebookLogin").gameObject.activeSelf);
         start.ShowPanel("StartScreen");
-        Assert.False(start.devRect.gameObject.activeSelf);
-
         Frames(10);
+        Assert.False(start.devRect.gameObject.activeSelf);
+        Assert.False(start.GetSelectable<Button>("BTN_FacebookLogin").gameObject.activeSelf);
+
         start.GotoTrackSelection();
         Popup offer = ShownPopup("GenericPopup");
         Assert.Equal("TUTORIAL 1", TextOf(offer, "titleTxt").text);
@@ -201,6 +203,8 @@ public class MenuTests : GameTest
     public void PanelIsLoadedShownFilledAndRemoved()
     {
         StartToMainMenu();
+        Assert.Null(UI.GetPanel("NoSuchPanel"));
+        Assert.Contains("Error: UIController.GetPanel( PanelNoSuchPanel ) DID NOT FOUND PANEL!", Logs);
         Assert.Null(UI.GetPanelIfExists("ChallengeAccept"));
         UIPanel panel = UI.GetPanel("ChallengeAccept");
         Frames(2);

@@ -78,6 +78,7 @@ public class RaceTests : GameTest
     [Fact]
     public void RaceRunsItsLapsAndHandsOverToTheResults()
     {
+        int starts = AudioController.Played.Count(id => id == "Racestart");
         StartRace(2);
         Assert.Equal("RaceTarmac", Application.loadedLevelName);
         Assert.Equal(CarType.PoloGTI, RaceAnywhere.Instance.GetSelectedCarType());
@@ -90,6 +91,8 @@ public class RaceTests : GameTest
 
         EngineHost.SetButton("mouse:0", true);
         Until(() => RaceAnywhere.Instance.CurrentGameState is RaceResultState, 400f);
+        Assert.True(RaceAnywhere.Instance.UI.GetPanel("RaceStart", false, false).GetAnimator("PanelRaceStart").GetCurrentAnimatorStateInfo(0).IsName("RaceStart"));
+        Assert.Equal(starts + 1, AudioController.Played.Count(id => id == "Racestart"));
         Assert.Equal(2, race.lapTimes.Count);
         Assert.Equal(1, race.CurrentLap);
         Assert.Equal(race.lapTimes.Sum(), (int)race.duration.TotalMilliseconds);

@@ -49,7 +49,7 @@ namespace SYNEVO
         }
 
         /// <summary>
-        /// Adding a popup immediately starts the queue again, even if a chain is already showing.
+        /// Adding a popup starts the queue unless a chain is already showing; it then waits its turn.
         /// </summary>
         public void ShowPopup(PopupData popup)
         {
@@ -101,7 +101,8 @@ namespace SYNEVO
         private void AddPopupToList(PopupData popup, List<PopupData> addList)
         {
             addList.Add(popup);
-            CheckWaitingPopups();
+            if (mCurrentPopupChain == null)
+                CheckWaitingPopups();
         }
 
         /// <summary>
@@ -121,7 +122,8 @@ namespace SYNEVO
                 addList.Add(popup);
             }
 
-            CheckWaitingPopups();
+            if (mCurrentPopupChain == null)
+                CheckWaitingPopups();
         }
 
 
@@ -185,10 +187,12 @@ namespace SYNEVO
             if (mCurrentPopupChain == null || mCurrentPopupChain.Count == 0)
             {
                 // An empty or null list ends the chain, and this is the only place the callback
-                // for all popups is invoked.
+                // for all popups is invoked. Popups queued meanwhile are shown next.
                 mCurrentPopupChain = null;
                 if (callbackAll != null)
                     callbackAll();
+                if (mCurrentPopupChain == null && mChainedPopups.Count > 0)
+                    CheckWaitingPopups();
                 return;
             }
 

@@ -280,7 +280,7 @@ namespace SYNEVO
             {
                 panel = AddPanel(panelName);
 
-                if (panels == null)
+                if (panel == null)
                 {
                     Debug.LogError(string.Format("UIController.GetPanel( {0} ) DID NOT FOUND PANEL!", panelCombinedName));
                     return null;

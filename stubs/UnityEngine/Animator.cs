@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Animator: keeps the played state, the parameters and the speed; no clips, so a played state is over from
 // the next frame on. The end of a state fires the animation events the host gave as the clips' data (EngineHost.AddAnimationEvent).
+// Where the host gave the states of the Animator's controller (EngineHost.SetAnimatorStates), playing any other name changes nothing.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,6 +13,7 @@ namespace UnityEngine
 
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         string m_State;
+        internal string[] m_States;
         int m_PlayedFrame;
         bool m_Over;
 
@@ -18,6 +21,7 @@ namespace UnityEngine
 
         public void Play(string stateName)
         {
+            if (m_States != null && Array.IndexOf(m_States, stateName) < 0) return;
             m_State = stateName;
             m_PlayedFrame = Time.frameCount;
             m_Over = false;
@@ -74,6 +78,12 @@ namespace UnityEngine
             List<string> functions;
             if (!Animator.events.TryGetValue(stateName, out functions)) Animator.events[stateName] = functions = new List<string>();
             functions.Add(functionName);
+        }
+
+        /// <summary>The states the Animator's controller has, as the prefab's controller asset holds them.</summary>
+        public static void SetAnimatorStates(Animator animator, params string[] states)
+        {
+            animator.m_States = states;
         }
 
         static void StepAnimators()

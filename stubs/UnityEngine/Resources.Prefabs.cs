@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources' prefabs: a Component type (or GameObject) at a path is a template GameObject in no scene,
 // named after the path's last part, holding the requested type with its fields' defaults and what the host built into it for the
-// path (EngineHost.RegisterPrefab); Instantiate clones it. Unloading assets does nothing here.
+// path (EngineHost.RegisterPrefab); Instantiate clones it. A path the host did not register holds nothing: the load gives null.
+// Unloading assets does nothing here.
 using System;
 using System.Collections.Generic;
 
@@ -16,7 +17,11 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance == typeof(GameObject)) return Prefab(path, null);
-            if (typeof(Component).IsAssignableFrom(systemTypeInstance)) return Prefab(path, systemTypeInstance).GetComponent(systemTypeInstance);
+            if (typeof(Component).IsAssignableFrom(systemTypeInstance))
+            {
+                GameObject prefab = Prefab(path, systemTypeInstance);
+                return prefab == null ? null : prefab.GetComponent(systemTypeInstance);
+            }
             Object asset = LoadTextAsset(path);
             return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
@@ -26,9 +31,10 @@ namespace UnityEngine
             GameObject template;
             if (!prefabs.TryGetValue(path, out template))
             {
-                template = new GameObject(path.Substring(path.LastIndexOf('/') + 1), false);
                 Action<GameObject> build;
-                if (registeredPrefabs.TryGetValue(path, out build)) build(template);
+                if (!registeredPrefabs.TryGetValue(path, out build)) return null;
+                template = new GameObject(path.Substring(path.LastIndexOf('/') + 1), false);
+                if (build != null) build(template);
                 prefabs[path] = template;
             }
             if (requested != null && template.GetComponent(requested) == null) template.AddComponent(requested);
@@ -48,7 +54,8 @@ namespace UnityEngine
 
     public static partial class EngineHost
     {
-        /// <summary>Builds what the prefab at a Resources path holds beyond the type a load asks for, once, into its template.</summary>
+        /// <summary>A prefab at a Resources path, with what it holds beyond the type a load asks for (null: nothing), built once into
+        /// its template.</summary>
         public static void RegisterPrefab(string path, Action<GameObject> build)
         {
             Resources.registeredPrefabs[path] = build;
