@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen, SystemInfo and QualitySettings: plain values of a desktop device that the host may set (EngineHost.SetScreenSize, SetDevice).
+// Stand-in for UnityEngine.Screen, SystemInfo and QualitySettings: plain values of a desktop device that the host may set (EngineHost.SetDevice).
 using System;
 
 namespace UnityEngine
@@ -71,12 +71,6 @@ namespace UnityEngine
 
     public static partial class EngineHost
     {
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
-
         /// <summary>The device's model name and its GPU's support of textures whose sides are no power of two.</summary>
         public static void SetDevice(string model, NPOTSupport npotSupport)
         {
