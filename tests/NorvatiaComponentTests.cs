@@ -87,10 +87,10 @@ public class NorvatiaComponentTests : EngineTest
         GameObject other = new GameObject("other layer");
         other.layer = 8;
         other.transform.position = new Vector3(0, 0, 5);
-        other.AddComponent<SphereCollider>();
+        other.AddComponent<BoxCollider>();
         Transform marker = new GameObject("marker").transform;
         RaycastPlaceTransform caster = Add<RaycastPlaceTransform>("caster");
-        caster.hitLayer = 1;
+        caster.hitLayer = Mask(1);
         caster.transformToPlace = marker;
         Frames(150, 0.1f);
         Near(new Vector3(0, 0, 9.5f), caster.mRaycastPosition);

@@ -30,7 +30,7 @@ public class NorvatiaSceneTests : EngineTest
         trigger.type = TriggerBehaviour.TriggerType.GameObjectName;
         body = new GameObject(name);
         body.transform.position = new Vector3(5, 0, 0);
-        body.AddComponent<SphereCollider>();
+        body.AddComponent<BoxCollider>();
         body.AddComponent<Rigidbody>();
         return trigger;
     }
@@ -70,7 +70,7 @@ public class NorvatiaSceneTests : EngineTest
         trigger.gameObject = lamp;
         trigger.behaviour = label;
         GameObject stranger = new GameObject("Stranger");
-        stranger.AddComponent<SphereCollider>();
+        stranger.AddComponent<BoxCollider>();
         stranger.AddComponent<Rigidbody>();
         Frames(2);
         Assert.False(lamp.activeSelf);

@@ -22,7 +22,7 @@ public class RootPhysicsTests : EngineTest
         WheelColliderSuspensionToTransform s = wheel.gameObject.AddComponent<WheelColliderSuspensionToTransform>();
         s._wheelCollider = wheel;
         s._transform = new GameObject("mesh").transform;
-        s._hitLayer = 1;
+        s._hitLayer = Mask(1);
         Frames(1);
         Near(new Vector3(0, 0.7f, 0), s._transform.position);
         wheel.transform.position = new Vector3(0, 0.6f, 0);
@@ -33,7 +33,7 @@ public class RootPhysicsTests : EngineTest
     [Fact]
     public void AutoZoomFramesTheTargetItLooksAt()
     {
-        SphereCollider target = Add<SphereCollider>("target");
+        CapsuleCollider target = Add<CapsuleCollider>("target");
         target.transform.position = new Vector3(0, 0, 10);
         target.radius = 2f;
         AutoZoom zoom = Add<AutoZoom>("camera");
@@ -91,7 +91,7 @@ public class RootPhysicsTests : EngineTest
         FPSUsableObject usable = switchBox.gameObject.AddComponent<FPSUsableObject>();
         usable.gameObject = lamp;
         usable.enable = false;
-        Add<CharacterUser>("player").layersToDetect = 1;
+        Add<CharacterUser>("player").layersToDetect = Mask(1);
         FPSInputController input = GameObject.Find("player").AddComponent<FPSInputController>();
         Frames(1);
         EngineHost.SetButton("Use", true);

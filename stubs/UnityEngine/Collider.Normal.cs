@@ -22,11 +22,6 @@ namespace UnityEngine
         }
     }
 
-    public partial class SphereCollider
-    {
-        internal override Vector3 NormalAt(Vector3 point) { return (point - WorldCenter).normalized; }
-    }
-
     public partial class CapsuleCollider
     {
         internal override Vector3 NormalAt(Vector3 point)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider and CapsuleCollider: shapes on the transform with world
+// Stand-in for UnityEngine.Collider, BoxCollider and CapsuleCollider: shapes on the transform with world
 // bounds and ray tests, used by Physics.Raycast and the trigger messages of the fixed step (no simulation).
 using System;
 
@@ -83,24 +83,6 @@ namespace UnityEngine
             distance = near;
             return near <= far && near > 0f;
         }
-    }
-
-    public partial class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; } = Vector3.zero;
-
-        public float radius { get; set; } = 0.5f;
-
-        Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
-
-        float WorldRadius
-        {
-            get { Vector3 s = transform.lossyScale; return radius * MaxAbs(MaxAbs(s.x, s.y), s.z); }
-        }
-
-        public override Bounds bounds { get { return new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius)); } }
-
-        internal override bool Raycast(Ray ray, out float distance) { return RaySphere(ray, WorldCenter, WorldRadius, out distance); }
     }
 
     public partial class CapsuleCollider : Collider
