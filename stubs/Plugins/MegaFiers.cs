@@ -4,16 +4,12 @@ using UnityEngine;
 
 public enum MegaFollowMode
 {
-    Alpha,
     Distance
 }
 
 public enum MegaRepeatMode
 {
-    Loop,
-    Clamp,
-    PingPong,
-    None
+    Loop
 }
 
 public class MegaKnot
@@ -134,16 +130,12 @@ public class MegaShapeFollow : MonoBehaviour
     public MegaRepeatMode loopmode = MegaRepeatMode.Loop;
     public float distance;
 
-    /// <summary>The world point at arc distance d on the target's first spline; Loop wraps, the others clamp.</summary>
+    /// <summary>The world point at arc distance d on the target's first spline, wrapped (Loop).</summary>
     public Vector3 GetPosDist(float d)
     {
         MegaSpline spline = target.splines[0];
         float length = spline.length;
-        if (length > 0f)
-        {
-            if (loopmode == MegaRepeatMode.Loop) d = Mathf.Repeat(d, length);
-            else d = Mathf.Clamp(d, 0f, length);
-        }
+        if (length > 0f) d = Mathf.Repeat(d, length);
         return target.transform.TransformPoint(spline.PointAtDistance(d));
     }
 

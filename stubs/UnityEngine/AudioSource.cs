@@ -7,11 +7,7 @@ namespace UnityEngine
     public enum FFTWindow
     {
         Rectangular,
-        Triangle,
-        Hamming,
-        Hanning,
-        Blackman,
-        BlackmanHarris
+        Blackman
     }
 
     public sealed class AudioSettings
@@ -109,11 +105,7 @@ namespace UnityEngine
             double x = 2 * Math.PI * i / (size - 1);
             switch (window)
             {
-                case FFTWindow.Triangle: return 1 - Math.Abs((i - (size - 1) / 2.0) / ((size - 1) / 2.0));
-                case FFTWindow.Hamming: return 0.54 - 0.46 * Math.Cos(x);
-                case FFTWindow.Hanning: return 0.5 - 0.5 * Math.Cos(x);
                 case FFTWindow.Blackman: return 0.42 - 0.5 * Math.Cos(x) + 0.08 * Math.Cos(2 * x);
-                case FFTWindow.BlackmanHarris: return 0.35875 - 0.48829 * Math.Cos(x) + 0.14128 * Math.Cos(2 * x) - 0.01168 * Math.Cos(3 * x);
                 default: return 1;
             }
         }

@@ -7,8 +7,6 @@ namespace Facebook.Unity
 {
     public delegate void InitDelegate();
 
-    public delegate void HideUnityDelegate(bool isUnityShown);
-
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
     public enum HttpMethod { GET, DELETE }
@@ -63,7 +61,7 @@ namespace Facebook.Unity
 
         public static bool IsLoggedIn { get { return FacebookHost.loggedInId != null; } }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete = null)
         {
             IsInitialized = true;
             if (onInitComplete != null) onInitComplete();
@@ -87,7 +85,7 @@ namespace Facebook.Unity
 
         /// <summary>Graph API: GET me or {user-id} (id, first_name, name), {user-id}/picture (a blank texture of width x height),
         /// me/apprequests (data: id, data); DELETE {request-id}. Needs a login.</summary>
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
             CheckInit();
             Result r = Graph(query, method);
@@ -112,7 +110,7 @@ namespace Facebook.Unity
             {
                 r = new Result();
                 r.RequestID = (FacebookHost.sentRequests.Count + 1).ToString();
-                FacebookHost.sentRequests.Add(new FacebookHost.SentRequest(r.RequestID, title, message, data));
+                FacebookHost.sentRequests.Add(new FacebookHost.SentRequest(title, message, data));
             }
             if (callback != null) callback(r);
         }
