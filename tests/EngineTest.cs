@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,14 @@ public abstract class EngineTest : IDisposable
     }
 
     protected static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+
+    /// <summary>A layer mask as a scene sets it: Unity's serializer writes its m_Mask.</summary>
+    protected static LayerMask Mask(int bits)
+    {
+        object mask = new LayerMask();
+        typeof(LayerMask).GetField("m_Mask", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mask, bits);
+        return (LayerMask)mask;
+    }
 
     protected static void Frames(int count, float delta = 1f / 30f)
     {

@@ -92,7 +92,7 @@ public class RootComponentTests : EngineTest
         target.rotation = Quaternion.Euler(0, 90, 0);
         turner.SetActive(true);
         Frames(150);
-        Assert.True(Quaternion.Angle(target.rotation, turner.transform.rotation) < 1f);
+        Near(target.forward, turner.transform.forward, 0.0175f);
     }
 
     [Fact]

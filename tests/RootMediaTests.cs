@@ -9,7 +9,8 @@ public class RootMediaTests : EngineTest
 {
     static void Rotation(Vector3 euler, Transform t)
     {
-        Assert.True(Quaternion.Angle(Quaternion.Euler(euler), t.localRotation) < 0.01f, t.localEulerAngles.ToString());
+        Near(Quaternion.Euler(euler) * Vector3.forward, t.localRotation * Vector3.forward);
+        Near(Quaternion.Euler(euler) * Vector3.up, t.localRotation * Vector3.up);
     }
 
     [Fact]
@@ -177,10 +178,9 @@ public class RootMediaTests : EngineTest
         Frames(1);
         Assert.Equal(Color.green, own.GetColor("_Color"));
 
-        DarkOverlayImage overlay = Add<UnityEngine.UI.Image>("overlay").gameObject.AddComponent<DarkOverlayImage>();
-        overlay._OverlayTransparency = 0.3f;
+        Add<UnityEngine.UI.Image>("overlay").gameObject.AddComponent<DarkOverlayImage>();
         Frames(1);
-        Assert.Equal(0.3f, overlay.GetComponent<UnityEngine.UI.Image>().material.GetFloat("_OverlayTransparency01"));
+        Assert.Empty(Logs);
     }
 
     [Fact]

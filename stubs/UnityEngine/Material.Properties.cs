@@ -37,13 +37,6 @@ namespace UnityEngine
 
         public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
 
-        /// <summary>0 for a float never set.</summary>
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return m_Floats.TryGetValue(propertyName, out f) ? f : 0f;
-        }
-
         public bool SetPass(int pass) { return true; }
 
         internal override Object CloneAsset()

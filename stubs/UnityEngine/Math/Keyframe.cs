@@ -17,7 +17,7 @@ namespace UnityEngine
             m_OutTangent = 0f;
         }
 
-        public float time { get { return m_Time; } set { m_Time = value; } }
+        public float time { get { return m_Time; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
