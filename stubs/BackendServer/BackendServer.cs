@@ -30,7 +30,7 @@ public sealed class BackendServer : IDisposable
     readonly List<string> asked = new();
 
     public string BaseAddress { get; }
-    public string DataFolder { get; }
+    string DataFolder { get; }
     /// <summary>What merchantFinder.php answers; null or empty answers the client's "ERROR" text.</summary>
     public string MerchantFinderUrl { get; set; }
     /// <summary>The routes asked of this server, in order ("signup.php", "cdn/ab12.jpg", ...).</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the ClockStone audio toolkit's AudioController: sound effects played by their id, recorded with the global volume (no sound is output).
+// Stand-in for the ClockStone audio toolkit's AudioController: the ids of sound effects played are recorded and the global volume set is kept (no sound is output).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioClip: a clip's samples (interleaved by channel) at its frequency, made with Create and SetData.
+// Stand-in for UnityEngine.AudioClip: a clip's samples (interleaved by channel) at its frequency, made with Create and SetData (the host supplying a clip).
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: a TextAsset is read from the Resources folder beside the program (src/Resources/ copied to the output).
+// Stand-in for UnityEngine.Resources: a TextAsset is read from the Resources folder beside the program (src/Resources/ copied to the output); new TextAsset(text) is the host supplying a text asset.
 using System;
 using System.IO;
 using System.Linq;

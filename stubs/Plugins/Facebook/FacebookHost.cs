@@ -7,11 +7,10 @@ namespace Facebook.Unity
     {
         public sealed class SentRequest
         {
-            public readonly string Id, Title, Message, Data;
+            public readonly string Title, Message, Data;
 
-            public SentRequest(string id, string title, string message, string data)
+            public SentRequest(string title, string message, string data)
             {
-                Id = id;
                 Title = title;
                 Message = message;
                 Data = data;
