@@ -110,6 +110,11 @@ public class ChallengeTests : OnlineGameTest
         Assert.Null(Ra.GetPendingChallenge());
         Assert.Contains(Logs, l => l.Contains("Ignoring applink"));
         Assert.Equal(new[] { "r2" }, FacebookHost.IncomingRequests.Select(r => r.Key));
+        // r1, deleted already, fails to delete: it stays cached for a retry
+        Ra.SetActiveAppRequest(new Happy.Facebook.FacebookRequestData { Id = "r1" });
+        Ra.DeleteActiveAppRequest();
+        Assert.Contains("Error: [ChallengeAccept] Failed to delete FB AppRequest: r1", Logs);
+        Assert.Equal("r1", Ra.GetActiveAppRequest().Id);
     }
 
     static ChallengeData Challenge(TrackData track, int ms)

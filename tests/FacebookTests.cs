@@ -18,6 +18,11 @@ public class FacebookTests : OnlineGameTest
         UIPanel start = Ra.UI.GetPanel("StartScreen");
         GameObject login = start.GetSelectable<Button>("BTN_FacebookLogin").gameObject;
         Assert.True(login.activeSelf);
+        FacebookHost.Reset(); // the SDK still initializing
+        start.FbConnect();
+        Assert.Contains("Error: FacebookService ERROR: Facebook is not initialized", Logs);
+        Ra.facebookController.Init();
+        Frames(10);
         start.FbConnect();
         Assert.Contains("Error: FacebookService ERROR: Login cancelled", Logs);
         Assert.False(Ra.FB.IsLoggedIn);
@@ -37,6 +42,9 @@ public class FacebookTests : OnlineGameTest
         start.FbLogout();
         Assert.False(Ra.FB.IsLoggedIn);
         Assert.Null(Ra.FB.CurrentUser);
+        Ra.facebookController.Invite();
+        Assert.Contains("Error: FacebookService ERROR: Not logged in to Facebook", Logs);
+        Assert.Single(FacebookHost.SentRequests);
     }
 
     /// <summary>A built track raced and shared: named first, the upload terms once, the score link posted; shared

@@ -195,6 +195,10 @@ public class MenuTests : GameTest
         Assert.Equal((int)SystemLanguage.German, PlayerPrefs.GetInt("synevo.options.language"));
         Restart();
         Assert.Equal(SystemLanguage.German, LocalizationService.Instance.Language);
+        // the same language again is no change: nothing is saved
+        PlayerPrefs.SetInt("synevo.options.language", 0);
+        LocalizationService.Instance.Language = SystemLanguage.German;
+        Assert.Equal(0, PlayerPrefs.GetInt("synevo.options.language"));
     }
 
     [Fact]
