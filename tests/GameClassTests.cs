@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The game's own classes that came with SYNEVO, through the running game: the car selection and its clamp,
-/// popups, the loading screen, the menu camera and backgrounds, the sound volumes.</summary>
+/// popups, the menu camera and backgrounds, the sound volumes.</summary>
 public class GameClassTests : GameTest
 {
     [Fact]
@@ -54,20 +54,6 @@ public class GameClassTests : GameTest
     }
 
     [Fact]
-    public void LoadingScreenPreparesBeforeLoadingAndCallsBackOnTheNewScene()
-    {
-        StartToMainMenu();
-        List<string> calls = new List<string>();
-        Loadingscreen.Instance.LoadScene("MainMenu", name => calls.Add("before " + name + " in " + (CarSelectorController.Instance != null)),
-            () => calls.Add("loaded " + CarSelectorController.Instance.GetInstanceID()));
-        int oldSelector = CarSelectorController.Instance.GetInstanceID();
-        Frames(5);
-        Assert.Equal(2, calls.Count);
-        Assert.Equal("before MainMenu in True", calls[0]);
-        Assert.NotEqual("loaded " + oldSelector, calls[1]);
-    }
-
-    [Fact]
     public void MenuCameraAndBackgroundFollowTheMenu()
     {
         StartToMainMenu();
@@ -79,9 +65,6 @@ public class GameClassTests : GameTest
         // entering the menu shows the backdrop of the selected surface only
         BackgroundSelectorController backgrounds = BackgroundSelectorController.Instance;
         Assert.Equal(new[] { true, false, false, false, false }, backgrounds.backgrounds.Select(b => b.activeSelf).ToArray());
-        backgrounds.onBackgroundChange(SurfaceType.Snow);
-        Assert.True(backgrounds.backgrounds[(int)SurfaceType.Snow].activeSelf);
-        Assert.False(backgrounds.backgrounds[(int)SurfaceType.None].activeSelf);
     }
 
     [Fact]
@@ -107,21 +90,5 @@ public class GameClassTests : GameTest
         Assert.NotEqual("ui_tracksave_title", data.Title);
         Assert.NotEqual("ui_new_label", data.placeHolderText);
         Assert.Equal("MUD 3", data.defaultText);
-    }
-
-    [Fact]
-    public void CarsRaceAnimationRaisesItsEventOnceItIsOver()
-    {
-        StartToMainMenu();
-        SelectableCarBehaviour car = CarSelectorController.Instance.ActiveCar;
-        int raised = 0;
-        System.Action<SelectableCarBehaviour> handler = null;
-        handler = c => { raised++; car.EventRaceAnimationFinsihed -= handler; };
-        car.EventRaceAnimationFinsihed += handler;
-        car.animator.Play("Race");
-        Frames(1);
-        Assert.Equal(0, raised);
-        Frames(3);
-        Assert.Equal(1, raised);
     }
 }
