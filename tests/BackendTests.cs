@@ -62,7 +62,7 @@ public class BackendTests : OnlineGameTest
         StartToMainMenu();
         UIPanel start = Ra.UI.GetPanel("StartScreen");
         start.OpenMerchantFinder();
-        Popup leave = Shown("GenericPopup");
+        Popup leave = ShownPopup("GenericPopup");
         Assert.Equal("Find a dealer near you on " + Game.Server.MerchantFinderUrl + ". This leaves the game. Open it?", Description(leave));
         leave.OnOK();
         Until(() => start.shown);
@@ -71,7 +71,7 @@ public class BackendTests : OnlineGameTest
         Frames(10);
         Game.Server.MerchantFinderUrl = null;
         start.OpenMerchantFinder();
-        Popup error = Shown("GenericPopup");
+        Popup error = ShownPopup("GenericPopup");
         Assert.Equal("Something went wrong: 404 - No Merchant Finder found!", Description(error));
         error.OnConfirmed();
         Until(() => start.shown);

@@ -29,7 +29,7 @@ public class ChallengeTests : OnlineGameTest
 
         // the results' challenge button: the upload terms once, the login, the uploads, the friend request
         Ra.UI.GetPanel("Results").FbChallenge();
-        Shown("GenericPopup").OnOK();
+        ShownPopup("GenericPopup").OnOK();
         Until(() => FacebookHost.SentRequests.Count == 1);
         Assert.True(Ra.HasAcceptedUploadEULA);
         Assert.Equal(new[] { "uploadImage.php", "uploadImage.php", "uploadImage.php", "uploadTrack.php", "uploadChallenge.php" }, Game.Server.Asked.Skip(1));
@@ -102,10 +102,10 @@ public class ChallengeTests : OnlineGameTest
         FacebookHost.AddAppRequest("r1", null);
         FacebookHost.AddAppRequest("r2", "not-a-challenge");
         Until(() => Started && Ra.CurrentGameState is ChallengeAcceptState);
-        Shown("GenericPopup").OnOK();
+        ShownPopup("GenericPopup").OnOK();
         Assert.Contains("Log: [ChallengeCtr] Downloading Challenge ScorePost (Ms: 61000, Challenge: 0123456789abcdef, Player: 1001, Car: Polo) for 2002", Logs);
         Until(() => Game.Server.Asked.Count(r => r == "downloadChallenge.php") == 2);
-        Shown("GenericPopup").OnCanceled();
+        ShownPopup("GenericPopup").OnCanceled();
         Until(() => Ra.CurrentGameState is MainMenuState && Application.loadedLevelName == "MainMenu");
         Assert.Null(Ra.GetPendingChallenge());
         Assert.Contains(Logs, l => l.Contains("Ignoring applink"));
@@ -161,7 +161,7 @@ public class ChallengeTests : OnlineGameTest
 
         // no best time, no challenge
         Object.FindObjectsOfType<UITrackButton>().First(b => b.Data != null && b.Data.TrackId == undriven.id).OnTrackShareClicked();
-        Shown("GenericPopup").OnConfirmed();
+        ShownPopup("GenericPopup").OnConfirmed();
         Assert.Equal(new[] { "signup.php" }, Game.Server.Asked);
 
         FacebookHost.SetUser("1001", "Anna", "Anna Berg");

@@ -61,11 +61,11 @@ public class FacebookTests : OnlineGameTest
         FacebookHost.SetUser("1001", "Anna", "Anna Berg");
 
         Ra.UI.GetPanel("Results").FbShare();
-        InputPopup naming = (InputPopup)Shown("TextInputPopup");
+        InputPopup naming = (InputPopup)ShownPopup("TextInputPopup");
         Assert.Equal("TARMAC 1", naming._inputField.text);
         naming._inputField.text = " my loop ";
         naming.OnOK();
-        Shown("GenericPopup").OnOK();
+        ShownPopup("GenericPopup").OnOK();
         Until(() => FacebookHost.SharedLinks.Count == 1);
         Assert.Equal("MY LOOP", Ra.trackController.LoadTrack(track.id).name);
         Assert.False(Ra.cache.isBuildingTrack);
@@ -110,13 +110,13 @@ public class FacebookTests : OnlineGameTest
         RaceToResults(track);
 
         ((UIResultsPanel)Ra.UI.GetPanel("Results")).ContinueFromRaceResults();
-        InputPopup naming = (InputPopup)Shown("TextInputPopup");
+        InputPopup naming = (InputPopup)ShownPopup("TextInputPopup");
         naming._inputField.text = " ab ";
         naming.OnOK();
-        Popup tooShort = Shown("GenericPopup");
+        Popup tooShort = ShownPopup("GenericPopup");
         Assert.Equal("NAME TOO SHORT", tooShort.GetComponentsInChildren<Text>().First(t => t.name == "titleTxt").text);
         tooShort.OnConfirmed();
-        Shown("TextInputPopup").OnCanceled();
+        ShownPopup("TextInputPopup").OnCanceled();
         Until(() => Ra.CurrentGameState is MainMenuState && Application.loadedLevelName == "MainMenu");
         Assert.False(ResourceManager.FileExists(track.id + ".json"));
         Assert.Null(Ra.trackController.LoadTrack(track.id));

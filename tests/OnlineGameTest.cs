@@ -79,26 +79,11 @@ public abstract class OnlineGameTest : GameTest
         Frames(10);
     }
 
-    /// <summary>The popup shown on the named popup panel, once it is shown and clickable.</summary>
-    protected static Popup Shown(string panel)
-    {
-        Until(() => Ra.UI.GetPanelIfExists(panel) != null && Ra.UI.GetPanelIfExists(panel).shown, 10f);
-        Frames(10);
-        return Ra.UI.GetPanelIfExists(panel).GetComponent<Popup>();
-    }
-
-    /// <summary>The game quit and started again on the same device.</summary>
-    protected void Restart()
-    {
-        Game.Dispose();
-        StartToMainMenu();
-    }
-
     /// <summary>The start screen's way to the track list (declining the tutorial race once); the track's button there.</summary>
     protected static UITrackButton OpenTrackList(TrackData track)
     {
         ((UIPanel_StartScreen)Ra.UI.GetPanel("StartScreen")).GotoTrackSelection();
-        if (!Ra.tutorial.raceDone) Shown("GenericPopup").OnCanceled();
+        if (!Ra.tutorial.raceDone) ShownPopup("GenericPopup").OnCanceled();
         Until(() => Ra.UI.GetPanel("TrackSelect", false, false).shown);
         Frames(10);
         return Object.FindObjectsOfType<UITrackButton>().First(b => b.Data != null && b.Data.TrackId == track.id);
