@@ -61,7 +61,7 @@ public class FallCurveVisualization : MonoBehaviour
         Vector3 fallDirection = transform.forward;
         if (_isKmH)
         {
-            // With the 0.277 factor, 36 km/h becomes about 9.97 m/s.
+            // 36 km/h becomes 10 m/s.
             fallVelocity *= Physic.kmh2ms;
         }
         if (_cachedRigidbody != null)
