@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -178,9 +179,12 @@ public class RootMediaTests : EngineTest
         Frames(1);
         Assert.Equal(Color.green, own.GetColor("_Color"));
 
-        Add<UnityEngine.UI.Image>("overlay").gameObject.AddComponent<DarkOverlayImage>();
+        DarkOverlayImage overlay = Add<UnityEngine.UI.Image>("overlay").gameObject.AddComponent<DarkOverlayImage>();
+        overlay._OverlayTransparency = 0.3f;
         Frames(1);
-        Assert.Empty(Logs);
+        // the material's floats as the renderer would read them (no code reads them back)
+        object floats = typeof(Material).GetField("m_Floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay.GetComponent<UnityEngine.UI.Image>().material);
+        Assert.Equal(0.3f, ((System.Collections.Generic.Dictionary<string, float>)floats)["_OverlayTransparency01"]);
     }
 
     [Fact]
