@@ -29,7 +29,7 @@ public class ChallengeTests : OnlineGameTest
 
         // the results' challenge button: the upload terms once, the login, the uploads, the friend request
         Ra.UI.GetPanel("Results").FbChallenge();
-        Popup terms = Shown("GenericPopup");
+        Popup terms = ShownPopup("GenericPopup");
         Assert.Equal(new[] { "UPLOAD TERMS", "Your track, its photo and your time are uploaded so that your friends can race it. Do you agree?" },
             new[] { "titleTxt", "messageTxt" }.Select(t => terms.transform.Find("Content/" + t).GetComponent<Text>().text));
         terms.OnOK();
@@ -105,14 +105,19 @@ public class ChallengeTests : OnlineGameTest
         FacebookHost.AddAppRequest("r1", null);
         FacebookHost.AddAppRequest("r2", "not-a-challenge");
         Until(() => Started && Ra.CurrentGameState is ChallengeAcceptState);
-        Shown("GenericPopup").OnOK();
+        ShownPopup("GenericPopup").OnOK();
         Assert.Contains("Log: [ChallengeCtr] Downloading Challenge ScorePost (Ms: 61000, Challenge: 0123456789abcdef, Player: 1001, Car: Polo) for 2002", Logs);
         Until(() => Game.Server.Asked.Count(r => r == "downloadChallenge.php") == 2);
-        Shown("GenericPopup").OnCanceled();
+        ShownPopup("GenericPopup").OnCanceled();
         Until(() => Ra.CurrentGameState is MainMenuState && Application.loadedLevelName == "MainMenu");
         Assert.Null(Ra.GetPendingChallenge());
         Assert.Contains(Logs, l => l.Contains("Ignoring applink"));
         Assert.Equal(new[] { "r2" }, FacebookHost.IncomingRequests.Select(r => r.Key));
+        // r1, deleted already, fails to delete: it stays cached for a retry
+        Ra.SetActiveAppRequest(new Happy.Facebook.FacebookRequestData { Id = "r1" });
+        Ra.DeleteActiveAppRequest();
+        Assert.Contains("Error: [ChallengeAccept] Failed to delete FB AppRequest: r1", Logs);
+        Assert.Equal("r1", Ra.GetActiveAppRequest().Id);
     }
 
     static ChallengeData Challenge(TrackData track, int ms)
@@ -159,7 +164,7 @@ public class ChallengeTests : OnlineGameTest
 
         // no best time, no challenge
         Object.FindObjectsOfType<UITrackButton>().First(b => b.Data != null && b.Data.TrackId == undriven.id).OnTrackShareClicked();
-        Shown("GenericPopup").OnConfirmed();
+        ShownPopup("GenericPopup").OnConfirmed();
         Assert.Equal(new[] { "signup.php" }, Game.Server.Asked);
 
         FacebookHost.SetUser("1001", "Anna", "Anna Berg");

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,7 +10,8 @@ public class RootMediaTests : EngineTest
 {
     static void Rotation(Vector3 euler, Transform t)
     {
-        Assert.True(Quaternion.Angle(Quaternion.Euler(euler), t.localRotation) < 0.01f, t.localEulerAngles.ToString());
+        Near(Quaternion.Euler(euler) * Vector3.forward, t.localRotation * Vector3.forward);
+        Near(Quaternion.Euler(euler) * Vector3.up, t.localRotation * Vector3.up);
     }
 
     [Fact]
@@ -180,7 +182,9 @@ public class RootMediaTests : EngineTest
         DarkOverlayImage overlay = Add<UnityEngine.UI.Image>("overlay").gameObject.AddComponent<DarkOverlayImage>();
         overlay._OverlayTransparency = 0.3f;
         Frames(1);
-        Assert.Equal(0.3f, overlay.GetComponent<UnityEngine.UI.Image>().material.GetFloat("_OverlayTransparency01"));
+        // the material's floats as the renderer would read them (no code reads them back)
+        object floats = typeof(Material).GetField("m_Floats", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay.GetComponent<UnityEngine.UI.Image>().material);
+        Assert.Equal(0.3f, ((System.Collections.Generic.Dictionary<string, float>)floats)["_OverlayTransparency01"]);
     }
 
     [Fact]
