@@ -40,9 +40,9 @@ namespace SYNEVO
             /// </summary>
             public float dotProduct;
             /// <summary>
-            /// Dot of both directions crossed with Vector3.up, which equals the dot of their
-            /// horizontal parts. Its sign change between samples is read as a change of turning
-            /// direction.
+            /// Y of the cross of this sample's direction with the next sample's direction: its sign
+            /// is the side the track turns to, so its sign change between samples is a change of
+            /// turning direction.
             /// </summary>
             public float directionalDotProduct;
             public float distance;
@@ -492,12 +492,18 @@ namespace SYNEVO
                 lastDiffToNext = crtPosition - nextPosition;
                 courseInformationArray[i] = new CourseInformation(nextPosition, lastDiffToNext, 0f, length * i);
                 // Both dot products need the following sample's direction, so they are filled in
-                // for the previous sample. The last sample keeps 0 for both.
+                // for the previous sample. The track is closed: the last sample's direction
+                // compares with the first's.
                 if (0 < i)
                 {
                     courseInformationArray[i - 1].dotProduct = Vector3.Dot(courseInformationArray[i - 1].difference.normalized, courseInformationArray[i].difference.normalized);
 
-                    courseInformationArray[i - 1].directionalDotProduct = Vector3.Dot(Vector3.Cross(courseInformationArray[i - 1].difference.normalized, Vector3.up), Vector3.Cross(courseInformationArray[i].difference.normalized, Vector3.up));
+                    courseInformationArray[i - 1].directionalDotProduct = Vector3.Cross(courseInformationArray[i - 1].difference.normalized, courseInformationArray[i].difference.normalized).y;
+                }
+                if (i + 1 == samplingRate)
+                {
+                    courseInformationArray[i].dotProduct = Vector3.Dot(courseInformationArray[i].difference.normalized, courseInformationArray[0].difference.normalized);
+                    courseInformationArray[i].directionalDotProduct = Vector3.Cross(courseInformationArray[i].difference.normalized, courseInformationArray[0].difference.normalized).y;
                 }
             }
             Debug.Log(string.Format("Shape sampled successfully (rate: {0})!", samplingRate));
