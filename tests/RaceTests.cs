@@ -11,20 +11,28 @@ public class RaceTests : GameTest
     TrackData track;
     RaceBehaviour race;
 
-    /// <summary>A closed loop as the track builder saves it: height-normalized points on a 4:3 photo, here a square
-    /// drawn every 0.05 with its four corners, kept by the track controller with its photo.</summary>
-    void SaveTrack(bool dontUseDriftPoints = false)
+    bool slowedBefore, slowedAfter;
+    float fastest;
+
+    /// <summary>A closed loop as the track builder saves it: height-normalized points on a 4:3 photo drawn every 0.05,
+    /// here a square with its four corners or, given the radius of its ends, a stadium with straights of 0.6 (a radius
+    /// of 0.225 is 45 m in the race), kept by the track controller with its photo.</summary>
+    void SaveTrack(bool dontUseDriftPoints = false, float radius = 0f)
     {
         List<Vector2> points = new List<Vector2>();
         Vector2[] corners = { new Vector2(0.2f, 0.2f), new Vector2(1.1f, 0.2f), new Vector2(1.1f, 0.9f), new Vector2(0.2f, 0.9f) };
-        for (int c = 0; c < 4; c++)
+        int arc = Mathf.RoundToInt(Mathf.PI * radius / 0.05f);
+        for (int i = 0; i < 12 && radius > 0f; i++) points.Add(new Vector2(0.35f + 0.05f * i, 0.55f - radius));
+        for (int i = 0; i < arc; i++) points.Add(new Vector2(0.95f + radius * Mathf.Sin(i * Mathf.PI / arc), 0.55f - radius * Mathf.Cos(i * Mathf.PI / arc)));
+        if (radius > 0f) points.AddRange(points.Select(p => new Vector2(1.3f, 1.1f) - p).ToList());
+        for (int c = 0; c < 4 && radius == 0f; c++)
         {
             Vector2 from = corners[c], to = corners[(c + 1) % 4];
             int steps = Mathf.RoundToInt((to - from).magnitude / 0.05f);
             for (int i = 0; i < steps; i++) points.Add(from + (to - from) * (i / (float)steps));
         }
         // drawn from the middle of a side, so the start line is on a straight
-        points = points.Skip(9).Concat(points.Take(9)).ToList();
+        points = points.Skip(radius > 0f ? 6 : 9).Concat(points.Take(radius > 0f ? 6 : 9)).ToList();
         track = new TrackData { type = SurfaceType.Tarmac, points = points.ToArray(), dontUseDriftPoints = dontUseDriftPoints };
         track.id = SYNEVOIdProvider.GetRandomIdFor(track);
         track.name = "TARMAC 1";
@@ -40,24 +48,12 @@ public class RaceTests : GameTest
 
     /// <summary>The track and a car selected, then the buttons' handlers: the car selection's race button, the car's
     /// drive-out, the race scene loaded behind the loading screen, the race set up and counting down.</summary>
-    void StartRace(int laps, bool dontUseDriftPoints = false, float driftPointRange = 10f)
+    void StartRace(bool dontUseDriftPoints = false, float radius = 0f)
     {
         StartToMainMenu();
-        SaveTrack(dontUseDriftPoints);
+        SaveTrack(dontUseDriftPoints, radius);
         RaceAnywhere.Instance.SetSelectedTrackId(track.id);
         RaceAnywhere.Instance.SetSelectedSurfaceType(track.type);
-        EngineHost.LevelLoaded += name =>
-        {
-            RaceBehaviour r = Object.FindObjectOfType<RaceBehaviour>();
-            if (r == null) return;
-            r.laps = laps;
-            // the scene's tweaks: a short drift window in the middle of each curve
-            foreach (CourseManager.CourseTweaks.CurveTypeTweak tweak in r.courseManager.tweaks.curves)
-            {
-                tweak.absoluteDriftPointRange = driftPointRange;
-                tweak.normalizedDriftPointPosition = driftPointRange < 10f ? 0.5f : 0f;
-            }
-        };
         RaceFromMenu();
     }
 
@@ -70,19 +66,53 @@ public class RaceTests : GameTest
         Until(() => RaceAnywhere.Instance.CurrentGameState is RaceState && (race = Object.FindObjectOfType<RaceBehaviour>()) != null && race.Car != null);
     }
 
+    /// <summary>From the results back to the menu and the same track raced again.</summary>
+    void RaceAgain()
+    {
+        ((UIResultsPanel)RaceAnywhere.Instance.UI.GetPanel("Results")).ContinueFromRaceResults();
+        EngineHost.SetButton("mouse:0", false);
+        Until(() => RaceAnywhere.Instance.CurrentGameState is MainMenuState && CarSelectorController.Instance != null);
+        Frames(10);
+        RaceAnywhere.Instance.SetSelectedTrackId(track.id);
+        RaceFromMenu();
+    }
+
     void UntilRacing()
     {
         Until(() => race.Distance > 0f);
     }
 
+    /// <summary>Races to the results touching everywhere, at the drift points too or not: the time, whether the car was
+    /// slowed in a deceleration or a penalty area and its top speed in the boost areas.</summary>
+    int Drive(bool atDriftPoints)
+    {
+        CourseManager course = Object.FindObjectOfType<CourseManager>();
+        UntilRacing();
+        float normalized, last = race.Speed, d = 0f;
+        slowedBefore = slowedAfter = false;
+        fastest = 0f;
+        Until(() =>
+        {
+            slowedBefore |= course.InCurveDecelerationArea(d, out normalized) && race.Speed < last;
+            slowedAfter |= course.InCurvePenaltyArea(d, out normalized) && race.Speed < last;
+            if (course.InStraightBoostArea(d, out normalized)) fastest = Mathf.Max(fastest, race.Speed);
+            d = race.Distance % race.trackShape.splines[0].length;
+            last = race.Speed;
+            EngineHost.SetButton("mouse:0", atDriftPoints || !course.IsInCurveDriftPoint(d));
+            return RaceAnywhere.Instance.CurrentGameState is RaceResultState;
+        }, 400f);
+        return race.lapTimes.Sum();
+    }
+
     [Fact]
     public void RaceRunsItsLapsAndHandsOverToTheResults()
     {
-        StartRace(2);
+        StartRace(radius: 0.03f);
         Assert.Equal("RaceTarmac", Application.loadedLevelName);
         Assert.Equal(CarType.PoloGTI, RaceAnywhere.Instance.GetSelectedCarType());
         CourseManager course = Object.FindObjectOfType<CourseManager>();
-        Assert.True(course.CurveArray.Count(c => c.type != CurveType.None) >= 4);
+        // the stadium's tight ends are found whole, not split by a flip of the turning side (no error logged below)
+        Assert.Equal(new[] { CurveType.Hairpin, CurveType.Hairpin }, course.CurveArray.Select(c => c.type));
         int drifts = course.CurveArray.Count(c => c.type != CurveType.None);
         int boosts = course.StraightArray.Count(s => s.length >= course.tweaks.boostAreaMinLength);
         Assert.Equal(1 + drifts + boosts, Object.FindObjectsOfType<TrackInteractableBehaviour>().Length);
@@ -90,8 +120,8 @@ public class RaceTests : GameTest
 
         EngineHost.SetButton("mouse:0", true);
         Until(() => RaceAnywhere.Instance.CurrentGameState is RaceResultState, 400f);
-        Assert.Equal(2, race.lapTimes.Count);
-        Assert.Equal(1, race.CurrentLap);
+        Assert.Equal(3, race.lapTimes.Count);
+        Assert.Equal(2, race.CurrentLap);
         Assert.Equal(race.lapTimes.Sum(), (int)race.duration.TotalMilliseconds);
         HighscoreEntry best = RaceAnywhere.Instance.highscoreController.GetHighscoreForTrack(track);
         Assert.Equal(race.lapTimes.Sum(), best.GetBestTime());
@@ -101,12 +131,7 @@ public class RaceTests : GameTest
         Assert.DoesNotContain(Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 
         // a slower race, without touching, keeps the best time
-        ((UIResultsPanel)RaceAnywhere.Instance.UI.GetPanel("Results")).ContinueFromRaceResults();
-        EngineHost.SetButton("mouse:0", false);
-        Until(() => RaceAnywhere.Instance.CurrentGameState is MainMenuState && CarSelectorController.Instance != null);
-        Frames(10);
-        RaceAnywhere.Instance.SetSelectedTrackId(track.id);
-        RaceFromMenu();
+        RaceAgain();
         Until(() => RaceAnywhere.Instance.CurrentGameState is RaceResultState, 400f);
         Assert.True(race.lapTimes.Sum() > best.GetBestTime());
         Assert.Equal(best.GetBestTime(), RaceAnywhere.Instance.highscoreController.GetHighscoreForTrack(track).GetBestTime());
@@ -116,8 +141,11 @@ public class RaceTests : GameTest
     [Fact]
     public void LapsCountOnlyWhileUsedAndPauseFreezesTheRace()
     {
-        StartRace(3, dontUseDriftPoints: true);
-        Assert.Equal(1 + Object.FindObjectOfType<CourseManager>().StraightArray.Count(s => s.length >= 10f), Object.FindObjectsOfType<TrackInteractableBehaviour>().Length);
+        StartRace(dontUseDriftPoints: true, radius: 0.35f);
+        CourseManager course = Object.FindObjectOfType<CourseManager>();
+        Assert.Equal(1 + course.StraightArray.Count(s => s.length >= 10f), Object.FindObjectsOfType<TrackInteractableBehaviour>().Length);
+        // the stadium's wide ends (70 m) are no curves, and no junk curve closes the lap
+        Assert.Empty(course.CurveArray);
         UntilRacing();
         race.dontUseLaps = true;
         float length = race.trackShape.splines[0].length;
@@ -141,39 +169,28 @@ public class RaceTests : GameTest
         Assert.Equal(0, race.CurrentLap);
     }
 
-    [Fact]
-    public void CurvesSlowTheCarBoostAreasSpeedItUp()
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(0.225f)]
+    public void CurvesSlowTheCarBoostAreasSpeedItUp(float radius)
     {
-        StartRace(3, driftPointRange: 1f);
-        CourseManager course = Object.FindObjectOfType<CourseManager>();
-        UntilRacing();
-        EngineHost.SetButton("mouse:0", true);
-        float normalized, last = race.Speed, fastest = 0f;
-        float max = Conversion.kmh2ms(race.Car.maxVelocity);
-        bool slowedBefore = false, slowedAfter = false;
-        for (int i = 0; i < 900 && !(RaceAnywhere.Instance.CurrentGameState is RaceResultState); i++)
-        {
-            float d = race.Distance % race.trackShape.splines[0].length;
-            bool decelerating = course.InCurveDecelerationArea(d, out normalized);
-            bool penalty = course.InCurvePenaltyArea(d, out normalized);
-            bool boosting = course.InStraightBoostArea(d, out normalized);
-            // touching on the straights only: the drift points pass undrifted
-            EngineHost.SetButton("mouse:0", course.GetCurveInformation(d) == null);
-            Frames(1);
-            if (decelerating && race.Speed < last) slowedBefore = true;
-            if (penalty && race.Speed < last) slowedAfter = true;
-            if (boosting) fastest = Mathf.Max(fastest, race.Speed);
-            last = race.Speed;
-        }
-        Assert.True(fastest > max, "boosted above the top speed: " + fastest);
+        StartRace(radius: radius);
+        // a curve a turn of the square or the stadium's round ends: none of them junk
+        Assert.Equal(Enumerable.Repeat(radius > 0f ? CurveType.Hairpin : CurveType.Medium, radius > 0f ? 2 : 4), Object.FindObjectOfType<CourseManager>().CurveArray.Select(c => c.type));
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Error"));
+        int drifting = Drive(true);
         Assert.True(slowedBefore, "slowed before the drift point");
+        Assert.False(slowedAfter, "no penalty after a drift");
+        Assert.True(fastest > Conversion.kmh2ms(race.Car.maxVelocity), "boosted above the top speed: " + fastest);
+        RaceAgain();
+        Assert.True(Drive(false) > drifting, "the drift points passed undrifted cost time");
         Assert.True(slowedAfter, "slowed after a missed drift point");
     }
 
     [Fact]
     public void InRaceOptionsQuitToTheMenuAndTutorialPromptsCloseOnTheirAction()
     {
-        StartRace(3);
+        StartRace();
         GameObject trigger = new GameObject("Tutorial", typeof(BoxCollider));
         trigger.GetComponent<BoxCollider>().isTrigger = true;
         trigger.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
