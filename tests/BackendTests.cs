@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Facebook.Unity;
@@ -99,14 +98,6 @@ public class BackendTests : OnlineGameTest
         Assert.Equal(new[] { "index.php" }, live.Asked);
     }
 
-    static JsonData Answer(System.Action<System.Action<BackendClient.Response>> send)
-    {
-        BackendClient.Response response = null;
-        send(r => response = r);
-        Until(() => response != null);
-        return JsonMapper.ToObject(response.www.text);
-    }
-
     /// <summary>The backend test screen beside the running game, with its texts, buttons and list button prefab.</summary>
     [Fact]
     public void BackendTestScreenListsSignsUpUploadsAndDownloadsTheChain()
@@ -148,18 +139,12 @@ public class BackendTests : OnlineGameTest
         test.signupBtn.onClick.Invoke();
         Until(() => test.uploadLog.text.Length > 0);
         Assert.Equal("Signed up with token " + SYNEVO.Backend.token, test.uploadLog.text);
-        test.uploadBtn.onClick.Invoke();
-        Until(() => Game.Server.Asked.Last() == "uploadTrack.php");
-        Assert.EndsWith("\nUploading track " + track.id + " ...", test.uploadLog.text);
         test.checkChallenge.onClick.Invoke();
         Assert.Equal("Start downloading challenge ..\nYou did not select a challenge to download yet!", test.challengeDownloadLog.text);
-
-        // what the screen's image and challenge upload steps would keep (nothing calls them): urls and the uploaded challenge
-        Ra.cache.lastImageUrl = (string)Answer(cb => SYNEVO.Backend.UploadImage(new Texture2D(400, 300), ImageEncoding.JPG, null, cb))["cdnUrl"];
-        Ra.cache.lastImageId = track.imageId;
-        Ra.cache.lastTrackUrl = (string)Answer(cb => SYNEVO.Backend.DownloadCdnLink(track.id, null, cb))["cdnLink"];
-        JsonData uploaded = Answer(cb => SYNEVO.Backend.UploadChallenge(SYNEVO.Factory.CreateChallenge(track, new List<int> { 20000 }, CarType.Polo, CarColor.Silver).ToJson(), null, cb));
-        Ra.SetLastUploadedChallengeData(new ChallengeUploadedData { fbid = (string)uploaded["fbid"], unityid = (string)uploaded["unityid"] });
+        test.uploadBtn.onClick.Invoke();
+        Until(() => test.uploadLog.text.EndsWith("\nYou may download now."));
+        Assert.Equal(new[] { "uploadTrack.php", "uploadImage.php", "uploadChallenge.php" }, Game.Server.Asked.Skip(Game.Server.Asked.Count - 3));
+        Assert.Contains("\nUploading track " + track.id + " ... done.\nURL: " + Ra.cache.lastImageUrl + "\nUploading challenge ", test.uploadLog.text);
         ResourceManager.DeleteFile(track.id + ".json");
         ResourceManager.DeleteFile(track.imageId + ".jpg");
         test.checkChallenge.onClick.Invoke();

@@ -136,6 +136,9 @@ namespace SYNEVO
 		
 		private void TrackUploaded ( BackendClient.Response response )
 		{
+			RaceAnywhere.Instance.cache.lastTrackUrl = JsonData<UploadData>.FromJson( response.www.text ).cdnUrl;
+			Backend.UploadImage(ResourceManager.LoadTexture(selectedTrackData.imageId + ".jpg"), ImageEncoding.JPG,
+				callback: ImageUploaded);
 		}
 		
 		/// <summary>
