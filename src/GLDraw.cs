@@ -208,7 +208,7 @@ public class GLDraw
 		Vector2 start, end;
 		float tangentScale = radius/2;
 
-		start = new Vector2(leftTop.x, leftTop.y + tangentScale);
+		start = new Vector2(leftTop.x, leftTop.y - tangentScale);
 		end = new Vector2(topleft.x - tangentScale, topleft.y);
 		DrawBezier(leftTop, start, topleft, end, color, width);
 

@@ -95,5 +95,10 @@ public class NorvatiaDrawTests : EngineTest
         Assert.Equal(8, EngineHost.GizmoLines.Count);
         Assert.All(EngineHost.GizmoLines, l => Assert.True((new Vector2(l.Key.x, l.Key.y) - new Vector2(5, 0)).magnitude < 1.001f, l.Key.ToString()));
         Assert.Contains(EngineHost.GizmoLines, l => l.Key.z == 2f);
+
+        Frames(1);
+        GizmosExtended.DrawRingCone(Vector3.zero, Vector3.forward, Vector3.up, 8f, 5, 1f, 4);
+        // the last of 5 rings, at the cone's end, has the full radius
+        Near(new Vector3(0, 1, 8), EngineHost.GizmoLines[16].Value);
     }
 }

@@ -168,6 +168,11 @@ public class RootDrawingTests : EngineTest
         GLUtility.DrawThickLine(Vector3.zero, new Vector3(0, 0, 4), 2f);
         GL.End();
         Assert.Equal(new[] { 1f, 1f, -1f, -1f }, EngineHost.GLVertices(GL.QUADS).Skip(4).Select(v => v.x));
+
+        probe.onGui = () => GLDraw.DrawRoundedBox(new Rect(0, 0, 100, 100), 40f, Color.white, 1f);
+        Frames(1);
+        // 4 edges, then the top-left corner in 6 segments: its middle point lies on the diagonal, as the other corners' do
+        Near(new Vector3(12.5f, 12.5f, 0), EngineHost.GLVertices(GL.LINES)[8 + 2 * 2 + 1]);
     }
 
     [Fact]

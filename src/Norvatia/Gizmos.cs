@@ -230,9 +230,9 @@ namespace Norvatia {
             Vector3 dirRight = Vector3.Cross(dirUp, dirForward).normalized;
 
             for (int i = 0; i < rings; i++) {
-                // Ring i sits at i * length / (rings - 1) with radius radius / rings * i. With
-                // rings 5, length 8 and radius 1, the rings are 2 apart with radii 0 to 0.8.
-                DrawCircle(pos + dirForward * i * length / (rings - 1), dirUp, dirRight, radius / rings * i, samples);
+                // Ring i sits at i * length / (rings - 1) with radius radius / (rings - 1) * i. With
+                // rings 5, length 8 and radius 1, the rings are 2 apart with radii 0 to 1.
+                DrawCircle(pos + dirForward * i * length / (rings - 1), dirUp, dirRight, radius / (rings - 1) * i, samples);
             }
         }
     }
