@@ -64,8 +64,8 @@ public class DistanceUponVelocity : MonoBehaviour {
 		// between the given velocity range
 		float normalized = (this.crtVelocity - this.velocity.min) / (this.velocity.max - this.velocity.min);
 		// Example: with the velocity range 35..100 and a current velocity of 67.5, the normalized
-		// value is (67.5-35)/65 = 0.5.
-		return this.distance.GetFromNormalized(normalized);
+		// value is (67.5-35)/65 = 0.5; it goes through the translation curve.
+		return this.distance.GetFromNormalized(this.translation.Evaluate(normalized));
 	}
 
 }

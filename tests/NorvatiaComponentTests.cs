@@ -126,6 +126,10 @@ public class NorvatiaComponentTests : EngineTest
         Frames(1, 0.1f);
         // 67.5 units/s is the middle of 35..100: the clip's middle.
         Assert.Equal(5f, go.transform.localPosition.x, 3);
+        target.position += new Vector3(8.375f, 0, 0);
+        Frames(1, 0.1f);
+        // 83.75 units/s is 0.75 of the range; the ease-in-out translation curve makes that 0.84375 of the clip
+        Assert.Equal(8.4375f, go.transform.localPosition.x, 3);
     }
 
     [Fact]

@@ -130,6 +130,9 @@ public class RootComponentTests : EngineTest
         }
         // 67.5 units/s is the middle of 35..100, so the distance is the middle of 10..20.
         Near(target.position + new Vector3(0, 0, 15), go.transform.position);
+        Frames(1, 0.1f);
+        // standing still is below the range: the translation curve holds it at the minimum distance
+        Near(target.position + new Vector3(0, 0, 10), go.transform.position);
     }
 
     class TypeHolder : MonoBehaviour

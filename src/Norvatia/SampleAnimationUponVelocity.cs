@@ -25,15 +25,15 @@ namespace Norvatia
             crtVelocity = Vector3.Distance(target.position, lastPosition) / Time.deltaTime;
             lastPosition = target.position;
             
-            // Maps velocity.min to 0 and velocity.max to 1 without clamping, so speeds outside the
-            // range give values outside 0..1.
+            // Maps velocity.min to 0 and velocity.max to 1 without clamping; LateUpdate passes it
+            // through translation.
             f_velocity = (crtVelocity - velocity.min) / (velocity.max - velocity.min);
         }
 
         private void LateUpdate()
         {
             // Sampled in LateUpdate, after the speed for this frame has been measured in Update.
-            AnimationUtil.SampleAnimation(animation, f_velocity);
+            AnimationUtil.SampleAnimation(animation, translation.Evaluate(f_velocity));
         }
     }
 }
