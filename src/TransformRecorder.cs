@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// The Animation component holds the clip that every take is written into.
+/// Each take is written into a clip of its own, added to the Animation component.
 /// </summary>
 [RequireComponent(typeof(Animation))]
 public class TransformRecorder: MonoBehaviour {
@@ -21,6 +21,7 @@ public class TransformRecorder: MonoBehaviour {
 	private AnimationCurve rotXCurve = new AnimationCurve();
 	private AnimationCurve rotYCurve = new AnimationCurve();
 	private AnimationCurve rotZCurve = new AnimationCurve();
+	private AnimationCurve rotWCurve = new AnimationCurve();
 
 	public bool IsRecording { get { return m_IsRecording; } }
 	public float RecTime { get { return m_RecTime; } }
@@ -56,13 +57,12 @@ public class TransformRecorder: MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reuses an existing clip, so all takes share this single clip object.
+	/// Uses the assigned clip, else a new one; StopRecord lets go of it, so the next take gets its own.
 	/// </summary>
 	public void SetupAnimationClip() {
 		if (m_AnimationClip != null) {
 			return;
 		}
-		m_AnimationClip = animation.clip;
 		if (m_AnimationClip == null) {
 			Debug.Log(name + ": Creating new Animation Clip.");
 			m_AnimationClip = new AnimationClip();
@@ -85,6 +85,7 @@ public class TransformRecorder: MonoBehaviour {
 		rotXCurve = new AnimationCurve();
 		rotYCurve = new AnimationCurve();
 		rotZCurve = new AnimationCurve();
+		rotWCurve = new AnimationCurve();
 		m_TakeNo++;
 		m_IsRecording = true;
 		m_RecTime = 0;
@@ -100,18 +101,20 @@ public class TransformRecorder: MonoBehaviour {
 		// Stops by name, matching the string-based StartCoroutine call.
 		StopCoroutine("CRecord");
 		m_IsRecording = false;
-		// Only position and rotation x, y and z are written, and scale is not recorded. The empty
-		// path binds the curves to the object holding the Animation.
+		// Position and rotation are written, and scale is not recorded. The empty path binds the
+		// curves to the object holding the Animation.
 		Clip.SetCurve(string.Empty, typeof(Transform), "localPosition.x", posXCurve);
 		Clip.SetCurve(string.Empty, typeof(Transform), "localPosition.y", posYCurve);
 		Clip.SetCurve(string.Empty, typeof(Transform), "localPosition.z", posZCurve);
 		Clip.SetCurve(string.Empty, typeof(Transform), "localRotation.x", rotXCurve);
 		Clip.SetCurve(string.Empty, typeof(Transform), "localRotation.y", rotYCurve);
 		Clip.SetCurve(string.Empty, typeof(Transform), "localRotation.z", rotZCurve);
+		Clip.SetCurve(string.Empty, typeof(Transform), "localRotation.w", rotWCurve);
 		Debug.Log("Recording of '" + transformToRecord.name + "' stopped.");
 		// The take number keeps clip names distinct, for example "New Clip 2".
 		animation.AddClip(m_AnimationClip, recordedClipName + " " + m_TakeNo);
 		Debug.Log("Clip '" + recordedClipName + " " + m_TakeNo + "' added to '" + transformToRecord.name + "'.");
+		m_AnimationClip = null;
 		this.enabled = false;
 	}
 
@@ -123,9 +126,10 @@ public class TransformRecorder: MonoBehaviour {
 		AddKeyFlattenable(ref posXCurve, m_RecTime, transformToRecord.localPosition.x, _flattenKeyTangents);
 		AddKeyFlattenable(ref posYCurve, m_RecTime, transformToRecord.localPosition.y, _flattenKeyTangents);
 		AddKeyFlattenable(ref posZCurve, m_RecTime, transformToRecord.localPosition.z, _flattenKeyTangents);
-		AddKeyFlattenable(ref rotXCurve, m_RecTime, transformToRecord.localEulerAngles.x, _flattenKeyTangents);
-		AddKeyFlattenable(ref rotYCurve, m_RecTime, transformToRecord.localEulerAngles.y, _flattenKeyTangents);
-		AddKeyFlattenable(ref rotZCurve, m_RecTime, transformToRecord.localEulerAngles.z, _flattenKeyTangents);
+		AddKeyFlattenable(ref rotXCurve, m_RecTime, transformToRecord.localRotation.x, _flattenKeyTangents);
+		AddKeyFlattenable(ref rotYCurve, m_RecTime, transformToRecord.localRotation.y, _flattenKeyTangents);
+		AddKeyFlattenable(ref rotZCurve, m_RecTime, transformToRecord.localRotation.z, _flattenKeyTangents);
+		AddKeyFlattenable(ref rotWCurve, m_RecTime, transformToRecord.localRotation.w, _flattenKeyTangents);
 		
 		m_RecTime += dTime;
 	}

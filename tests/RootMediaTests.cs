@@ -74,7 +74,12 @@ public class RootMediaTests : EngineTest
         {
             Frames(1, 0.02f);
             target.localPosition = new Vector3(i, 0, 0);
+            target.localEulerAngles = new Vector3(0, 9 * i, 0);
         }
+        recorder.StopRecord();
+        recorder.enabled = true;
+        recorder.StartRecord();
+        Frames(2, 0.02f);
         recorder.StopRecord();
         Assert.Contains("Log: Clip 'New Clip 1' added to 'target'.", Logs);
         Assert.False(recorder.enabled);
@@ -83,8 +88,9 @@ public class RootMediaTests : EngineTest
         take.weight = 1f;
         take.normalizedTime = 0.5f;
         go.GetComponent<Animation>().Sample();
-        // Ten keys, 0.02 s apart, each holding the position before that frame's move: 0 … 9 over 0.18 s.
+        // Take 1 replays its own ten keys, 0.02 s apart, each holding the pose before that frame's move: 0 … 9 and 0 … 81° over 0.18 s.
         Assert.Equal(4.5f, go.transform.localPosition.x, 3);
+        Assert.Equal(40.5f, go.transform.localEulerAngles.y, 1);
 
         Assert.Null(Add<TransformRecorder>("no target").Clip);
         Assert.Contains("Warning: no target: No target to record!", Logs);
