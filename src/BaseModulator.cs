@@ -65,8 +65,9 @@ public class BaseModulator
     #endregion Contructors
 
     /// <summary>
-    /// In absolute mode this returns the clamped input as a fraction of [xMin, xMax]. Example: xMin
-    /// 2, xMax 6, input 5 gives 0.75. Input 8 with Both is clamped to 6 and gives 1.
+    /// Returns the clamped input as a fraction of [xMin, xMax] in absolute mode, of [-1, 1] in
+    /// relative mode. Example: xMin 2, xMax 6, input 5 gives 0.75. Input 8 with Both is clamped to 6
+    /// and gives 1.
     /// </summary>
     public virtual float EvaluateRelativeInput(float xInput)
     {
@@ -115,12 +116,9 @@ public class BaseModulator
                 break;
         }
 
-        if (this.xInputIsAbsolute)
-        {
-            // xMin and xMax must differ. With ClampMode None or a one-sided mode, the fraction can
-            // fall outside [0,1].
-            xFraction = (xClamped - this.xMin) / (this.xMax - this.xMin);
-        }
+        // x1 and x2 must differ. With ClampMode None or a one-sided mode, the fraction can fall
+        // outside [0,1].
+        xFraction = (xClamped - x1) / (x2 - x1);
         return xFraction;
     }
 

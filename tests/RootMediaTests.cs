@@ -106,6 +106,8 @@ public class RootMediaTests : EngineTest
         Assert.Equal(30f, m.Evaluate(8f));
         m.xClampMode = BaseModulator.ClampMode.Upper;
         Assert.Equal(-5f, m.Evaluate(1f));
+        m.xInputIsAbsolute = false;
+        Assert.Equal(15f, m.Evaluate(0.5f));
         m.bypass = true;
         Assert.Equal(1f, m.Evaluate(1f));
         Assert.Equal(1000f, Modulator.Spectrum_x0_1y10_22k(1000).Evaluate(0.9f), 2);
