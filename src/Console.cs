@@ -237,10 +237,7 @@ public static class Console
 				return;
 			}
 			// Find & Select GameObject
-			Select(args[0]);
-			// Because a failed Select keeps the old selection, this check only catches the case
-			// where nothing was ever selected.
-			if (Console.selectedGameObject == null)
+			if (Select(args[0]) == null)
 			{
 				Console.Log.Echo("No GameObject selected!\nAborting.");
 				return;

@@ -110,9 +110,8 @@ public class ConsoleBehaviour : MonoBehaviour
 			Event.current.Use();
 			Console.Commandline.RecoverLastCommand();
 		}
-		// Return in both key phases can set this, so Interprete may run for KeyDown and again for
-		// KeyUp; the second call sees an empty command after the first clears it.
-		cmdLineShouldInterprete |= (Event.current.isKey && (Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.KeypadEnter));
+		// Return acts on its key down only, so the line runs once.
+		cmdLineShouldInterprete |= (Event.current.type == EventType.KeyDown && (Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.KeypadEnter));
 		if (cmdLineShouldInterprete)
 		{
 			Event.current.Use();

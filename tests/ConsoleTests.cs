@@ -37,6 +37,8 @@ public class ConsoleTests : EngineTest
         Assert.Contains("Selected Cube.", Console.Log.ToString());
         Type("Cube disable");
         Assert.False(cube.activeSelf);
+        Type("Nobody enable");
+        Assert.False(cube.activeSelf);
         Type("count Light");
         EngineHost.TypeGuiText("find lam");
         EngineHost.ClickGuiButton("run");
@@ -46,6 +48,7 @@ public class ConsoleTests : EngineTest
         EngineHost.PressGuiKey(KeyCode.UpArrow);
         Frames(1);
         Assert.Equal("find lam", Console.Commandline.currentCommand);
+        Assert.DoesNotContain("gameObjectName funcToCall arg", Console.Log.ToString());
         Console.Commandline.currentCommand = "";
         Type("quit");
         Assert.False(Console.isOpened);
