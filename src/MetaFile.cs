@@ -27,9 +27,8 @@ public class MetaFile
 	
 	public void ReadLine(string line)
 	{
-		// Expects "key: value". Extra colons are dropped when the parts are rejoined, e.g. "at:
-		// 12:30" stores "1230".
-		string[] lelements = line.Split(':');
+		// Expects "key: value". Splits at the first colon only, e.g. "at: 12:30" stores "12:30".
+		string[] lelements = line.Split(new char[] { ':' }, 2);
 		string value = string.Empty;
 		for(var i = 0; i < lelements.Length; i++)
 		{
@@ -52,7 +51,7 @@ public class MetaFile
 		
 		foreach (string key in m_aMetaContentDict.Keys) 
 		{
-			// Written as "key: value", so values without colons round-trip through Read.
+			// Written as "key: value", so keys without colons round-trip through Read.
 			sw.WriteLine(key + ": " + m_aMetaContentDict[key]);
 		}
 		

@@ -56,13 +56,13 @@ public class Unlocks : IJsonSerializable<UnlockData> {
 	
 	/// <summary>
 	/// Expects an object whose "Unlocks" property is an array of strings, the same shape that
-	/// ToJsonString writes. Entries are stored exactly as read.
+	/// ToJsonString writes. Entries are lower-cased as Unlock stores them.
 	/// </summary>
 	public UnlockData FromJsonString (string json) {
 		UnlockData data = new UnlockData();
 		JsonData jsonData = JsonMapper.ToObject(json);
 		foreach (JsonData unlock in (IList)jsonData[PROPERTYNAME]) {
-			data.unlockIdentifiers.Add((string)unlock);
+			data.unlockIdentifiers.Add(((string)unlock).ToLower());
 		}
 		return data;			
 	}

@@ -59,7 +59,7 @@ public class RootDataTests : EngineTest
     public void UnlocksAreReadFromTheDataFolderAndRaiseTheirEvents()
     {
         Assert.Throws<FileNotFoundException>(() => new Unlocks());
-        File.WriteAllText(Path.Combine(DataPath, "unlocks.json"), "{\"Unlocks\":[\"a\"]}");
+        File.WriteAllText(Path.Combine(DataPath, "unlocks.json"), "{\"Unlocks\":[\"A\"]}");
         Unlocks unlocks = new Unlocks();
         string unlocked = null, locked = null;
         unlocks.OnUnlock = id => unlocked = id;

@@ -87,7 +87,7 @@ public class RootUtilityTests : EngineTest
         File.WriteAllLines(path, new[] { "name: Track", "at: 12:30" });
         MetaFile meta = new MetaFile(path);
         meta.Write();
-        Assert.Equal(new[] { "name: Track", "at: 1230" }, File.ReadAllLines(path));
+        Assert.Equal(new[] { "name: Track", "at: 12:30" }, File.ReadAllLines(path));
     }
 
     [Fact]
