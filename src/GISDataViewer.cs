@@ -14,8 +14,8 @@ public class GISDataViewer : MonoBehaviour {
 	public Color	_borderColor 	= Color.red;
 	public Color	_cutLinesColor 	= Color.cyan;
 	/// <summary>
-	/// width and height hold the maximum x and z, not extents. The minimums start at positive
-	/// infinity so the first point sets them; the maximums start at 0.
+	/// width and height hold the maximum x and z, not extents. EvaluateBorders starts them all from
+	/// the data.
 	/// </summary>
 	public Rect		_border			= new Rect(float.PositiveInfinity, float.PositiveInfinity, 0, 0);
 	public float	_minDistanceToShow = 100f;
@@ -23,6 +23,7 @@ public class GISDataViewer : MonoBehaviour {
 
 	[ContextMenu("Evaluate Borders")]
 	void EvaluateBorders() {
+		_border = new Rect(float.PositiveInfinity, float.PositiveInfinity, float.NegativeInfinity, float.NegativeInfinity);
 		for (int i = 0; i < _gisDataObject._polylineList.Count; i++) {
 			for (int t = 0; t < _gisDataObject._polylineList[i]._pointList.Count; t++) {
 				Vector3 point = _gisDataObject._polylineList[i]._pointList[t];

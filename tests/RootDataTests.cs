@@ -176,5 +176,7 @@ public class RootDataTests : EngineTest
         viewer._border = new Rect(1, 1, 30, 40);
         viewer.SendMessage("CropData");
         Assert.Equal(new[] { new Vector3(10, 0, 10) }, viewer._gisDataObject._polylineList[0]._pointList);
+        viewer.SendMessage("EvaluateBorders");
+        Assert.Equal(new Rect(10, 10, 10, 10), viewer._border);
     }
 }
