@@ -157,6 +157,11 @@ public class RailAndCameraTests : EngineTest
         Assert.Equal(60f, chase.camera.fieldOfView, 1);
         Near(car.position + new Vector3(0, 2, -5.5f), chase.transform.position, 0.05f);
         Near(Vector3.forward, chase.transform.forward);
+        chase.useRollOnSteering = true;
+        chase._frontLeftWheel.localEulerAngles = new Vector3(0, 11.25f, 0);
+        Frames(240);
+        // 0.45 of the 25° steering lock at half the top speed: the camera rolls to 2.25°
+        Assert.Equal(2.25f, chase.transform.rotation.eulerAngles.z, 0.01f);
 
         chase.ChangePosition();
         Frames(1);

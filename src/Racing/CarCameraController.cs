@@ -260,7 +260,8 @@ namespace Racing
 		}
 
 		/// <summary>
-		/// Only the z euler angle is changed, eased toward the target roll at rollLerp per second.
+		/// Only the z euler angle is changed, eased from the camera's current roll toward the target
+		/// roll at rollLerp per second.
 		/// </summary>
 		Quaternion LateUpdate_Roll (Quaternion rotation, float dTime)
 		{
@@ -280,7 +281,7 @@ namespace Racing
 			}
 				
 
-			eulerRotation.z = Mathf.LerpAngle (eulerRotation.z, roll, rollLerp * dTime);
+			eulerRotation.z = Mathf.LerpAngle (m_CachedTransform.rotation.eulerAngles.z, roll, rollLerp * dTime);
 
 			return Quaternion.Euler (eulerRotation);
 		}
