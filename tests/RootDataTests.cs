@@ -59,7 +59,7 @@ public class RootDataTests : EngineTest
     public void UnlocksAreReadFromTheDataFolderAndRaiseTheirEvents()
     {
         Assert.Throws<FileNotFoundException>(() => new Unlocks());
-        File.WriteAllText(Path.Combine(DataPath, "unlocks.json"), "{\"Unlocks\":[\"a\"]}");
+        File.WriteAllText(Path.Combine(DataPath, "unlocks.json"), "{\"Unlocks\":[\"A\"]}");
         Unlocks unlocks = new Unlocks();
         string unlocked = null, locked = null;
         unlocks.OnUnlock = id => unlocked = id;
@@ -176,5 +176,7 @@ public class RootDataTests : EngineTest
         viewer._border = new Rect(1, 1, 30, 40);
         viewer.SendMessage("CropData");
         Assert.Equal(new[] { new Vector3(10, 0, 10) }, viewer._gisDataObject._polylineList[0]._pointList);
+        viewer.SendMessage("EvaluateBorders");
+        Assert.Equal(new Rect(10, 10, 10, 10), viewer._border);
     }
 }
