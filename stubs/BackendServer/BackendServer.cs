@@ -81,7 +81,12 @@ public sealed class BackendServer : IDisposable
             try { context = listener.GetContext(); }
             catch (Exception) { return; } // stopped
             try { Answer(context); }
-            catch (Exception e) { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)); }
+            catch (Exception e)
+            {
+                // a 500, unless the client or Stop closed the connection first
+                try { Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)); }
+                catch (Exception) { }
+            }
         }
     }
 
