@@ -79,8 +79,8 @@ namespace Example
                 p._deleteFillUpAnim = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
                 p._buttonPrefab = Resources.Load<UITrackButton>("UI/TrackButton").gameObject;
                 p._predefinedTrackThumbnailsPrefab = Resources.Load<PredefinedTracksThumbnails>("UI/PredefinedTracksThumbnails").gameObject;
-                p._mustDriveBeforeChallengePopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_genericerror_desc");
-                p._fbNotLoggedInPopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_genericerror_desc");
+                p._mustDriveBeforeChallengePopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_mustdrive_desc");
+                p._fbNotLoggedInPopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_fbnotloggedin_desc");
             });
             EngineHost.RegisterPrefab("UI/TrackButton", go =>
             {
@@ -156,8 +156,8 @@ namespace Example
                 // the race button sits in a group, so showing the panel leaves it as the state set it
                 View<Button>(p, "BTN_Race").transform.SetParent(Child(p.gameObject, "Buttons", typeof(RectTransform)).transform, false);
                 View<Animator>(p, "TrackRegularElements");
-                p.connectionLossPopup = Template(PopupType.YesNo, "ui_genericerror_title", "ui_genericerror_desc");
-                p.errorPopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_genericerror_desc");
+                p.connectionLossPopup = Template(PopupType.YesNo, "ui_genericerror_title", "ui_connectionloss_desc");
+                p.errorPopup = Template(PopupType.Confirmation, "ui_genericerror_title", "ui_challengeerror_desc");
             });
         }
 

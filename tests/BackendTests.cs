@@ -53,8 +53,6 @@ public class BackendTests : OnlineGameTest
         Assert.Equal(new[] { "OK", "1" }, new[] { (string)index["Status"], (string)index["Tokens"] });
     }
 
-    static string Description(Popup popup) { return popup.GetComponentsInChildren<Text>().First(t => t.name == "messageTxt").text; }
-
     [Fact]
     public void MerchantFinderOpensTheServersUrlAfterAskingOrTellsItFoundNone()
     {

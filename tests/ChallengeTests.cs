@@ -105,7 +105,9 @@ public class ChallengeTests : OnlineGameTest
         FacebookHost.AddAppRequest("r1", null);
         FacebookHost.AddAppRequest("r2", "not-a-challenge");
         Until(() => Started && Ra.CurrentGameState is ChallengeAcceptState);
-        ShownPopup("GenericPopup").OnOK();
+        Popup first = ShownPopup("GenericPopup");
+        Assert.Equal("The connection was lost. Try again?", Description(first));
+        first.OnOK();
         Assert.Contains("Log: [ChallengeCtr] Downloading Challenge ScorePost (Ms: 61000, Challenge: 0123456789abcdef, Player: 1001, Car: Polo) for 2002", Logs);
         Until(() => Game.Server.Asked.Count(r => r == "downloadChallenge.php") == 2);
         ShownPopup("GenericPopup").OnCanceled();
@@ -164,7 +166,15 @@ public class ChallengeTests : OnlineGameTest
 
         // no best time, no challenge
         Object.FindObjectsOfType<UITrackButton>().First(b => b.Data != null && b.Data.TrackId == undriven.id).OnTrackShareClicked();
-        ShownPopup("GenericPopup").OnConfirmed();
+        Popup mustDrive = ShownPopup("GenericPopup");
+        Assert.Equal("Race this track first, then challenge your friends to beat your time.", Description(mustDrive));
+        mustDrive.OnConfirmed();
+        // a driven track, and the login refused
+        Frames(10);
+        button.OnTrackShareClicked();
+        Popup notLoggedIn = ShownPopup("GenericPopup");
+        Assert.Equal("Log in to Facebook to challenge your friends.", Description(notLoggedIn));
+        notLoggedIn.OnConfirmed();
         Assert.Equal(new[] { "signup.php" }, Game.Server.Asked);
 
         FacebookHost.SetUser("1001", "Anna", "Anna Berg");

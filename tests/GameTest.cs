@@ -63,6 +63,8 @@ public abstract class GameTest : EngineTest
 
     protected static UIPanel Panel(string name) { return RaceAnywhere.Instance.UI.GetPanel(name, false, false); }
 
+    protected static string Description(Popup popup) { return popup.transform.Find("Content/messageTxt").GetComponent<UnityEngine.UI.Text>().text; }
+
     /// <summary>The popup on the panel once it shows, and the click lock lifted as a reader's pause lifts it.</summary>
     protected static Popup ShownPopup(string panel)
     {

@@ -84,7 +84,9 @@ public class TrackBuilderTests : GameTest
         OpenBuilder();
         EngineHost.SetCameraCount(0);
         Panel("TrackBuilderPopupSource").TakePicture();
-        ShownPopup("GenericPopup").OnConfirmed();
+        Popup noCamera = ShownPopup("GenericPopup");
+        Assert.Equal("This device has no camera. Please choose a photo from the gallery.", Description(noCamera));
+        noCamera.OnConfirmed();
         Until(() => Now == State.ChooseSource && states.Count == 3);
         Assert.Contains("Warning: No camera detected", Logs);
 
@@ -249,7 +251,8 @@ public class TrackBuilderTests : GameTest
     {
         OpenBuilder(tutorialDone: false);
         Popup source = ShownPopup("TutorialPopup");
-        Assert.Equal("ui_tutorial_source_desc", source.transform.Find("Content/messageTxt").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("TUTORIAL", source.transform.Find("Content/titleTxt").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("Pick a photo for your track: take one with the camera or choose one from the gallery.", Description(source));
         source.OnConfirmed();
         Frames(10);
 
@@ -258,6 +261,7 @@ public class TrackBuilderTests : GameTest
         GameObject lines = Object.FindObjectOfType<TrackbuilderTutorial>()._tutorialLineCanvas;
         Assert.True(lines.activeSelf);
         Until(() => Panel("TutorialPopup") != null && Panel("TutorialPopup").shown);
+        Assert.Equal("Draw your track on the photo with your finger and end it where it started to close the lap.", Description(Panel("TutorialPopup").GetComponent<Popup>()));
         Panel("TutorialPopup").GetComponent<Popup>().OnConfirmed();
         Until(() => Now == State.StartDrawing);
         Draw();
@@ -265,13 +269,15 @@ public class TrackBuilderTests : GameTest
 
         Bake();
         Assert.False(RaceAnywhere.Instance.tutorial.creatorDone);
-        ShownPopup("TutorialPopup").OnConfirmed();
+        Popup surface = ShownPopup("TutorialPopup");
+        Assert.Equal("Choose the surface your track is raced on.", Description(surface));
+        surface.OnConfirmed();
         Frames(5);
         Assert.True(RaceAnywhere.Instance.tutorial.creatorDone);
         Assert.Equal(1, PlayerPrefs.GetInt("synevo.tutorial.creator"));
         Frames(10);
         Panel("TrackBuilderTrackType").TrackBuilderTTSelGravel();
-        Assert.Equal("ui_tutorial_surfaceselected_desc", ShownPopup("TutorialPopup").transform.Find("Content/messageTxt").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("Good choice! Tap CONTINUE to pick your car and race your new track.", Description(ShownPopup("TutorialPopup")));
     }
 
     [Fact]
