@@ -30,6 +30,7 @@ public class Vector3ScalePerformanceTest : MonoBehaviour
 		// All four loops in an iteration use the same inputs and count, so their times can be
 		// compared.
 		string s = "Vector3.Scale vs. Multiply-All-Axes-by-Yourself:\n\n";
+		int loopCycles = _loopCycles;
 		for(int it = 0; it < _iterations; it++)
 		{
 			s += "Cycles: " + _loopCycles + "\n";
@@ -66,10 +67,11 @@ public class Vector3ScalePerformanceTest : MonoBehaviour
 			w.Stop();
 			s += "StaticFunc.InDirection-Operation took " + w.ElapsedMilliseconds + " ms.\n";
 			s += "\n";
-			// The grown count is kept in the field. With the defaults, runs use 1000, 100000 and
-			// 10000000, and a second run starts from 1000000000.
+			// With the defaults, a run uses 1000, 100000 and 10000000; the field is restored after
+			// it, so every run starts from 1000.
 			_loopCycles *= _loopIterationMultiply;
 		}
+		_loopCycles = loopCycles;
 		UnityEngine.Debug.Log( s );
 	}
 }

@@ -134,7 +134,11 @@ public class RootDataTests : EngineTest
         Assert.StartsWith("Log: Vector3.Scale vs. Multiply-All-Axes-by-Yourself:", log);
         Assert.Contains("Cycles: 10\n", log);
         Assert.Contains("Cycles: 100\n", log);
-        Assert.Equal(1000, test._loopCycles);
+        test._executeNow = true;
+        Frames(1);
+        Assert.Contains("Cycles: 10\n", Logs[1]);
+        Assert.DoesNotContain("Cycles: 1000\n", Logs[1]);
+        Assert.Equal(10, test._loopCycles);
     }
 
     static GISDataViewer Import()
