@@ -128,6 +128,7 @@ public static class Console
 				crtCmdParts = currentCommand.Split(' ');
 			else
 				crtCmdParts = new string[] { currentCommand };
+			string argument = crtCmdParts.Length > 1 ? crtCmdParts[1] : string.Empty;
 			Console.Log.Echo(currentCommand);
 			switch (crtCmdParts[0].ToLower())
 			{
@@ -147,15 +148,15 @@ public static class Console
 				break;
 			case "sel":
 			case "select":
-				// Commands taking an argument index crtCmdParts[1] directly, so typing "sel" alone
-				// throws IndexOutOfRangeException.
-				Console.Operation.Select(crtCmdParts[1]);
+				// Commands taking an argument get an empty one when none was typed, so "sel" alone
+				// reports that nothing is found.
+				Console.Operation.Select(argument);
 				break;
 			case "find":
-				Operation.Find.GameObject(crtCmdParts[1]);
+				Operation.Find.GameObject(argument);
 				break;
 			case "count":
-				Console.Operation.Count(crtCmdParts[1]);
+				Console.Operation.Count(argument);
 				break;
 			case "q":
 			case "quit":
@@ -266,8 +267,12 @@ public static class Console
 				SetActive(Console.selectedGameObject, false);
 				break;
 			case "send":
-				// Expects the message name as the first extra argument; "Foo send" with nothing
-				// after throws on parameters[0].
+				// Expects the message name as the first extra argument.
+				if (func_args.Length == 0)
+				{
+					Console.Log.Echo("gameObjectName send message arg");
+					break;
+				}
 				SendMessage(Console.selectedGameObject, func_args);
 				break;
 			default:
@@ -337,10 +342,10 @@ public static class Console
 		private static void CallFunc(GameObject go, string funcName, object[] arg)
 		{
 			System.Type type = typeof(GameObject);
-			// Looks up public methods of GameObject only, not of its components; overloaded names
-			// make GetMethod throw AmbiguousMatchException, and Invoke throws when the argument
-			// count or types do not match.
-			System.Reflection.MethodInfo m = type.GetMethod(funcName);
+			// Looks up public methods of GameObject only, not of its components; the overload is
+			// the one taking the given arguments' types, e.g. "Foo SendMessage Bar" finds
+			// SendMessage(string).
+			System.Reflection.MethodInfo m = type.GetMethod(funcName, System.Type.GetTypeArray(arg));
 			if (m == null)
 			{
 				Console.Log.Echo("Method " + funcName + " can't be found!");
@@ -381,9 +386,8 @@ public static class Console
 				var objects = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
 				stringBuilder.AppendLine("LID".PadLeft(padLId) + " " + "GID".PadLeft(padGId) + " Hirarchy");
 				stringBuilder.AppendLine("--------------------------------------------------------------------------------");
-				// Only the first 10 objects returned are examined, not the first 10 matches, so
-				// matches further down are never listed.
-				for(int i = 0; i < objects.Length && i < 10; i++)
+				// Lists the first 10 matches among all objects returned.
+				for(int i = 0; i < objects.Length && gameObjectsCache.foundObjects.Count < 10; i++)
 				{
 					if (objects[i].name.Contains(name))
 					{

@@ -73,6 +73,16 @@ public class ConsoleTests : EngineTest
         Assert.Contains("No objects of type Light found!", Console.Log.ToString());
         for (int i = 0; i < 40; i++) Console.Log.Echo("line " + i);
         Assert.Equal(25, Console.Log.ToString().Split('\n').Length);
+        foreach (string bare in new[] { "sel", "find", "count" }) Send(bare);
+        Assert.Contains("Can't find Gameobject with name \n", Console.Log.ToString());
+        Send("Box send");
+        Assert.Contains("gameObjectName send message arg", Console.Log.ToString());
+        Send("Box SetActive off");
+        Assert.Contains("Method SetActive can't be found!", Console.Log.ToString());
+        for (int i = 0; i < 12; i++) new GameObject("Crowd" + i);
+        new GameObject("Needle");
+        Send("find Needle");
+        Assert.Contains("Needle", Console.Log.ToString().Split("Hirarchy").Last());
     }
 
     static void Send(string command)
@@ -91,11 +101,13 @@ public class ConsoleTests : EngineTest
         Send("Bob send Eat apple");
         Send("Bob send TurnBy 90");
         Send("Bob send StartTurn");
+        Send("Bob SendMessage Eat pear");
         Frames(1, 0.5f);
         string log = Console.Log.ToString();
         Assert.Contains("It is now 0.5", log);
         Assert.Contains("Hi there! I'm Bob. I was tagged with Untagged.", log);
         Assert.Contains("I would love apple!", log);
+        Assert.Contains("I would love pear!", log);
         Assert.Equal(45f, bob.transform.localEulerAngles.y, 3);
     }
 
