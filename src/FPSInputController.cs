@@ -43,8 +43,8 @@ public class FPSInputController : MonoBehaviour
 		mMotor.inputJump = Input.GetButton(jumpButton);
 		
 		if (mUser != null) {
-			// True only in the press frame; CharacterUser reads it in FixedUpdate, then clears it.
-			mUser.Use = Input.GetButtonDown(useButton);
+			// Set in the press frame and kept until CharacterUser reads it in FixedUpdate and clears it.
+			mUser.Use |= Input.GetButtonDown(useButton);
 		}
 	}
 }

@@ -97,6 +97,12 @@ public class RootPhysicsTests : EngineTest
         EngineHost.SetButton("Use", true);
         Frames(2);
         Assert.False(lamp.activeSelf);
+        // At 500 frames a second the press is still used at the next fixed step, ten frames on.
+        usable.enable = true;
+        EngineHost.SetButton("Use", false);
+        EngineHost.SetButton("Use", true);
+        Frames(12, 0.002f);
+        Assert.True(lamp.activeSelf);
 
         EngineHost.SetAxis("Horizontal", 0.5f);
         EngineHost.SetButton("Jump", true);
