@@ -23,7 +23,7 @@ public class Physic
 
     public static Vector3 AccelerationLocal(Transform transform, Vector3 v_0, Vector3 v, float t)
     {
-        return transform.TransformDirection(Acceleration(v_0, v, t));
+        return transform.InverseTransformDirection(Acceleration(v_0, v, t));
     }
 
     public static Vector3 GForce(Vector3 v_0, Vector3 v, float t, Vector3 gravity)

@@ -63,6 +63,10 @@ public class RootUtilityTests : EngineTest
         Assert.Equal(5000f, Physic.ForceForVelocityInTime(36, 2, 1000), 1);
         Assert.Equal(10f, 36f * Physic.kmh2ms, 4);
         Near(new Vector3(0, 2, 0), Physic.GForce(Vector3.zero, new Vector3(0, 19.62f, 0), 1f));
+        Transform facingX = new GameObject("facing x").transform;
+        facingX.rotation = Quaternion.Euler(0, 90, 0);
+        // 2 g along world x is 2 g straight ahead of a body facing x.
+        Near(new Vector3(0, 0, 2), Physic.GForceLocal(facingX, Vector3.zero, new Vector3(19.62f, 0, 0), 1f));
         var points = Physic.GetFallCurvePoints(Vector3.zero, 10f, Vector3.right, 5f, 5);
         // After 1 s: 10 m along x and ½·g·t² = 4.905 m down.
         Near(new Vector3(10f, -4.905f, 0f), points[1]);

@@ -152,6 +152,8 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
+        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
+
         public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
