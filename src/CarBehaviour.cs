@@ -118,12 +118,9 @@ public class CarBehaviour : MonoBehaviour
 	{
 		if(lightTrail != null)
 		{
-			// Lerps only while the aim is still -1; any value that has been set is applied right
-			// away.
-			if(lightTrailAimLivetime == -1)
+			// Eases toward a set aim; while the aim is still -1 the trail keeps its time.
+			if(lightTrailAimLivetime != -1)
 				lightTrail.time = Mathf.Lerp(lightTrail.time, lightTrailAimLivetime, Time.deltaTime);
-			else
-				lightTrail.time = lightTrailAimLivetime;
 		}
 	}
 	// [END] Unity Life-cycle

@@ -4,7 +4,7 @@ using CYNONIA.Helpers;
 using UnityEngine;
 using Xunit;
 
-/// <summary>E8, E16–E18, E20, E45, F10: root components on GameObjects, run through the frame loop.</summary>
+/// <summary>E8, E16–E18, E20, E45, F10, B21's light trail: root components on GameObjects, run through the frame loop.</summary>
 public class RootComponentTests : EngineTest
 {
     [Fact]
@@ -110,6 +110,21 @@ public class RootComponentTests : EngineTest
         Frames(1, 0.5f);
         Near(new Vector3(0, 0, 2f * Mathf.Sin(Time.time)), sine.transform.position);
         Assert.Equal(2, EngineHost.GizmoLines.Count(l => l.Key == sine.transform.position));
+    }
+
+    [Fact]
+    public void CarLightTrailKeepsItsTimeUntilSetThenEasesTowardIt()
+    {
+        CarBehaviour car = Add<CarBehaviour>("car");
+        car.carModel = new GameObject("model").transform;
+        TrailRenderer trail = Add<TrailRenderer>("trail");
+        trail.time = 0.5f;
+        car.InitLightTrail(trail);
+        Frames(2);
+        Assert.Equal(0.5f, trail.time);
+        car.SetLightTrailTime(1f);
+        Frames(1, 0.25f);
+        Assert.Equal(0.625f, trail.time, 4);
     }
 
     [Fact]
