@@ -61,8 +61,8 @@ public class GeoDataImporterToPaths : MonoBehaviour {
 				lineNumber = System.Convert.ToInt32(fields[0]);
 				valencyNumber = System.Convert.ToInt32(fields[1]);
 				changesetId = System.Convert.ToInt32(fields[2]);
-				x = System.Convert.ToSingle(fields[3]);
-				z = System.Convert.ToSingle(fields[4]);
+				x = System.Convert.ToSingle(fields[3], System.Globalization.CultureInfo.InvariantCulture);
+				z = System.Convert.ToSingle(fields[4], System.Globalization.CultureInfo.InvariantCulture);
 			} catch (System.Exception exc) {
 				Debug.LogWarning("Geo Data Importer: Something on line "+i+" went wrong, jumped over: "+exc);
 				continue;

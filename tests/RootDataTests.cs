@@ -163,6 +163,17 @@ public class RootDataTests : EngineTest
         viewer._minDistanceToShow = 60f;
         Frames(1);
         Assert.Equal(6, EngineHost.GizmoLines.Count);
+
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            GeoDataImporterToPaths decimals = Add<GeoDataImporterToPaths>("decimals");
+            decimals._importCSV = new TextAsset("line\tvalency\tchangeset\tx\tz\n1\t2\t3\t2.5\t0.25\n") { name = "decimals" };
+            decimals.ImportData();
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(new[] { new Vector3(2.5f, 0, 0.25f) }, GameObject.FindObjectsOfType<GISDataViewer>().Last()._gisDataObject._polylineList[0]._pointList);
     }
 
     [Fact]
