@@ -142,8 +142,8 @@ public class AutoZoom : MonoBehaviour
 			t += segment;
 		}
 
-		// If every ray still hits something, the range median is used as a fallback.
-		return evaluationAngle.GetMedian();
+		// If every ray still hits something, twice the range median is used as a fallback.
+		return evaluationAngle.GetMedian() * 2;
 	}
 	#endregion
 }

@@ -49,6 +49,11 @@ public class RootPhysicsTests : EngineTest
         target.gameObject.SetActive(false);
         Frames(4);
         Assert.Contains("Warning: Nothing to zoom at.", Logs);
+
+        // A wall hit at every angle up to 89°: the view is twice the 1°..89° median.
+        zoom.target = Box("wall", new Vector3(0, 0, 10), new Vector3(2000, 2000, 1)).transform;
+        Frames(4);
+        Assert.Equal(90f, zoom.camera.fieldOfView, 3);
     }
 
     [Fact]
