@@ -18,10 +18,11 @@ public class FallCurveVisualizationInGame : FallCurveVisualization
             return;
         }
 
-        _pointList = new List<GameObject>();
-        // Exactly _samplingRate instances are made, which matches the point count returned by
-        // GetFallCurvePoints.
-        for (int i = 0; i < _samplingRate; i++)
+        if (_pointList == null)
+            _pointList = new List<GameObject>();
+        // Instances are made up to _samplingRate, which matches the point count returned by
+        // GetFallCurvePoints; those of an earlier enable are reused.
+        for (int i = _pointList.Count; i < _samplingRate; i++)
         {
             GameObject go = Instantiate(_pointPrefab, transform.position, Quaternion.identity) as GameObject;
             _pointList.Add(go);

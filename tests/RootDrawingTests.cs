@@ -208,6 +208,10 @@ public class RootDrawingTests : EngineTest
         Frames(1);
         List<Vector3> arc = Physic.GetFallCurvePoints(Vector3.zero, 10f, Vector3.forward, 5f, 5);
         Assert.Equal(arc, GameObject.FindObjectsOfType<Transform>().Where(t => t.name == "marker(Clone)").Select(t => t.position));
+        shown.SetActive(false);
+        shown.SetActive(true);
+        Frames(1);
+        Assert.Equal(arc, GameObject.FindObjectsOfType<Transform>().Where(t => t.name == "marker(Clone)").Select(t => t.position));
         Assert.False(Add<FallCurveVisualizationInGame>("no prefab").enabled);
     }
 
