@@ -32,9 +32,11 @@ public class SineMoveAlongLocalAxis : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Restores the position and facing captured at the last enable.
+	/// Restores the position and facing captured at the last enable; before any enable it leaves the object as it is.
 	/// </summary>
 	public void Reset(){
+		if (this.direction == Vector3.zero)
+			return;
 		this.transform.position = this.origin;
 		this.transform.forward = this.direction;
 	}

@@ -110,6 +110,13 @@ public class RootComponentTests : EngineTest
         Frames(1, 0.5f);
         Near(new Vector3(0, 0, 2f * Mathf.Sin(Time.time)), sine.transform.position);
         Assert.Equal(2, EngineHost.GizmoLines.Count(l => l.Key == sine.transform.position));
+
+        GameObject placed = new GameObject("placed");
+        placed.SetActive(false);
+        placed.transform.position = new Vector3(5, 0, 0);
+        placed.AddComponent<SineMoveAlongLocalAxis>().Reset();
+        Near(new Vector3(5, 0, 0), placed.transform.position);
+        Near(Vector3.forward, placed.transform.forward);
     }
 
     [Fact]
