@@ -95,8 +95,7 @@ public class Bool3
 
 	public bool IsFalse()
 	{
-		// True unless all three axes are true, so a mix like (true, false, false) counts as false.
-		return !IsTrue();
+		return (!x && !y && !z);
 	}
 
 	/// <summary>

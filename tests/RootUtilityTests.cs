@@ -11,6 +11,8 @@ public class RootUtilityTests : EngineTest
         Assert.Equal(0.25f, MathV.MapAxis01(-0.5f));
         Near(new Vector3(0, 2, 0), Bool3.Up.NullFalseAxes(new Vector3(1, 2, 3)));
         Near(new Vector3(1, 0, 3), Bool3.Up.NullTrueAxes(new Vector3(1, 2, 3)));
+        Assert.False(Bool3.Up.IsFalse());
+        Assert.True(Bool3.False.IsFalse());
         Near(new Vector3(1, 5, 0), new Vector3(1, 5, -2).AxesLowerClamped(Vector3.zero));
         Assert.False(new Vector3(1, 2, 3).AreAllAxisSmaller(new Vector3(2, 3, 3)));
         Assert.True(new Vector3(1, 2, 3).IsOneAxisSmaller(new Vector3(2, 2, 3)));
