@@ -45,6 +45,7 @@ public class BaseTerminal : MonoBehaviour
 	{
 		// Newest entries go to index 0, so Cut trims the oldest ones from the end.
 		_historyList.Insert(0, message);
+		Cut();
 	}
 
 	private void Cut()
