@@ -46,7 +46,7 @@ public class GISDataViewer : MonoBehaviour {
 	void OnDrawGizmos() {
 		if(_disableGizmoDraw) { return; }
 		if(_gisDataObject == null) { return; }
-		if(_gisDataObject._polylineList.Count < 2) { return; }
+		if(_gisDataObject._polylineList.Count < 1) { return; }
 
 		Gizmos.color = _pathColor * new Color(1,1,1,0.25f);
 		for(int p = 0; p < _gisDataObject._polylineList.Count; p++) {
