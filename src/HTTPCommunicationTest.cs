@@ -116,7 +116,7 @@ public class HTTPCommunicationTest : MonoBehaviour
 		// No timeout applies here; this waits until the request is done or aborted.
 		while( !httpResponse.isDone && !m_ForceAbort )
 		{
-			m_WWWProgress = (int)time;
+			m_time = time;
 			time += Time.deltaTime;
 			yield return null;
 		}
@@ -177,7 +177,7 @@ public class HTTPCommunicationTest : MonoBehaviour
 			m_time += Time.deltaTime;
 			yield return null; 
 	    }
-		m_OverallTime += m_time;
+		m_OverallTime = m_time;
 	    this.m_WaitingForResponse = false;
 		
 
