@@ -18,11 +18,17 @@ public class MetaFile
 	{
 		m_aMetaContentDict.Clear();
 		var sr = new StreamReader(m_sFileName);
-		while(sr.Peek() >=0)
+		try
 		{
-			ReadLine(sr.ReadLine());
+			while(sr.Peek() >=0)
+			{
+				ReadLine(sr.ReadLine());
+			}
 		}
-		sr.Close();
+		finally
+		{
+			sr.Close();
+		}
 	}
 	
 	public void ReadLine(string line)
