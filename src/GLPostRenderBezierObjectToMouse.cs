@@ -70,7 +70,7 @@ public class GLPostRenderBezierObjectToMouse : GLPostRenderBaseElement
         Gizmos.color = _color;
 
         Vector3 a = transform.position;
-        Vector3 c = _camera.ScreenToWorldPoint(_mousePosition);
+        Vector3 c = _camera.ScreenToWorldPoint(_mousePosition + Vector3.forward * _camera.nearClipPlane);
         Vector3 tangent = Vector3.up * 2.0f;
         Vector3 b = Vector3.Lerp(a, c, 0.5f) + tangent;
 
