@@ -33,7 +33,10 @@ public class SampleAnimationUpponDistance : MonoBehaviour
 
     private void Update()
     {
-        
+        if(_cameraTransform == null)
+        {
+            return;
+        }
         float distance = Vector3.Distance(transform.position, _cameraTransform.position);
         // Maps _distanceMin to 0 and _distanceMax to 1, clamped; with the defaults 27.5 gives 0.5.
         float t = Mathf.Clamp01( (distance-_distanceMin) / (_distanceMax-_distanceMin) );
