@@ -176,6 +176,12 @@ public class RailAndCameraTests : EngineTest
         Frames(1);
         Assert.False(lost.enabled);
         Assert.Contains(Logs, l => l.StartsWith("Error: System.NullReferenceException: There's NO TARGET defined! (lost)"));
+        CarCameraController front = Add<CarCameraController>("front");
+        front._target = car.gameObject;
+        front._initPosition = CarCameraController.EPositions.Front;
+        Frames(2);
+        Assert.False(front.enabled);
+        Assert.Contains(Logs, l => l.StartsWith("Error: System.NullReferenceException: There's NO Front POSITION for the camera (front) in the target (car)!"));
     }
 
     [Fact]

@@ -147,8 +147,7 @@ namespace Racing
 		} 
 
 		/// <summary>
-		/// Throws if the index is out of range, e.g. -1 when the init position is missing from the
-		/// list.
+		/// Throws if Init failed (the component is then disabled).
 		/// </summary>
 		public CarCameraPoint CurrentCameraPosition {
 			get {
@@ -198,9 +197,12 @@ namespace Racing
 					if (_initPosition == EPositions.Undefined) {
 						m_CurrenctCameraPointIndex = 0;
 					} else {
-						// GetPositionIndex returns -1 when no point has that position, and every
-						// later lookup by index then throws.
+						// GetPositionIndex returns -1 when no point has that position; that fails
+						// like a missing target, as every later lookup by index would throw.
 						m_CurrenctCameraPointIndex = GetPositionIndex (_initPosition);
+						if (m_CurrenctCameraPointIndex < 0) {
+							throw new NullReferenceException ("There's NO " + _initPosition + " POSITION for the camera (" + this.name + ") in the target (" + _target.name + ")!");
+						}
 					}
 				}
 
