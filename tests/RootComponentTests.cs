@@ -164,5 +164,8 @@ public class RootComponentTests : EngineTest
         Frames(1);
         Near(new Vector3(2, 0, 0), proxy.transform.position);
         Assert.Equal(2f, proxy.GetLongestDistanceToCenter(), 4);
+        proxy.targets = new Transform[0];
+        Frames(1);
+        Near(new Vector3(2, 0, 0), proxy.transform.position);
     }
 }

@@ -19,6 +19,9 @@ namespace CYNONIA.Helpers {
         }
 
         Vector3 PositionInBetween() {
+            // With no targets the object stays where it is.
+            if (targets.Length == 0)
+                return m_transform.position;
             Vector3 sum = Vector3.zero;
             foreach (var trans in targets) {
                 sum += trans.position;
