@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CYNONIA;
@@ -31,6 +32,14 @@ public class NorvatiaDrawTests : EngineTest
         Assert.Equal(2, a.Parts.Length);
         Assert.Equal(new Vector2(0.5f, 1f), a.Parts[0].NormalizedCoords[1]);
         Assert.Null(font.Characters[66]);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            font.Import(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(FontFile)));
+            Assert.Equal(new Vector2(0.5f, 1f), font.Characters[65].Parts[0].NormalizedCoords[1]);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         FontV2ScriptableObject asset = ImportedFont();
         Assert.Equal("A", asset.Font.Characters[65].StringRepresentation);

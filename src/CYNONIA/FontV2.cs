@@ -110,9 +110,9 @@ namespace CYNONIA
 								for (int i = 0; i < awIndexedCoords.Length; i++)
 								{
 									string[] subParts = awIndexedCoords[i].Split(',');
-									// Convert.ToSingle parses with the current culture.
-									float x = System.Convert.ToSingle( subParts[0] );
-									float y = System.Convert.ToSingle( subParts[1] );
+									// The file writes dot decimals, whatever the machine's culture.
+									float x = System.Convert.ToSingle( subParts[0], System.Globalization.CultureInfo.InvariantCulture );
+									float y = System.Convert.ToSingle( subParts[1], System.Globalization.CultureInfo.InvariantCulture );
 
 									points[internalIndex][i] = new Vector2(x, y);
 								}
