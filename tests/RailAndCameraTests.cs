@@ -196,6 +196,13 @@ public class RailAndCameraTests : EngineTest
         Frames(2);
         Near(new Vector3(3, 1, 0), chase.LookAheadPosition);
         Near(chase.LookAheadPosition, marker.transform.position);
+        Frames(60);
+        Vector3 ahead = chase.transform.forward;
+        // Free look: a held stick eases to 0.1 and turns the camera 0.1° a frame.
+        chase.freeLookAround = true;
+        chase.CustomLook(1f, 0f);
+        Frames(30);
+        Assert.Equal(3f, Vector3.Angle(ahead, chase.transform.forward), 0.05f);
         LookAheadVisualizer unlinked = Add<LookAheadVisualizer>("unlinked");
         Frames(1);
         Assert.False(unlinked.enabled);

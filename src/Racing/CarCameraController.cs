@@ -487,7 +487,8 @@ namespace Racing
 				}
 
 				Vector3 targetDir = m_LookAheadPosition - m_CachedTransform.position;
-				forgedRotation = Quaternion.LookRotation (targetDir);
+				// Free look keeps the camera's own rotation, turned by the stick above.
+				forgedRotation = useRSLookAround && freeLookAround ? m_CachedTransform.rotation : Quaternion.LookRotation (targetDir);
 
 			}
 
