@@ -51,10 +51,12 @@ public class PathsTests : EngineTest
         Near(new Vector3(1, 0, 1), middle.transform.position);
         Assert.Equal(new[] { "Node_0", "Node_1", "Node_2", "Node_3" }, path._nodes.Select(n => n.name));
         Assert.Equal(new[] { before, first, middle, second }, path._nodes);
+        Assert.Equal(new[] { 0, 1, 2, 3 }, path._nodes.Select(n => n._index));
         Assert.Null(Utilities.CreateNode(path, first, first));
 
         Assert.True(Utilities.RemoveNode(path, first));
         Assert.Equal(new[] { "Node_0", "Node_1", "Node_2" }, path._nodes.Select(n => n.name));
+        Assert.Equal(new[] { 0, 1, 2 }, path._nodes.Select(n => n._index));
         Assert.False(Utilities.RemoveNode(path, first));
         Assert.Contains("Warning: Path Path_road does not contain node Node_1!", Logs);
         Assert.Null(Utilities.CreateNode(PathThrough(Vector3.zero), first, 1, 1f));

@@ -192,8 +192,12 @@ namespace Paths
             //add node somewhere inbeetween
             path._nodes.Insert(indexNew, node_new);
 
-            // Only names are refreshed here; unlike the indexDelta overload, the _index fields are
-            // not rewritten.
+            //reindex the nodes, as the indexDelta overload does
+            for (int i = 0; i < path._nodes.Count; i++)
+            {
+                path._nodes[i]._index = i;
+            }
+
             RenameNodeList(path._nodes);
 
             return node_new;
@@ -217,6 +221,11 @@ namespace Paths
             // The list entry is removed first so the list never keeps a reference to a destroyed
             // node.
             GameObject.Destroy(node.gameObject);
+            // The nodes after the removed one have shifted down by one.
+            for (int i = 0; i < path._nodes.Count; i++)
+            {
+                path._nodes[i]._index = i;
+            }
             RenameNodeList(path._nodes);
             return true;
         }
