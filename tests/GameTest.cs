@@ -27,6 +27,7 @@ public abstract class GameTest : EngineTest
         Forget(typeof(SYNEVO.Backend), "token");
         Forget(typeof(SYNEVO.Backend), "numSignupAttempts", 0);
         Forget(typeof(SYNEVO.Backend), "signupCallback");
+        Forget(typeof(Norvatia.Backend.BackendClient), "currentRequest");
         Forget(typeof(ResourceManager), "Index");
         Forget(typeof(PopupService), "serviceInstance");
         Forget(typeof(FacebookController), "LastReceivedAppLink", "");

@@ -259,6 +259,10 @@ namespace Norvatia.Backend
 				return;
 			}
 
+			// The previous request is still running; the next waits for a later check.
+			if (currentRequest != null)
+				return;
+
 			// Dequeue request
 			currentRequest = callQueue.Dequeue();
 
@@ -266,8 +270,6 @@ namespace Norvatia.Backend
 			if (currentRequest.callbackDequeue != null)
 				currentRequest.callbackDequeue(currentRequest);
 			
-			// Dequeues and starts without checking currentRequest, so a new call can start while
-			// the previous one is still running.
 			StartCoroutine(Co_Send(currentRequest));
 		}
 		#endregion
