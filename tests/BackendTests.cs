@@ -38,6 +38,29 @@ public class BackendTests : OnlineGameTest
         Assert.Equal(new[] { 1.0, 1.0 }, new[] { sent[1] - sent[0], sent[2] - sent[1] }.Select(d => System.Math.Round(d, 1)));
         Assert.Contains("Log: Sending " + Game.Server.BaseAddress + "nothing.php", Logs);
         Assert.Contains("Warning: Aborted request " + Game.Server.BaseAddress + "index.php .", Logs);
+
+        // a server that answers after more than a second, with a status line without a reason phrase: the next request waits for it
+        System.Net.Sockets.TcpListener probe = new(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        string slowAddress = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+        probe.Stop();
+        using System.Net.HttpListener slow = new();
+        slow.Prefixes.Add(slowAddress);
+        slow.Start();
+        System.Threading.Tasks.Task<System.Net.HttpListenerContext> asked = slow.GetContextAsync();
+        BackendClient.Response late = null, next = null;
+        float nextSent = 0f;
+        BackendClient.AddRequest(new BackendClient.Request("slow.php", r => late = r).SetBaseAddress(slowAddress));
+        BackendClient.AddRequest(new BackendClient.Request("index.php", r => next = r).SetDequeueCallback(r => nextSent = Time.time));
+        Until(() => asked.IsCompleted);
+        Frames(75);
+        Assert.Equal(0f, nextSent);
+        float answeredAt = Time.time;
+        asked.Result.Response.StatusDescription = "";
+        asked.Result.Response.Close();
+        Until(() => next != null);
+        Assert.Equal(new[] { 200, 200 }, new[] { late.code, next.code });
+        Assert.True(answeredAt < nextSent);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await client.SendAsync(request))
                 {
                     answer.bytes = await response.Content.ReadAsByteArrayAsync();
-                    answer.headers["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
+                    answer.headers["STATUS"] = ("HTTP/" + response.Version.ToString(2) + " " + (int)response.StatusCode + " " + response.ReasonPhrase).TrimEnd();
                     foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
                         answer.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
                     if (!response.IsSuccessStatusCode) answer.error = (int)response.StatusCode + " " + response.ReasonPhrase;

@@ -69,8 +69,11 @@ namespace Norvatia.Backend
 
 			int slashPos = statusKeyValue.IndexOf(" ", 0);
 			// The code lies between the first and second space, e.g. "HTTP/1.1 200 OK" gives "
-			// 200", which Convert.ToInt32 accepts with the leading space.
+			// 200", which Convert.ToInt32 accepts with the leading space; without a reason phrase
+			// it runs to the end of the line.
 			int secondSlashPos = statusKeyValue.IndexOf(" ", slashPos + 1);
+			if (secondSlashPos < 0)
+				secondSlashPos = statusKeyValue.Length;
 
 			string codeString = statusKeyValue.Substring(slashPos, secondSlashPos - slashPos);
 
