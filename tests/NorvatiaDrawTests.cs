@@ -45,6 +45,8 @@ public class NorvatiaDrawTests : EngineTest
         Near(new Vector3(1.2f, 0, 0), text[1][0]);
         Assert.Empty(text[2]);
         Assert.Equal(8, Draw.GetVector3MultiArray(Vector3.zero, Vector2.one, 0.2f, "?")[0].Length);
+        // the seven: a top bar and a stroke down the right side
+        Assert.Equal(new[] { new Vector3(0, 1, 0), new Vector3(1, 1, 0), new Vector3(1, 0, 0) }, Draw.GetVector3MultiArray(Vector3.zero, Vector2.one, 0.2f, "7")[0]);
 
         Draw.FontV2Description font = new Draw.FontV2Description(ImportedFont(), new Vector2(2, 2), 0f);
         Vector3[][] glyphs = Draw.GetVector3MultiArray(font, new Vector3(1, 0, 0), "AZ");

@@ -235,13 +235,9 @@ namespace Norvatia
       {
         vecArr = new Vector3[]
         {
-          pos + dirRight * size.x + dirUp * size.y,
           pos + dirUp * size.y,
-          pos,
-          pos + dirRight * size.x,
-          pos + dirRight * size.x + dirUp * size.y/2f,
-          pos + dirUp * size.y/2f,
-          pos + dirRight * size.x + dirUp * size.y/2f
+          pos + dirRight * size.x + dirUp * size.y,
+          pos + dirRight * size.x
         };
       }
       
