@@ -147,7 +147,7 @@ namespace Norvatia.Audio
         /// </summary>
         public void RemoveReceiver(IAnalyzerReceiver r)
         {
-            if (!mReceivers.ContainsKey(r.Frequency))
+            if (mReceivers == null || !mReceivers.ContainsKey(r.Frequency))
                 return;
             mReceivers[r.Frequency].Remove(r);
         }
@@ -223,8 +223,8 @@ namespace Norvatia.Audio
             else
             {
                 // The dB field carries the raw band value here. Raw is the single bin at the
-                // centre frequency.
-                e = new SpectrumAnalysisEvent(receiver.Frequency, rawSpectrumValue, spectrumData[GetIndexOfFrequency(receiver.Frequency)], mRmsValue, mDbValue, mPitchValue);
+                // centre frequency (the last bin for a centre at or above half the sample rate).
+                e = new SpectrumAnalysisEvent(receiver.Frequency, rawSpectrumValue, spectrumData[Mathf.Min(GetIndexOfFrequency(receiver.Frequency), spectrumData.Length - 1)], mRmsValue, mDbValue, mPitchValue);
                 return true;
             }
         }
