@@ -37,6 +37,9 @@ namespace Norvatia
             // SetEmissionRate runs. This must happen before any SetEmissionRate call.
             foreach (var item in particleSystemSlots)
             {
+                // An empty slot is skipped here, as SetEmissionRate skips it.
+                if (item.system == null)
+                    continue;
                 item.initialEmissionRate = item.system.emissionRate;
                 item.system.emissionRate = 0;
             }

@@ -48,7 +48,7 @@ namespace Norvatia
             // future entry.
             Sort();
 
-            if (setIndex)
+            if (setIndex && 0 < timetable.Count)
             {
                 // Starting mid-table sets the clock to that slot's time, so the slot fires on the
                 // next Update.
