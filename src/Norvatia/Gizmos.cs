@@ -35,7 +35,7 @@ namespace Norvatia {
             Gizmos.DrawLine(pos + offset, pos + offset + right * longestLine);
             // Raises the first line so the last line sits one space above the underline. For
             // example, 3 lines with size.y 1 and space 0.5 start 0.5 + 2 * 1.5 = 3.5 above it.
-            DrawString(pos + offset + Vector3.up * fontDescr._space + Vector3.up * (lines.Length - 1) * (fontDescr._size.y + fontDescr._space), up, right, fontDescr, input);
+            DrawString(pos + offset + up * fontDescr._space + up * (lines.Length - 1) * (fontDescr._size.y + fontDescr._space), up, right, fontDescr, input);
         }
 
         public static void DrawString(Vector3 pos, Vector2 size, float space, string input) {
