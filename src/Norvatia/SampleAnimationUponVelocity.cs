@@ -20,8 +20,10 @@ namespace Norvatia
 
         private void Update()
         {
-            // Speed in units per second since the last frame; divides by zero if deltaTime is
-            // zero.
+            // Speed in units per second since the last frame; a frame without time (paused) keeps
+            // the last speed.
+            if (Time.deltaTime == 0f)
+                return;
             crtVelocity = Vector3.Distance(target.position, lastPosition) / Time.deltaTime;
             lastPosition = target.position;
             
