@@ -64,6 +64,37 @@ public class GameClassTests : GameTest
         }
         Frames(5);
         Assert.Null(RaceAnywhere.Instance.UI.GetPanelIfExists("GenericPopup"));
+
+        // a queued popup open and a chain of two on one panel shown beside it: each chain goes on with its own popups and
+        // callbacks, the second of the two once the first is hidden; a popup opened from a close callback on that panel shows
+        List<string> closedTitles = new List<string>();
+        PopupService.Instance.ShowPopup(new PopupData { ConfirmationType = PopupType.Confirmation, PanelType = PanelType.Tutorial, Title = "Queued" });
+        PopupService.Instance.ShowPopup(new PopupData { ConfirmationType = PopupType.Confirmation, PanelType = PanelType.Tutorial, Title = "Queued next" });
+        ((HappyPopupService)PopupService.Instance).ShowPopupsInstant(new List<PopupData> { new PopupData { ConfirmationType = PopupType.Confirmation, Title = "One" },
+            new PopupData { ConfirmationType = PopupType.Confirmation, Title = "Two" } }, p => closedTitles.Add(p.data.Title), () => closedTitles.Add("all"));
+        foreach (string title in new[] { "One", "Two" })
+        {
+            Popup popup = ShownPopup("GenericPopup");
+            Assert.Equal(title, popup.transform.Find("Content/titleTxt").GetComponent<Text>().text);
+            popup.OnConfirmed();
+        }
+        Frames(5);
+        Assert.Equal(new[] { "One", "Two", "all" }, closedTitles);
+        Assert.Null(RaceAnywhere.Instance.UI.GetPanelIfExists("GenericPopup"));
+        foreach (string title in new[] { "Queued", "Queued next" })
+        {
+            Popup popup = ShownPopup("TutorialPopup");
+            Assert.Equal(title, popup.transform.Find("Content/titleTxt").GetComponent<Text>().text);
+            popup.OnConfirmed();
+        }
+        PopupService.Instance.ShowPopupInstant(new PopupData { ConfirmationType = PopupType.Confirmation, Title = "Ask" },
+            p => PopupService.Instance.ShowPopupInstant(new PopupData { ConfirmationType = PopupType.Confirmation, Title = "Answer" }, q => closedTitles.Add("Answer")));
+        ShownPopup("GenericPopup").OnConfirmed();
+        Popup answer = ShownPopup("GenericPopup");
+        Assert.Equal("Answer", answer.transform.Find("Content/titleTxt").GetComponent<Text>().text);
+        answer.OnConfirmed();
+        Frames(5);
+        Assert.Equal("Answer", closedTitles.Last());
     }
 
     [Fact]

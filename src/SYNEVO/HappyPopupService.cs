@@ -129,8 +129,8 @@ namespace SYNEVO
 
         private void ShowChainedPopups(List<PopupData> popups, Action<Popup> onEachPopupClosedCalback, Action allPopupsClosed)
         {
-            // On each close, the panel is hidden first. It is removed and the caller's callback
-            // runs only once the hide finishes.
+            // On each close, the panel is hidden first. It is removed, the caller's callback runs
+            // and the chain goes on with its own list only once the hide finishes.
             ShowPopups(popups, (Popup popup) =>
             {
                 UIPanel popupPanel = GetPopupPanel(popup.data);
@@ -139,6 +139,7 @@ namespace SYNEVO
                     OnChainedPopupClosed (popup);
                     if (onEachPopupClosedCalback != null)
                         onEachPopupClosedCalback(popup);
+                    ShowChainedPopups(popups, onEachPopupClosedCalback, allPopupsClosed);
                 });
             }, allPopupsClosed);
         }
@@ -146,7 +147,8 @@ namespace SYNEVO
         private void OnChainedPopupClosed(Popup closedPopup)
         {
             UIPanel popupPanel = GetPopupPanel(closedPopup.data);
-            popupPanel.RemoveThisPanel();
+            // Removed at once, so a popup shown next gets a new panel instead of this one.
+            RaceAnywhere.Instance.UI.RemovePanel(popupPanel.name.Replace("Panel", String.Empty));
         }
 
 
@@ -180,15 +182,18 @@ namespace SYNEVO
         /// </summary>
         private void ShowPopups(List<PopupData> popups, Action<Popup> callbackEach, Action callbackAll)
         {
-            // Keeps a reference to the given list rather than a copy, so later additions to the
-            // queue are still picked up by the running chain.
-            mCurrentPopupChain = popups;
+            // Uses the given list rather than a copy, so later additions to the queue are still
+            // picked up by the running chain. The field holds the chain that started first while
+            // another runs beside it.
+            if (mCurrentPopupChain == null)
+                mCurrentPopupChain = popups;
 
-            if (mCurrentPopupChain == null || mCurrentPopupChain.Count == 0)
+            if (popups == null || popups.Count == 0)
             {
                 // An empty or null list ends the chain, and this is the only place the callback
                 // for all popups is invoked. Popups queued meanwhile are shown next.
-                mCurrentPopupChain = null;
+                if (mCurrentPopupChain == popups)
+                    mCurrentPopupChain = null;
                 if (callbackAll != null)
                     callbackAll();
                 if (mCurrentPopupChain == null && mChainedPopups.Count > 0)
@@ -197,10 +202,10 @@ namespace SYNEVO
             }
 
             // Pops the front of the list.
-            PopupData popupToShow = mCurrentPopupChain[0];
+            PopupData popupToShow = popups[0];
             // Removing the popup before showing it means a re-entrant call cannot show the same
             // entry twice.
-            mCurrentPopupChain.RemoveAt(0);
+            popups.RemoveAt(0);
 
             UIPanel popupPanel = GetPopupPanel(popupToShow);
             Popup popup = popupPanel.GetComponent<Popup>();
@@ -216,9 +221,6 @@ namespace SYNEVO
                 popup.EventClosed -= onCloseHandler;
                 if (callbackEach != null)
                     callbackEach(popup);
-                // The next popup is shown right away from the close handler, while the hide
-                // animation set off by callbackEach is still in progress.
-                ShowPopups(mCurrentPopupChain, callbackEach, callbackAll);
             };
             popup.EventClosed += onCloseHandler;
 
