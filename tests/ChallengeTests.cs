@@ -140,6 +140,10 @@ public class ChallengeTests : OnlineGameTest
         Assert.False(ResourceManager.FileExists(first.id + ".challenge"));
         Assert.Equal(second.id, challenges.GetChallengeForTrack(track.id).id);
         Assert.Equal(second.lapTimes, challenges.Load(second.id).lapTimes);
+        // the same challenge saved again with other lap times keeps its file
+        second.lapTimes = new List<int> { 39000 };
+        challenges.Save(second);
+        Assert.Equal(second.lapTimes, challenges.Load(second.id)?.lapTimes);
         challenges.Delete(third);
         Assert.False(challenges.HasChallengeForTrack(other.id) || ResourceManager.FileExists(third.id + ".challenge"));
         // a second file for the same track, as an interrupted replacement leaves it: one of the two goes at the next start

@@ -183,7 +183,8 @@ namespace SYNEVO {
 			this.challenge = challenge;
 			
 			// Delete and then Save replaces a stored copy of the same challenge; Save alone would
-			// throw on the duplicate id in ChallengeById and be swallowed there.
+			// throw on the duplicate id in ChallengeById for a copy kept under another track and be
+			// swallowed there.
 			if (challengeCtr.IsKnown(challenge.id)) {
 				challengeCtr.Delete(challenge);
 			}

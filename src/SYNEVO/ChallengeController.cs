@@ -37,10 +37,14 @@ namespace SYNEVO {
 
 		void AddChallengeToIndex(ChallengeData challenge) {
 			// A new challenge replaces any existing one for the same track, and the old file is
-			// deleted as well.
+			// deleted as well, unless it is the file of this same challenge saved again.
 			if (ChallengeByTrackId.ContainsKey(challenge.trackId)) {
 				Feedback.Log(LOG_TAG, "Overwriting challenge for track {0}", challenge.trackId);
-				Delete(ChallengeByTrackId[challenge.trackId]);
+				if (ChallengeByTrackId[challenge.trackId].id == challenge.id) {
+					RemoveChallengeFromIndex(challenge);
+				} else {
+					Delete(ChallengeByTrackId[challenge.trackId]);
+				}
 			}
 			
 			Challenges.Add(challenge);
