@@ -120,6 +120,14 @@ public class ChallengeTests : OnlineGameTest
         Ra.DeleteActiveAppRequest();
         Assert.Contains("Error: [ChallengeAccept] Failed to delete FB AppRequest: r1", Logs);
         Assert.Equal("r1", Ra.GetActiveAppRequest().Id);
+        // the challenge screen begun with no challenge left goes back to the menu; its cleanup has no panel to clear
+        ChallengeAcceptState none = new ChallengeAcceptState();
+        none.Init();
+        none.Begin(Ra.CurrentGameState);
+        Assert.IsType<MainMenuState>(Ra.CurrentGameState);
+        bool cleaned = false;
+        none.Cleanup(ok => cleaned = ok);
+        Assert.True(cleaned);
     }
 
     static ChallengeData Challenge(TrackData track, int ms)

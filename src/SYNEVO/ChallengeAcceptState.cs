@@ -132,9 +132,10 @@ namespace SYNEVO {
 				DestroyTexture(RaceAnywhere.Instance.UI.GetImage(PanelName, "TrackThumbnailPath"));
 			}
 			
-			// Assumes the challenge panel was created; Cleanup dereferences panel without a null
-			// check.
-			DestroyTexture(panel.GetGraphic<Image>("IMG_ChallengerPic").sprite);
+			// The challenge panel is missing when Begin aborted before a challenge was shown.
+			if (panel != null) {
+				DestroyTexture(panel.GetGraphic<Image>("IMG_ChallengerPic").sprite);
+			}
 			panel = null;
 			activeDownload = null;
 			progressBar = null;
