@@ -101,7 +101,9 @@ public class BackendTests : OnlineGameTest
     public void BackendTestScreenListsSignsUpUploadsAndDownloadsTheChain()
     {
         StartToMainMenu();
-        TrackData track = SaveTrack();
+        TrackData track = SaveTrack(), other = SaveTrack("TARMAC 2");
+        other.imageId = track.imageId;
+        Ra.trackController.SaveTrack(other);
         FacebookHost.SetUser("1001", "Anna", "Anna Berg");
         Ra.UI.GetPanel("StartScreen").FbConnect();
         EngineHost.RegisterPrefab("BackendTest/Button", go =>
@@ -143,11 +145,16 @@ public class BackendTests : OnlineGameTest
         Until(() => test.uploadLog.text.EndsWith("\nYou may download now."));
         Assert.Equal(new[] { "uploadTrack.php", "uploadImage.php", "uploadChallenge.php" }, Game.Server.Asked.Skip(Game.Server.Asked.Count - 3));
         Assert.Contains("\nUploading track " + track.id + " ... done.\nURL: " + Ra.cache.lastImageUrl + "\nUploading challenge ", test.uploadLog.text);
+        // another track on the same photo is being uploaded when the challenge is downloaded: the challenge's own track comes
+        rows.Single(r => r.label.text == other.id + "(.json)").GetButton().onClick.Invoke();
+        test.uploadBtn.onClick.Invoke();
+        test.checkChallenge.onClick.Invoke();
+        Until(() => Game.Server.Asked.Count(r => r == "uploadImage.php") == 2);
         ResourceManager.DeleteFile(track.id + ".json");
         ResourceManager.DeleteFile(track.imageId + ".jpg");
-        test.checkChallenge.onClick.Invoke();
         Until(() => Application.loadedLevelName == "RaceStatic");
-        Assert.Equal(new[] { "downloadChallenge.php", "getCdnDownloadLink.php" }, Game.Server.Asked.Skip(Game.Server.Asked.Count - 4).Take(2));
+        Assert.Equal(new[] { "uploadTrack.php", "downloadChallenge.php", "uploadImage.php", "getCdnDownloadLink.php", "uploadChallenge.php" },
+            Game.Server.Asked.Skip(Game.Server.Asked.Count - 7).Take(5));
         Assert.Equal(track.id, Ra.cache.selectedChallenge.trackId);
         Assert.True(ResourceManager.FileExists(track.id + ".json") && ResourceManager.FileExists(track.imageId + ".jpg"));
         Assert.Equal(track.id, Ra.GetSelectedTrackId());

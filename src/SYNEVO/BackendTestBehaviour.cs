@@ -257,13 +257,12 @@ namespace SYNEVO
 			}
 			Debug.Log ( "Got CDN link: " + response.www.text );
 		
-			// The downloaded link is parsed below, but the track is fetched from the cached url.
-			Debug.Log ( "But using the formerly cached URL: " + RaceAnywhere.Instance.cache.lastTrackUrl );
-			
+			// The track is fetched from the downloaded link, not from the url cached at the last
+			// upload, which may be another track's.
 			CdnLinkData cld = JsonData<CdnLinkData>.FromJson ( response.www.text );
 			
 			Backend.DownloadTrack (
-									RaceAnywhere.Instance.cache.lastTrackUrl,
+									cld.cdnLink,
 									callbackOnStart: null,
 									callback: OnTrackDownloaded
 									);
