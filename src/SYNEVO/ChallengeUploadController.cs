@@ -108,15 +108,20 @@ namespace SYNEVO
             this.errorCb = errorCb;
 
             // When not logged in, login is requested first. On success the whole call is
-            // re-entered with the same arguments, so the stored state is simply set again.
+            // re-entered with the same arguments, so the stored state is simply set again. An
+            // upload aborted while the login is pending has been reset and is left alone.
             if (!RaceAnywhere.Instance.FB.IsLoggedIn)
             {
                 RaceAnywhere.Instance.FB.Login(_ =>
                 {
+                    if (this.track != track)
+                        return;
                     UploadChallenge(channel, track, lapTimes, carType, successCb, cancelCb, errorCb);
                 },
                 error =>
                 {
+                    if (this.track != track)
+                        return;
                     FinishWithCallback(cancelCb, error);
                     return;
                 });
