@@ -197,11 +197,10 @@ namespace SYNEVO
                 case ChallengeChannel.FacebookWallPost:
                     facebookCtr.Score(outgoingChallenge.GetBestTime(), data, currentCarType);
                     break;
-                // An unknown channel calls errorCb and Reset here, and then still falls through to
-                // FinishWithCallback(successCb). By that point successCb has already been cleared.
+                // An unknown channel calls errorCb and Reset here, and success is not reported.
                 default:
                     FinishWithCallback(errorCb, "Unknown Challenge Channel: " + challengeChannel.ToString());
-                    break;
+                    return;
             }
 
             FinishWithCallback(successCb);
