@@ -75,7 +75,8 @@ namespace SYNEVO
 				return;
 			}
 			
-			signupCallback = callback;
+			// A caller without a callback still gets one here, so the guard holds for its signup too.
+			signupCallback = callback ?? delegate {};
 			
 			numSignupAttempts ++;
 			
