@@ -120,6 +120,14 @@ public class ChallengeTests : OnlineGameTest
         Ra.DeleteActiveAppRequest();
         Assert.Contains("Error: [ChallengeAccept] Failed to delete FB AppRequest: r1", Logs);
         Assert.Equal("r1", Ra.GetActiveAppRequest().Id);
+        // the challenge screen begun with no challenge left goes back to the menu; its cleanup has no panel to clear
+        ChallengeAcceptState none = new ChallengeAcceptState();
+        none.Init();
+        none.Begin(Ra.CurrentGameState);
+        Assert.IsType<MainMenuState>(Ra.CurrentGameState);
+        bool cleaned = false;
+        none.Cleanup(ok => cleaned = ok);
+        Assert.True(cleaned);
     }
 
     static ChallengeData Challenge(TrackData track, int ms)
@@ -140,6 +148,10 @@ public class ChallengeTests : OnlineGameTest
         Assert.False(ResourceManager.FileExists(first.id + ".challenge"));
         Assert.Equal(second.id, challenges.GetChallengeForTrack(track.id).id);
         Assert.Equal(second.lapTimes, challenges.Load(second.id).lapTimes);
+        // the same challenge saved again with other lap times keeps its file
+        second.lapTimes = new List<int> { 39000 };
+        challenges.Save(second);
+        Assert.Equal(second.lapTimes, challenges.Load(second.id)?.lapTimes);
         challenges.Delete(third);
         Assert.False(challenges.HasChallengeForTrack(other.id) || ResourceManager.FileExists(third.id + ".challenge"));
         // a second file for the same track, as an interrupted replacement leaves it: one of the two goes at the next start

@@ -132,9 +132,10 @@ namespace SYNEVO {
 				DestroyTexture(RaceAnywhere.Instance.UI.GetImage(PanelName, "TrackThumbnailPath"));
 			}
 			
-			// Assumes the challenge panel was created; Cleanup dereferences panel without a null
-			// check.
-			DestroyTexture(panel.GetGraphic<Image>("IMG_ChallengerPic").sprite);
+			// The challenge panel is missing when Begin aborted before a challenge was shown.
+			if (panel != null) {
+				DestroyTexture(panel.GetGraphic<Image>("IMG_ChallengerPic").sprite);
+			}
 			panel = null;
 			activeDownload = null;
 			progressBar = null;
@@ -183,7 +184,8 @@ namespace SYNEVO {
 			this.challenge = challenge;
 			
 			// Delete and then Save replaces a stored copy of the same challenge; Save alone would
-			// throw on the duplicate id in ChallengeById and be swallowed there.
+			// throw on the duplicate id in ChallengeById for a copy kept under another track and be
+			// swallowed there.
 			if (challengeCtr.IsKnown(challenge.id)) {
 				challengeCtr.Delete(challenge);
 			}

@@ -108,15 +108,20 @@ namespace SYNEVO
             this.errorCb = errorCb;
 
             // When not logged in, login is requested first. On success the whole call is
-            // re-entered with the same arguments, so the stored state is simply set again.
+            // re-entered with the same arguments, so the stored state is simply set again. An
+            // upload aborted while the login is pending has been reset and is left alone.
             if (!RaceAnywhere.Instance.FB.IsLoggedIn)
             {
                 RaceAnywhere.Instance.FB.Login(_ =>
                 {
+                    if (this.track != track)
+                        return;
                     UploadChallenge(channel, track, lapTimes, carType, successCb, cancelCb, errorCb);
                 },
                 error =>
                 {
+                    if (this.track != track)
+                        return;
                     FinishWithCallback(cancelCb, error);
                     return;
                 });
@@ -192,11 +197,10 @@ namespace SYNEVO
                 case ChallengeChannel.FacebookWallPost:
                     facebookCtr.Score(outgoingChallenge.GetBestTime(), data, currentCarType);
                     break;
-                // An unknown channel calls errorCb and Reset here, and then still falls through to
-                // FinishWithCallback(successCb). By that point successCb has already been cleared.
+                // An unknown channel calls errorCb and Reset here, and success is not reported.
                 default:
                     FinishWithCallback(errorCb, "Unknown Challenge Channel: " + challengeChannel.ToString());
-                    break;
+                    return;
             }
 
             FinishWithCallback(successCb);
