@@ -17,7 +17,7 @@ public class RaceTests : GameTest
     /// <summary>A closed loop as the track builder saves it: height-normalized points on a 4:3 photo drawn every 0.05,
     /// here a square with its four corners or, given the radius of its ends, a stadium with straights of 0.6 (a radius
     /// of 0.225 is 45 m in the race), kept by the track controller with its photo.</summary>
-    void SaveTrack(bool dontUseDriftPoints = false, float radius = 0f)
+    void SaveTrack(bool dontUseDriftPoints = false, float radius = 0f, int start = -1)
     {
         List<Vector2> points = new List<Vector2>();
         Vector2[] corners = { new Vector2(0.2f, 0.2f), new Vector2(1.1f, 0.2f), new Vector2(1.1f, 0.9f), new Vector2(0.2f, 0.9f) };
@@ -31,8 +31,9 @@ public class RaceTests : GameTest
             int steps = Mathf.RoundToInt((to - from).magnitude / 0.05f);
             for (int i = 0; i < steps; i++) points.Add(from + (to - from) * (i / (float)steps));
         }
-        // drawn from the middle of a side, so the start line is on a straight
-        points = points.Skip(radius > 0f ? 6 : 9).Concat(points.Take(radius > 0f ? 6 : 9)).ToList();
+        // drawn from the middle of a side, so the start line is on a straight, unless drawn from the given point
+        if (start < 0) start = radius > 0f ? 6 : 9;
+        points = points.Skip(start).Concat(points.Take(start)).ToList();
         track = new TrackData { type = SurfaceType.Tarmac, points = points.ToArray(), dontUseDriftPoints = dontUseDriftPoints };
         track.id = SYNEVOIdProvider.GetRandomIdFor(track);
         track.name = "TARMAC 1";
@@ -188,6 +189,30 @@ public class RaceTests : GameTest
         RaceAgain();
         Assert.True(Drive(false) > drifting, "the drift points passed undrifted cost time");
         Assert.True(slowedAfter, "slowed after a missed drift point");
+    }
+
+    [Fact]
+    public void CurvesAndStraightsAcrossTheStartLineAreFoundWhole()
+    {
+        StartRace(radius: 0.225f);
+        CourseManager course = Object.FindObjectOfType<CourseManager>();
+        // drawn from a hairpin's first, second or eighth point, from its last one, from a straight's start or a corner
+        foreach (int[] start in new[] { new[] { 225, 25 }, new[] { 225, 13 }, new[] { 225, 18 }, new[] { 225, 0 }, new[] { 0, 0 } })
+        {
+            SaveTrack(radius: start[0] / 1000f, start: start[1]);
+            RaceAnywhere.Instance.SetSelectedTrackId(track.id);
+            race.SetIntroState();
+            Assert.Equal(Enumerable.Repeat(start[0] > 0 ? CurveType.Hairpin : CurveType.Medium, start[0] > 0 ? 2 : 4), course.CurveArray.Select(c => c.type));
+            // the same ends or corners alike, every metre of the lap in a curve or a straight
+            Assert.All(course.CurveArray, c => Assert.Equal(course.CurveArray[0].length, c.length, 0));
+            Assert.All(course.CurveArray, c => Assert.Equal(course.CurveArray[0].normalizedApexPoint, c.normalizedApexPoint, 3));
+            float length = race.trackShape.splines[0].length;
+            for (float d = 0f; d < length; d += 1f)
+                Assert.True(course.GetCurveInformation(d) != null || course.GetStraightPartInformation(d) != null, start[1] + ": " + d);
+            // and each straight long enough boosts halfway through its boost area, the one across the start line too
+            Assert.All(course.StraightArray.Where(s => s.length >= course.tweaks.boostAreaMinLength), s =>
+                Assert.True(course.InStraightBoostArea(s.distanceBeginning + 0.35f * Mathf.Min(s.length, course.tweaks.boostAreaMaxLength) + length, out _)));
+        }
     }
 
     [Fact]

@@ -56,7 +56,7 @@ namespace SYNEVO
         }
         /// <summary>
         /// A run of samples from fromIndex to toIndex; toIndex -1 marks a segment that is still
-        /// open. distanceBeginning is negative for a curve that crosses the start line, e.g. -5
+        /// open. distanceBeginning is negative for a segment that crosses the start line, e.g. -5
         /// with length 45 on a 1000 track covers 995..1000 and 0..40.
         /// </summary>
         public class SegmentInformation
@@ -296,8 +296,8 @@ namespace SYNEVO
         }
 
         /// <summary>
-        /// The range is half-open, so a straight's end point belongs to the next straight. Straight
-        /// beginnings are sample distances and never negative, so there is no wrap case here.
+        /// The range is half-open, so a straight's end point belongs to the next straight. As for
+        /// curves, a straight joined across the start line has a negative beginning.
         /// </summary>
         public StraightInformation GetStraightPartInformation(float distance)
         {
@@ -305,7 +305,14 @@ namespace SYNEVO
             StraightInformation ret = null;
             foreach (StraightInformation currentInfo in straightInformationArray)
             {
-                if (currentInfo.distanceBeginning <= distance && distance < currentInfo.distanceEnding)
+                if (currentInfo.distanceBeginning < 0f)
+                {
+                    if (currentInfo.distanceBeginning <= distance - overallLength || (0f <= distance && distance < currentInfo.distanceEnding))
+                    {
+                        ret = currentInfo;
+                    }
+                }
+                else if (currentInfo.distanceBeginning <= distance && distance < currentInfo.distanceEnding)
                 {
                     ret = currentInfo;
                 }
@@ -455,6 +462,10 @@ namespace SYNEVO
                 return false;
             }
             float normalizedDistance = (distance - curveInfo.distanceBeginning);
+            if (curveInfo.distanceBeginning < 0f)
+            {
+                normalizedDistance = normalizedDistance % overallLength;
+            }
             float partLength = tweaks.boostAreaMaxLength < curveInfo.length ? tweaks.boostAreaMaxLength : curveInfo.length;
             normalizedDistance -= tweaks.boostAreaBeginning * partLength;
             // A straight of 20 with 0.1 and 0.6 boosts from 2 to 12 units; at 7 units normalized
@@ -532,13 +543,14 @@ namespace SYNEVO
                     {
                         // On the final sample, instead of opening a one-sample curve, curve 0
                         // takes this sample as its start if it began at sample 0.
-                        if (0 < auxList.Count && i + 1 == courseInformationArray.Length)
+                        if (0 < auxList.Count && i + 1 == courseInformationArray.Length && auxList[0].fromIndex == 0)
                         {
                             // The last Info is already missing its toIndex
                             if (auxList[0].fromIndex == 0)
                             {
                                 auxList[0].fromIndex = i;
-                                auxList[0].distanceBeginning = courseInformationArray[i].distance;
+                                auxList[0].distanceBeginning = courseInformationArray[i].distance - totalLength;
+                                auxList[0].length = auxList[0].length - auxList[0].distanceBeginning;
                             }
                         }
                         else
@@ -629,29 +641,41 @@ namespace SYNEVO
                     }
                 }
                 // The lap ended inside an open curve. If curve 0 starts at sample 0, the two meet
-                // across the start line, so the open curve is dropped and only the last sample is
-                // joined to curve 0.
+                // across the start line, so the open curve is dropped and curve 0 begins where that
+                // curve began, before the start line; otherwise the open curve ends at the start line.
                 if (0 < auxList.Count && i + 1 == courseInformationArray.Length && auxList[auxList.Count - 1].toIndex == -1)
                 {
+                    CurveInformation last = auxList[auxList.Count - 1];
                     // Last has not been closed
                     if (auxList[0].fromIndex != 0)
                     {
-                        // There is no start. Close it
-                        auxList[auxList.Count - 1].toIndex = i;
+                        // There is no start. Close it at sample 0, its first non-curve sample
+                        last.toIndex = 0;
+                        last.overallDotProduct = Vector3.Dot(courseInformationArray[last.fromIndex].direction, courseInformationArray[0].direction);
+                        last.length = totalLength - courseInformationArray[last.fromIndex].distance;
+                        last.type = 0.9f < last.overallDotProduct ? last.type : 0.5f < last.overallDotProduct ? CurveType.Slight : -0.333f < last.overallDotProduct ? CurveType.Medium : CurveType.Hairpin;
                     }
                     else
                     {
                         // 0th is a valid start. So this ends one a overlapping edge
-                        auxList.Remove(auxList[auxList.Count - 1]);
+                        auxList.Remove(last);
                         // If the open curve was curve 0 itself, a track that is curve all the way
                         // round ends with no curves.
                         if (auxList.Count != 0)
                         {
                             // Convert so that it fits a number > totalLength
-                            float excessDistance = courseInformationArray[i].distance - totalLength;
-                            auxList[0].fromIndex = i;
+                            float excessDistance = courseInformationArray[last.fromIndex].distance - totalLength;
+                            auxList[0].fromIndex = last.fromIndex;
                             auxList[0].distanceBeginning = excessDistance;
                             auxList[0].length = auxList[0].length - excessDistance;
+                            // Type and sharpest step of the whole curve, from both its parts
+                            auxList[0].overallDotProduct = Vector3.Dot(courseInformationArray[last.fromIndex].direction, courseInformationArray[auxList[0].toIndex].direction);
+                            auxList[0].type = 0.9f < auxList[0].overallDotProduct ? auxList[0].type : 0.5f < auxList[0].overallDotProduct ? CurveType.Slight : -0.333f < auxList[0].overallDotProduct ? CurveType.Medium : CurveType.Hairpin;
+                            if (last.maxDot < auxList[0].maxDot)
+                            {
+                                auxList[0].maxDot = last.maxDot;
+                                auxList[0].maxDotIndex = last.maxDotIndex;
+                            }
                         }
                     }
                 }
@@ -663,8 +687,8 @@ namespace SYNEVO
                 if (item.toIndex < item.fromIndex)
                 {
                     // For a wrapped curve the span counts samples across the start: from 199 to 8
-                    // of 200 gives 9.
-                    normalizedApexPoint = (float)item.maxDotIndex / (float)(item.toIndex + (courseInformationArray.Length - item.fromIndex));
+                    // of 200 gives 9, and the apex at 2 is 3 samples in.
+                    normalizedApexPoint = (float)((item.maxDotIndex - item.fromIndex + courseInformationArray.Length) % courseInformationArray.Length) / (float)(item.toIndex + (courseInformationArray.Length - item.fromIndex));
                 }
                 item.normalizedApexPoint = normalizedApexPoint;
             }
@@ -714,13 +738,14 @@ namespace SYNEVO
                 {
                     if (auxList.Count == 0 || auxList[auxList.Count - 1].toIndex != -1)
                     {
-                        if (0 < auxList.Count && i + 1 == courseInformationArray.Length)
+                        if (0 < auxList.Count && i + 1 == courseInformationArray.Length && auxList[0].fromIndex == 0)
                         {
                             // The last Info is already missing its toIndex
                             if (auxList[0].fromIndex == 0)
                             {
                                 auxList[0].fromIndex = i;
-                                auxList[0].distanceBeginning = courseInformationArray[i].distance;
+                                auxList[0].distanceBeginning = courseInformationArray[i].distance - overallLength;
+                                auxList[0].length = auxList[0].length - auxList[0].distanceBeginning;
                             }
                         }
                         else
@@ -731,22 +756,26 @@ namespace SYNEVO
                     }
                 }
                 // As for curves, a straight open at the lap end is joined to a straight 0 that
-                // starts at sample 0. Only fromIndex moves; the distance fields stay unchanged.
+                // starts at sample 0, which then begins where it began, before the start line.
                 if (0 < auxList.Count && i + 1 == courseInformationArray.Length && auxList[auxList.Count - 1].toIndex == -1)
                 {
                     // Last has not been closed
                     if (auxList[0].fromIndex != 0)
                     {
-                        // There is no start. Close it
+                        // There is no start. Close it at the start line
                         auxList[auxList.Count - 1].toIndex = i;
+                        auxList[auxList.Count - 1].length = overallLength - auxList[auxList.Count - 1].distanceBeginning;
                     }
                     else
                     {
                         // 0th is a valid start. So this ends one a overlapping edge
-                        auxList.Remove(auxList[auxList.Count - 1]);
+                        StraightInformation last = auxList[auxList.Count - 1];
+                        auxList.Remove(last);
                         if (auxList.Count != 0)
                         {
-                            auxList[0].fromIndex = i;
+                            auxList[0].fromIndex = last.fromIndex;
+                            auxList[0].distanceBeginning = last.distanceBeginning - overallLength;
+                            auxList[0].length = auxList[0].length - auxList[0].distanceBeginning;
                         }
                     }
                 }
