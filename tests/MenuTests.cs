@@ -167,9 +167,13 @@ public class MenuTests : GameTest
     [Fact]
     public void CustomTrackIsDeletedOnlyAfterYes()
     {
-        TrackData track = StartWithCustomTrack("MY LOOP", SurfaceType.Mud);
+        StartToMainMenu();
+        TrackData track = SaveCustomTrack("MY LOOP", SurfaceType.Mud);
+        SaveCustomTrack("MY HILL", SurfaceType.Snow);
+        Restart();
         UITrackSelectionPanel list = (UITrackSelectionPanel)Panel("TrackSelect");
-        UITrackButton button = TrackButtons()[2];
+        UITrackButton[] buttons = TrackButtons();
+        UITrackButton button = buttons[2];
         button.OnTrackDeleteClicked();
         Popup ask = ShownPopup("GenericPopup");
         Assert.Equal("DELETE TRACK", TextOf(ask, "titleTxt").text);
@@ -179,6 +183,9 @@ public class MenuTests : GameTest
         Assert.True(list._scrollRect.horizontal);
         Assert.NotNull(RaceAnywhere.Instance.trackController.LoadTrack(track.id));
 
+        // the row scrolled right a little: its last button comes round on the left with the list's last track
+        list._contentObject.localPosition += new Vector3(10f, 0f, 0f);
+        Frames(1);
         button.OnTrackDeleteClicked();
         ShownPopup("GenericPopup").OnOK();
         Frames(30);
@@ -186,6 +193,8 @@ public class MenuTests : GameTest
         Assert.DoesNotContain(RaceAnywhere.Instance.trackController.tracks, t => t.id == track.id);
         Assert.DoesNotContain(TrackButtons(), b => b.Data.TrackId == track.id);
         Assert.True(list._scrollRect.horizontal);
+        // the freed button comes in on the right with the track after the row's last
+        Assert.Equal(new[] { "MY HILL", "TRACK BUILDER", "TUTORIAL 1", "MY HILL", "TRACK BUILDER" }, buttons.OrderBy(b => b.RectTrans.localPosition.x).Select(b => b._textHeader.text));
     }
 
     [Fact]

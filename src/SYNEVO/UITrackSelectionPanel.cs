@@ -397,6 +397,10 @@ namespace SYNEVO
 					int buttonIndex = FindButtonIndex(btn);
 					if (buttonIndex >= 0 && dataIndex >= 0) {
 						mAllTracks.RemoveAt (dataIndex);
+						// The leftmost button's entry moves down one when an entry before it is removed.
+						if (dataIndex < mAllTracksPointer) {
+							--mAllTracksPointer;
+						}
 
 						int numButtonsToRight = 0;
 
