@@ -200,7 +200,7 @@ namespace SYNEVO
                 float t = Mathf.Clamp01(mDeleteFillUpTimer / _deleteFillUpTime);
 				// Normalised curve value. The division gives infinity or NaN if the curve holds
 				// the same value at 0 and 1.
-				float i = mDeleteFillUpAnimOffset + _deleteFillUpAnim.Evaluate(1f - t) / mDeleteFillUpAnimRange;
+				float i = (mDeleteFillUpAnimOffset + _deleteFillUpAnim.Evaluate(1f - t)) / mDeleteFillUpAnimRange;
 
                 for (int j = 0; j < mDeleteAnims.Count; j++ )
                 {
