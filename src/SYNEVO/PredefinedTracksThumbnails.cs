@@ -36,9 +36,9 @@ namespace SYNEVO {
 			numErrors += PredefinedTracksSettings.CheckForNullEntry(Images, "Images");
 			numErrors += PredefinedTracksSettings.CheckForNullEntry(Paths, "Paths");
 
-			// Lengths are measured against Images, not against the track names in
-			// PredefinedTracksSettings.
-			int targetLength = Images.Length;
+			// Lengths are measured against the track names in PredefinedTracksSettings, whose
+			// positions index both arrays.
+			int targetLength = PredefinedTracksSettings.Instance.Names.Length;
 								
 			numErrors += PredefinedTracksSettings.CheckLength(targetLength, Images, "Images");
 			numErrors += PredefinedTracksSettings.CheckLength(targetLength, Paths, "Paths");
