@@ -21,6 +21,7 @@ namespace SYNEVO
 		UIPanel activePanel;
 
 		bool wasUsingLapsBefore;
+		bool restoreLaps;
 
 		Mode mode;
 
@@ -53,7 +54,9 @@ namespace SYNEVO
 			activePanel = RaceAnywhere.Instance.UI.GetPanel(panelName, true, true);
 			activePanel.SetAsLastSibling();
 
-			// The lap setting is saved so OnUserAction can restore it when the prompt closes.
+			// The lap setting is saved so OnUserAction can restore it when the prompt closes; a
+			// prompt that keeps the laps leaves it as it is.
+			restoreLaps = dontUseLaps;
 			if(dontUseLaps) {
 				wasUsingLapsBefore = RaceAnywhere.Instance.raceController.dontUseLaps;
 				RaceAnywhere.Instance.raceController.dontUseLaps = true;
@@ -67,7 +70,8 @@ namespace SYNEVO
 					activePanel.HidePanel(null, null);
 					// The mode is recorded as completed only when a panel was open.
 					completed[mode] = true;
-					RaceAnywhere.Instance.raceController.dontUseLaps = wasUsingLapsBefore;
+					if(restoreLaps)
+						RaceAnywhere.Instance.raceController.dontUseLaps = wasUsingLapsBefore;
 				}
 			}
 		}
