@@ -91,6 +91,8 @@ namespace SYNEVO
         public void UnblockInteractables()
         {
             mayClickInteract = true;
+            // However it is lifted, the next lock counts its interval from zero.
+            time = 0;
             if (OnLockChange != null)
             {
                 // Passes false, meaning unlocked.
@@ -181,7 +183,7 @@ namespace SYNEVO
             if (interval <= time && !blockManually)
             {
                 RaceAnywhere.Instance.UI.UnblockInteractables();
-                // Time is reset only after an unlock, so the next lock starts counting from zero.
+                // Time is reset after an unlock, so the next lock starts counting from zero.
                 time = 0;
             }
         }
