@@ -140,6 +140,17 @@ public class MenuTests : GameTest
         Frames(1);
         Assert.Equal("TUTORIAL 1", buttons[0]._textHeader.text);
         Assert.Equal(1870f, buttons[0].RectTrans.localPosition.x);
+        // a button that comes round with a custom track and goes back before its thumbnails load shows the tutorial's
+        ((UITrackSelectionPanel)Panel("TrackSelect"))._contentObject.localPosition = new Vector3(-2000f, 0f, 0f);
+        Frames(1);
+        Assert.Equal("MY LOOP", buttons[1]._textHeader.text);
+        ((UITrackSelectionPanel)Panel("TrackSelect"))._contentObject.localPosition = new Vector3(-1900f, 0f, 0f);
+        Frames(30);
+        Assert.Equal("TUTORIAL 1", buttons[1]._textHeader.text);
+        Assert.True(buttons[1]._trackThumbnailImage.enabled);
+        Assert.Null(buttons[1]._trackThumbnailRawImage.texture);
+        // the challenge picture's placeholder is no loaded picture: its shared texture stays
+        Assert.All(buttons, b => Assert.True(b._challengePic.sprite.texture != null));
     }
 
     [Fact]

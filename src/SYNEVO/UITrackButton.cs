@@ -41,6 +41,7 @@ namespace SYNEVO
 
 		Texture2D mLoadedThumbImage;
 		Texture2D mLoadedThumbPath;
+		Texture2D mLoadedChallengePic;
 
 		Action<UITrackButton> mOnClickedHandler;
 		Action<UITrackButton> mOnDeleteHandler;
@@ -205,6 +206,8 @@ namespace SYNEVO
 					if ( RaceAnywhere.Instance.RequirePowerOfTwoTextures )
 						TextureUtils.ScaleToClosestPowerOfTwo( tex, false, true );
 
+					mLoadedChallengePic = tex;
+
 					_challengePic.sprite = Sprite.Create( tex, new Rect( 0f, 0f, tex.width, tex.height ), new Vector2( 0.5f, 0.5f ) );
 					_challengePic.sprite.name = "FbChallengerAvatarImage";
 					_challengePic.enabled = true;
@@ -261,12 +264,14 @@ namespace SYNEVO
 
 		public void UnloadFacebookPic()
 		{
-			// Only runs while the picture object is active.
-			if ( _challengePic != null && _challengePic.gameObject.activeSelf )
+			// Only runs while the picture object is active, and only for a loaded picture: the
+			// placeholder's texture is shared.
+			if ( _challengePic != null && _challengePic.gameObject.activeSelf && mLoadedChallengePic != null )
 			{
 				_challengePic.enabled = false;
 				Resources.UnloadAsset( _challengePic.sprite.texture );
 				Destroy( _challengePic.sprite.texture );
+				mLoadedChallengePic = null;
 			}
 		}
 
@@ -296,6 +301,13 @@ namespace SYNEVO
 
 			RaceAnywhere.Instance.trackController.LoadImageThumbnail( data.trackData, ( Texture2D thumb ) =>
 			{
+				// A button given another track meanwhile drops this track's thumbnails.
+				if ( Data != data )
+				{
+					Destroy( thumb );
+					return;
+				}
+
 				mLoadedThumbImage = thumb;
 				// Either callback can finish the pair, so both images are applied only once both
 				// exist.
@@ -304,6 +316,12 @@ namespace SYNEVO
 
 				RaceAnywhere.Instance.trackController.LoadPathThumbnail( data.trackData, ( Texture2D pathThumb ) =>
 				{
+					if ( Data != data )
+					{
+						Destroy( pathThumb );
+						return;
+					}
+
 					mLoadedThumbPath = pathThumb;
 					if ( mLoadedThumbImage != null )
 						ApplyLoadedCustomThumbImages();
