@@ -104,6 +104,16 @@ public class TrackBuilderTests : GameTest
         Assert.Same(builder.track.backgroundTexture, builder._background.texture);
         Assert.Equal(State.StartDrawing, Now);
         Assert.True(Camera.main.GetComponent<Blur>().bypass);
+
+        // back before drawing, and a touch while the drawing panel goes: the choice of source again
+        Frames(10);
+        Panel("TrackBuilderDrawing").TrackBuilderDrawingBack();
+        EngineHost.SetButton("mouse:0", true);
+        Frames(2);
+        EngineHost.SetButton("mouse:0", false);
+        Until(() => Now == State.ChooseSource && Panel("TrackBuilderPopupSource").shown);
+        Assert.Equal(new[] { State.StartDrawing, State.ChooseSource }, states.GetRange(states.Count - 2, 2));
+        Assert.DoesNotContain(Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
     }
 
     [Fact]

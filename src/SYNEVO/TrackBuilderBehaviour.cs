@@ -235,7 +235,8 @@ namespace SYNEVO {
 				break;
 
 			case State.StartDrawing:
-				if ( Input.anyKeyDown ) {
+				// After Back the panel is gone while the builder waits to return to ChooseSource.
+				if ( Input.anyKeyDown && mCurrentPanel != null ) {
 					Drawing ( );
 				}
 				break;
