@@ -615,7 +615,7 @@ namespace SYNEVO {
 				RaceAnywhere.Destroy ( viz );
 			}
 			foreach ( var capsule in track.recordedCapsules ) {
-				RaceAnywhere.Destroy ( capsule );
+				RaceAnywhere.Destroy ( capsule.gameObject );
 			}
 
 			track.recordedPointsViz.Clear ();
