@@ -164,6 +164,37 @@ public class TrackBuilderTests : GameTest
     }
 
     [Fact]
+    public void FingerTurningBackAcrossTheTrackAddsNoPoint()
+    {
+        OpenBuilder();
+        TakePhoto(800, 600);
+        // the points' canvas as Unity places a camera's canvas: at its plane distance, a pixel the camera's world size
+        builder._recordedPointsParent.position = new Vector3(0f, 0f, builder._recordedPointsParent.GetComponent<Canvas>().planeDistance);
+        builder._recordedPointsParent.localScale = Vector3.one * (2f * builder._trackBuilderCam.orthographicSize / Screen.height);
+        // left along the bottom, up, right above it and a sharp turn up-left, the finger held at each corner till the
+        // points, 40 px apart, reach it
+        Vector3[] corners = { new Vector3(1000f, 140f), new Vector3(199f, 140f), new Vector3(199f, 301f), new Vector3(680f, 301f), new Vector3(649.5f, 353.8f) };
+        EngineHost.SetMousePosition(corners[0]);
+        EngineHost.SetButton("mouse:0", true);
+        Frames(2);
+        for (int c = 1; c < corners.Length; c++)
+        {
+            float length = Vector3.Distance(corners[c - 1], corners[c]);
+            for (float d = 60f; d < length + 60f; d += 60f)
+            {
+                EngineHost.SetMousePosition(corners[c - 1] + (corners[c] - corners[c - 1]).normalized * Mathf.Min(d, length));
+                Frames(1);
+            }
+            Frames(10);
+        }
+        int points = builder.track.recordedPoints.Count;
+        // the finger turned back down-right: the bottom side stops the ray far off, but the turn is too sharp
+        EngineHost.SetMousePosition(new Vector3(785f, 118f));
+        Frames(3);
+        Assert.Equal(points, builder.track.recordedPoints.Count);
+    }
+
+    [Fact]
     public void DrawnLoopIsSmoothedWithEachKnotsHandlesInLine()
     {
         OpenBuilder();

@@ -1006,7 +1006,8 @@ namespace SYNEVO {
 			// The direction is taken in pixels and the ray length is scaled to world units. The
 			// origin is placed at the points canvas plane distance, so the ray runs in the plane
 			// of the capsules. When the ray hits a capsule, the cursor is pulled back to the hit
-			// point, converted from world units to pixels around the screen centre.
+			// point, converted from world units to pixels around the screen centre, and stays in
+			// the screen plane.
 			Vector3 direction = Vector3.Normalize ( mousePos - originP );
 			float distance = ( mousePos - originP ).magnitude * CamToWorldScale;
 
@@ -1015,6 +1016,7 @@ namespace SYNEVO {
 			if ( Physics.Raycast ( origin, direction, out hitInfo, distance ) ) {
 				Debug.Log ( hitInfo.transform.name + " " + hitInfo.point );
 				mousePos = hitInfo.point / CamToWorldScale + screenMiddle;
+				mousePos.z = 0f;
 				return hitInfo.distance;
 			} else {
 				return -1;
