@@ -86,8 +86,11 @@ public class FacebookTests : OnlineGameTest
         }).ToArray();
         Assert.NotEqual(challenges[0], challenges[1]);
 
-        // a request goes out each second: clicked now, the challenge upload starts after the click's lock is off
+        // a request goes out each second: clicked just after one went, the challenge upload starts after the click's lock is off
         Until(() => !UIPanel.IsBlocked());
+        bool polled = false;
+        Norvatia.Backend.BackendClient.AddRequest(new Norvatia.Backend.BackendClient.Request("index.php", r => { }).SetDequeueCallback(r => polled = true));
+        Until(() => polled);
         Ra.UI.GetPanel("Results").FbChallenge();
         Until(() => Ra.challengeUploadController.isUploading && !UIPanel.IsBlocked());
         ((UIPanel_LoadingPopup)Ra.UI.GetPanel("GenericPopupProgress", false, false)).OnPressCancel();
