@@ -14,12 +14,12 @@ namespace SYNEVO
                 // from the main thread only.
                 if (serviceInstance == null)
                 {
-                    serviceInstance = CreateLocalizationService();
+                    serviceInstance = CreatePopupService();
                 }
                 return serviceInstance;
             }
         }
-        private static IPopupService CreateLocalizationService()
+        private static IPopupService CreatePopupService()
         {
             HappyPopupService happyPopupService = new HappyPopupService();
             happyPopupService.Initialize();
