@@ -43,8 +43,8 @@ namespace SYNEVO{
 		
 		public static void CreateEventSystem()
 		{
-			GameObject exi = Object.Instantiate(Resources.Load("UI/EventSystem")) as GameObject;
-			exi.transform.position = Vector3.zero;
+			GameObject eventSystem = Object.Instantiate(Resources.Load("UI/EventSystem")) as GameObject;
+			eventSystem.transform.position = Vector3.zero;
 		}
 		
 		public static RaceCameraBehaviour CreateRaceCamera(Transform target)
