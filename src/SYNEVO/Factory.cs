@@ -19,26 +19,22 @@ namespace SYNEVO{
 		
 		public static Norvatia.MusicPlayer CreateMusicPlayer()
 		{
-			Norvatia.MusicPlayer player = Object.Instantiate(Resources.Load<Norvatia.MusicPlayer>("MusicPlayer")) as Norvatia.MusicPlayer;
-			return player;
+			return Object.Instantiate(Resources.Load<Norvatia.MusicPlayer>("MusicPlayer")) as Norvatia.MusicPlayer;
 		}
 		
 		public static Norvatia.AudioPlayer CreateAudioPlayer()
 		{
-			Norvatia.AudioPlayer player = Object.Instantiate(Resources.Load<Norvatia.AudioPlayer>("AudioPlayer")) as Norvatia.AudioPlayer;
-			return player;
+			return Object.Instantiate(Resources.Load<Norvatia.AudioPlayer>("AudioPlayer")) as Norvatia.AudioPlayer;
 		}
 		
 		public static AudioListener CreateAudioListener()
 		{
-			AudioListener listener = Object.Instantiate(Resources.Load<AudioListener>("AudioListener")) as AudioListener;
-			return listener;
+			return Object.Instantiate(Resources.Load<AudioListener>("AudioListener")) as AudioListener;
 		}		
 		
 		public static AudioController CreateAudioController()
 		{
-			AudioController controller = Object.Instantiate(Resources.Load<AudioController>("AudioController")) as AudioController;
-			return controller;
+			return Object.Instantiate(Resources.Load<AudioController>("AudioController")) as AudioController;
 		}
 		
 		public static void CreateEventSystem()
@@ -148,7 +144,7 @@ namespace SYNEVO{
 			// The id mixes the device id, track, image, total lap time, car, colour and the
 			// current UTC time, so the same run saved at another moment gets a different id. An
 			// empty lapTimes list sums to 0.
-			ChallengeData challenge = new ChallengeData() {
+			return new ChallengeData() {
 				id =  IdProvider.GetShaHashStringFor(SystemInfo.deviceUniqueIdentifier+trackData.id+trackData.imageId+lapTimes.Sum()+carType+carColor+System.DateTime.UtcNow),
 				type = ChallengeType.Challenge,
 				challengerId = RaceAnywhere.Instance.FB.CurrentUser.Id,
@@ -157,8 +153,6 @@ namespace SYNEVO{
 				carType = carType,
 				carColor = carColor
 			};
-			
-			return challenge;
 		}
 		
 		/// <summary>
