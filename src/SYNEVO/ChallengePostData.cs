@@ -38,9 +38,7 @@ namespace SYNEVO
 
         public static ChallengePostData Decode(string encoded)
         {
-            object obj = UrlEncodedData.Decode(encoded);
-
-            IDictionary decoded = obj as IDictionary;
+            IDictionary decoded = UrlEncodedData.Decode(encoded) as IDictionary;
 
             // s and c are unboxed from long, so they must be present and long-typed or this
             // throws. t and n may be null and are checked below, where ArgumentNullException is
