@@ -336,8 +336,8 @@ namespace SYNEVO
             }
             float normalizedDistance = GetNormalizedDistanceInside(distance, curveInfo);
 
-            var flag = GetApexBoundaries(curveInfo);
-            return (flag.min <= normalizedDistance && normalizedDistance <= flag.max);
+            var driftPoint = GetApexBoundaries(curveInfo);
+            return (driftPoint.min <= normalizedDistance && normalizedDistance <= driftPoint.max);
         }
         /// <summary>
         /// Window of absoluteDriftPointRange units centred on the adjusted apex, as fractions of
@@ -346,12 +346,12 @@ namespace SYNEVO
         /// </summary>
         private FloatMinMax GetApexBoundaries(CurveInformation curveInfo)
         {
-            FloatMinMax a = new FloatMinMax(-1f, -1f);
+            FloatMinMax boundaries = new FloatMinMax(-1f, -1f);
             var tweakInfo = tweaks.curves[((int)(curveInfo.type))];
             var normalizedApexPoint = GetNormalizedApexPosition(curveInfo);
-            a.min = normalizedApexPoint - tweakInfo.absoluteDriftPointRange / curveInfo.length * .5f;
-            a.max = normalizedApexPoint + tweakInfo.absoluteDriftPointRange / curveInfo.length * .5f;
-            return a;
+            boundaries.min = normalizedApexPoint - tweakInfo.absoluteDriftPointRange / curveInfo.length * .5f;
+            boundaries.max = normalizedApexPoint + tweakInfo.absoluteDriftPointRange / curveInfo.length * .5f;
+            return boundaries;
         }
         /// <summary>
         /// For a wrapped curve beginning at -5 on a 1000 track, distance 997 gives 1002 % 1000 = 2
@@ -439,34 +439,34 @@ namespace SYNEVO
             {
                 normalizedDistance = normalizedDistance % overallLength;
             }
-            float normalized2 = normalizedDistance / curveInfo.length;
+            float normalizedDistanceInside = normalizedDistance / curveInfo.length;
             float normalizedApexPoint = GetNormalizedApexPosition(curveInfo);
             float normalizedDriftPointEnd = normalizedApexPoint + tweaks.curves[((int)(curveInfo.type))].absoluteDriftPointRange / curveInfo.length * 0.5f;
-            normalized = Mathf.Clamp01((1f - normalized2) / (1 - normalizedDriftPointEnd));
-            return normalizedDriftPointEnd <= normalized2 && normalized2 < 1;
+            normalized = Mathf.Clamp01((1f - normalizedDistanceInside) / (1 - normalizedDriftPointEnd));
+            return normalizedDriftPointEnd <= normalizedDistanceInside && normalizedDistanceInside < 1;
         }
 
         public bool InStraightBoostArea(float distance, out float normalized)
         {
             distance = distance % overallLength;
-            StraightInformation curveInfo = GetStraightPartInformation(distance);
-            if (curveInfo == null)
+            StraightInformation straightInfo = GetStraightPartInformation(distance);
+            if (straightInfo == null)
             {
                 normalized = -1f;
                 return false;
             }
             // Straights shorter than boostAreaMinLength never hold a boost area.
-            if (curveInfo.length < tweaks.boostAreaMinLength)
+            if (straightInfo.length < tweaks.boostAreaMinLength)
             {
                 normalized = -1f;
                 return false;
             }
-            float normalizedDistance = (distance - curveInfo.distanceBeginning);
-            if (curveInfo.distanceBeginning < 0f)
+            float normalizedDistance = (distance - straightInfo.distanceBeginning);
+            if (straightInfo.distanceBeginning < 0f)
             {
                 normalizedDistance = normalizedDistance % overallLength;
             }
-            float partLength = tweaks.boostAreaMaxLength < curveInfo.length ? tweaks.boostAreaMaxLength : curveInfo.length;
+            float partLength = tweaks.boostAreaMaxLength < straightInfo.length ? tweaks.boostAreaMaxLength : straightInfo.length;
             normalizedDistance -= tweaks.boostAreaBeginning * partLength;
             // A straight of 20 with 0.1 and 0.6 boosts from 2 to 12 units; at 7 units normalized
             // is 0.5.
@@ -704,7 +704,7 @@ namespace SYNEVO
         /// long straights become several pieces. With 25 and a spacing of 5, a piece starting at 0
         /// closes at distance 25.
         /// </summary>
-        public void GetStraightInformation(CourseInformation[] courseInformationArray, FloatMinMax dotRange, AnimationCurve dotRangeCurve, float distancePerSample, ref StraightInformation[] curveInformationArray)
+        public void GetStraightInformation(CourseInformation[] courseInformationArray, FloatMinMax dotRange, AnimationCurve dotRangeCurve, float distancePerSample, ref StraightInformation[] straightInformationArray)
         {
             List<StraightInformation> auxList = new List<StraightInformation>(4);
             float length = 0f;
@@ -726,10 +726,10 @@ namespace SYNEVO
                     if (auxList.Count != 0 && auxList[auxList.Count - 1].toIndex == -1)
                     {
                         // Close current
-                        var a = auxList[auxList.Count - 1];
-                        a.toIndex = i;
-                        a.overallDotProduct = Vector3.Dot(courseInformationArray[a.fromIndex].direction, courseInformationArray[a.toIndex].direction);
-                        a.length = courseInformationArray[a.toIndex].distance - courseInformationArray[a.fromIndex].distance;
+                        var info = auxList[auxList.Count - 1];
+                        info.toIndex = i;
+                        info.overallDotProduct = Vector3.Dot(courseInformationArray[info.fromIndex].direction, courseInformationArray[info.toIndex].direction);
+                        info.length = courseInformationArray[info.toIndex].distance - courseInformationArray[info.fromIndex].distance;
                         // Re-examines the closing sample, so the next straight opens on it.
                         i--; // neccessary to get the flip work
                     }
@@ -781,7 +781,7 @@ namespace SYNEVO
                 }
             }
 
-            curveInformationArray = auxList.ToArray();
+            straightInformationArray = auxList.ToArray();
             Debug.Log(string.Format("{0} Straight parts detected successfully!", auxList.Count));
             auxList.Clear();
             auxList = null;
