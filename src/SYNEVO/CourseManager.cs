@@ -470,9 +470,8 @@ namespace SYNEVO
             normalizedDistance -= tweaks.boostAreaBeginning * partLength;
             // A straight of 20 with 0.1 and 0.6 boosts from 2 to 12 units; at 7 units normalized
             // is 0.5.
-            float normalized2 = normalizedDistance / (partLength * (tweaks.boostAreaEnding - tweaks.boostAreaBeginning));
-            normalized = normalized2;
-            return (0f <= normalized2 && normalized2 <= 1f);
+            normalized = normalizedDistance / (partLength * (tweaks.boostAreaEnding - tweaks.boostAreaBeginning));
+            return (0f <= normalized && normalized <= 1f);
         }
 
 
