@@ -255,7 +255,7 @@ namespace SYNEVO
                 case SamplingMode.Distance:
                     // The rate is truncated: a length of 1003 with distance 5 gives 200 samples. A
                     // spline shorter than samplingDistance gives 0 samples and no segments.
-                    samplingRate = (int)(megaShape.splines[0].length / (float)samplingDistance);
+                    samplingRate = (int)(megaShape.splines[0].length / samplingDistance);
                     GetDotLane(megaShape, megaFollower, samplingRate, ref courseInformationArray);
                     break;
                 default:
