@@ -99,13 +99,13 @@ namespace SYNEVO
             {
                 if (graphic is UnityEngine.UI.Image)
                 {
-                    var i = graphic as UnityEngine.UI.Image;
-                    if (i.sprite != null && i.sprite.texture != null)
+                    var image = graphic as UnityEngine.UI.Image;
+                    if (image.sprite != null && image.sprite.texture != null)
                     {
-                        Feedback.Log("InitState", String.Format("Unloading asset {0} ..", i.sprite.name));
+                        Feedback.Log("InitState", String.Format("Unloading asset {0} ..", image.sprite.name));
                         // Only textures of Image graphics with a sprite are unloaded. Other
                         // graphics are just destroyed with the panel.
-                        Resources.UnloadAsset(i.sprite.texture);
+                        Resources.UnloadAsset(image.sprite.texture);
                     }
                 }
             }
