@@ -496,11 +496,10 @@ namespace SYNEVO
 
             for (int i = 0; i < samplingRate; i++)
             {
-                // nextPosition holds sample i and crtPosition holds sample i + 1.
-                nextPosition = follower.GetPosDist(length * i);
-                crtPosition = follower.GetPosDist(length * (i + 1));
-                lastDiffToNext = crtPosition - nextPosition;
-                courseInformationArray[i] = new CourseInformation(nextPosition, lastDiffToNext, 0f, length * i);
+                crtPosition = follower.GetPosDist(length * i);
+                nextPosition = follower.GetPosDist(length * (i + 1));
+                lastDiffToNext = nextPosition - crtPosition;
+                courseInformationArray[i] = new CourseInformation(crtPosition, lastDiffToNext, 0f, length * i);
                 // Both dot products need the following sample's direction, so they are filled in
                 // for the previous sample. The track is closed: the last sample's direction
                 // compares with the first's.
