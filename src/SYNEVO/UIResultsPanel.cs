@@ -11,8 +11,8 @@ namespace SYNEVO
 		const string LOG_TAG = "ResultsPanel";
 
 		Text btnContinue;
-		Button fbBtnA;
-		Button fbBtnB;
+		Button fbChallengeBtn;
+		Button fbShareBtn;
 
 		public UIResultsPanel()
 		{
@@ -25,19 +25,19 @@ namespace SYNEVO
 			if (btnContinue == null)
 				btnContinue = GetGraphic<Text>("TXT_MainMenu");
 
-			if (fbBtnA == null)
-				fbBtnA = GetSelectable<Button>("BTN_FacebookChallenge");
+			if (fbChallengeBtn == null)
+				fbChallengeBtn = GetSelectable<Button>("BTN_FacebookChallenge");
 
-			if (fbBtnB == null)
-				fbBtnB = GetSelectable<Button>("BTN_FacebookShare");
+			if (fbShareBtn == null)
+				fbShareBtn = GetSelectable<Button>("BTN_FacebookShare");
 
 			// The tutorial races hide both social buttons and relabel the main menu button as
 			// continue.
 			if( Application.loadedLevelName == "RaceTutorial1" ||
 				Application.loadedLevelName == "RaceTutorial2"	)
 			{
-				fbBtnA.gameObject.SetActive(false);
-				fbBtnB.gameObject.SetActive(false);
+				fbChallengeBtn.gameObject.SetActive(false);
+				fbShareBtn.gameObject.SetActive(false);
 				//button shows CONTINUE now, so let's change the text
 				//the name of the object is incorrect but we must keep
 				//it as TXT_MainMenu for legacy purposes
@@ -45,8 +45,8 @@ namespace SYNEVO
 			}
 			else
 			{
-				fbBtnA.gameObject.SetActive(true);
-				fbBtnB.gameObject.SetActive(true);
+				fbChallengeBtn.gameObject.SetActive(true);
+				fbShareBtn.gameObject.SetActive(true);
 				btnContinue.text = LocalizationService.Instance.GetLocalizedText("ui_mainmenu_btn");
 			}
 		}
