@@ -330,9 +330,9 @@ namespace SYNEVO
 		/// </summary>
 		private void SetNonLocalizedTextLabel(string name, string content)
 		{
-			var textXt = panel.GetGraphic<Text>(name);
-			textXt.GetComponent<LocalizedText>().enabled = false;
-			textXt.text = content;
+			var label = panel.GetGraphic<Text>(name);
+			label.GetComponent<LocalizedText>().enabled = false;
+			label.text = content;
 		}
 
 		/// <summary>
