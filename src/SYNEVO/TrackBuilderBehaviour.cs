@@ -462,10 +462,10 @@ namespace SYNEVO {
 				panel.SetDelay ( 0.5f );
 				panel.ShowPanel ( "Options" );
 
-				UITrackSelectionPanel tfPanel = RaceAnywhere.Instance.UI.GetPanel ( "TrackSelect" ) as UITrackSelectionPanel;
-				tfPanel.DeselectAllButtons ();
-				tfPanel.SetDelay ( 0.5f );
-				tfPanel.ShowPanel ( "TrackSelect" );
+				UITrackSelectionPanel trackSelectPanel = RaceAnywhere.Instance.UI.GetPanel ( "TrackSelect" ) as UITrackSelectionPanel;
+				trackSelectPanel.DeselectAllButtons ();
+				trackSelectPanel.SetDelay ( 0.5f );
+				trackSelectPanel.ShowPanel ( "TrackSelect" );
 
 				RaceAnywhere.Instance.GotoMainMenu ();
 			} else {
@@ -1063,12 +1063,12 @@ namespace SYNEVO {
 			}
 
 			for ( int i = 0; i < drawProperties.numVisiblePoints; i++ ) {
-				int iii = track.recordedPointsViz.Count - 1 - i;
+				int index = track.recordedPointsViz.Count - 1 - i;
 
 				// Index 0 is skipped here, because the start marker was handled above with its own
 				// crossfade.
-				if ( iii > 0 )
-					track.recordedPointsViz [iii].GetComponent <AlphaFadeOut> ().enabled = true;
+				if ( index > 0 )
+					track.recordedPointsViz [index].GetComponent <AlphaFadeOut> ().enabled = true;
 			}
 		}
 
