@@ -95,9 +95,9 @@ namespace SYNEVO
 			SetDelay( 1.0f );
 			ShowPanel( "TrackSelect" );
 
-			UITrackSelectionPanel tsP = RaceAnywhere.Instance.UI.GetPanel("TrackSelect", true, false) as UITrackSelectionPanel;
+			UITrackSelectionPanel trackSelectPanel = RaceAnywhere.Instance.UI.GetPanel("TrackSelect", true, false) as UITrackSelectionPanel;
 			// Buttons are deselected so no track from a previous visit looks selected.
-			tsP.DeselectAllButtons();
+			trackSelectPanel.DeselectAllButtons();
 		}
 
 		void EvalAndUpdateVersionNumber()
@@ -144,7 +144,7 @@ namespace SYNEVO
 			Debug.Log( "UIPanel_StartScreen.EvalAndInitFacebookButtons" );
 
 			Button loginButton = GetSelectable<Button>( "BTN_FacebookLogin" );
-			Button profileButton = GetSelectable<Button>( "BTN_FacebookInvite" );
+			Button inviteButton = GetSelectable<Button>( "BTN_FacebookInvite" );
 			
 			bool loggedIn = RaceAnywhere.Instance.FB.IsLoggedIn;
 			
@@ -154,10 +154,10 @@ namespace SYNEVO
 				loginButton.gameObject.SetActive( !loggedIn );
 			}
 			
-			if( profileButton != null )
+			if( inviteButton != null )
 			{
 				// The invite button is always hidden, whatever the login state.
-				profileButton.gameObject.SetActive( false );
+				inviteButton.gameObject.SetActive( false );
 			}
 		}
     }
