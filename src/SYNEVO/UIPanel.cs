@@ -393,7 +393,7 @@ namespace SYNEVO
 
         private void CloseOptionsMenu()
         {
-            UIPanel panel = RaceAnywhere.Instance.UI.GetPanel("Options", true, true);
+            RaceAnywhere.Instance.UI.GetPanel("Options", true, true);
         }
 
         public void ContinueFromRaceResults()
