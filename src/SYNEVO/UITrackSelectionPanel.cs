@@ -200,11 +200,11 @@ namespace SYNEVO
                 float t = Mathf.Clamp01(mDeleteFillUpTimer / _deleteFillUpTime);
 				// Normalised curve value. The division gives infinity or NaN if the curve holds
 				// the same value at 0 and 1.
-				float i = (mDeleteFillUpAnimOffset + _deleteFillUpAnim.Evaluate(1f - t)) / mDeleteFillUpAnimRange;
+				float progress = (mDeleteFillUpAnimOffset + _deleteFillUpAnim.Evaluate(1f - t)) / mDeleteFillUpAnimRange;
 
                 for (int j = 0; j < mDeleteAnims.Count; j++ )
                 {
-                    mDeleteAnims[j].button.RectTrans.localPosition = Vector3.Lerp(mDeleteAnims[j].from, mDeleteAnims[j].to, i);
+                    mDeleteAnims[j].button.RectTrans.localPosition = Vector3.Lerp(mDeleteAnims[j].from, mDeleteAnims[j].to, progress);
                 }
 
                 if (mDeleteFillUpTimer <= 0f)
@@ -511,7 +511,7 @@ namespace SYNEVO
         }
 
         void HideUploadPopup() {
-            loadingPanel.HidePanel((Action)null, (Action)null);
+            loadingPanel.HidePanel(null, null);
         }
 
         void UpdateUploadProgress() {
