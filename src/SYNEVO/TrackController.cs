@@ -79,11 +79,11 @@ namespace SYNEVO
 
 			var trackInfos = new List<ResourceManager.ResourceInfo>();
 
-			foreach (ResourceManager.ResourceInfo index in ResourceManager.Index) 
+			foreach (ResourceManager.ResourceInfo entry in ResourceManager.Index) 
 			{
-				if (index.extension == ".json") 
+				if (entry.extension == ".json") 
 				{
-					trackInfos.Add(index);
+					trackInfos.Add(entry);
 				}
 			}
 
@@ -437,12 +437,12 @@ namespace SYNEVO
 				string trackName;
 				if(SelectTrackname(tracks[i], surfaceName, out trackName))
 				{
-					int num = 0;
+					int number = 0;
 					// The text after the surface name is parsed with int.TryParse, which allows
 					// leading spaces, so "Mud 7" yields 7.
-					if(int.TryParse(trackName.Substring(surfaceName.Length), out num) && num < 1000)
+					if(int.TryParse(trackName.Substring(surfaceName.Length), out number) && number < 1000)
 					{
-						latestNumber = Mathf.Max(num, latestNumber);
+						latestNumber = Mathf.Max(number, latestNumber);
 					}
 				}
 			}
