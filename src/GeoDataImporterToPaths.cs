@@ -36,15 +36,15 @@ public class GeoDataImporterToPaths : MonoBehaviour {
 		string[] readLines = _importCSV.text.Split('\n');
 		int lastLineNumber = -1;
 		int id = -1;
-		int from = readLines.Length;
+		int lineCount = readLines.Length;
 		_currentPolyline = null;
 
 		// -1 reads every row; otherwise rows before this index are read, so 10 reads rows 1 to 9.
 		if(-1 < _readTillLine) {
-			from = Mathf.Clamp(_readTillLine, 0, from);
+			lineCount = Mathf.Clamp(_readTillLine, 0, lineCount);
 		}
 
-		for (int i = 0; i < from; i++) {
+		for (int i = 0; i < lineCount; i++) {
 			// Row 0 is a header.
 			if(i == 0) { continue; }
 
