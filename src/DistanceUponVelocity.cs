@@ -23,7 +23,7 @@ public class DistanceUponVelocity : MonoBehaviour {
 
 	public AnimationCurve translation = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
 
-	private Vector3 rotationVector = Vector3.forward;
+	private Vector3 direction = Vector3.forward;
 
 	private Vector3 lastTargetPosition;
 
@@ -31,8 +31,8 @@ public class DistanceUponVelocity : MonoBehaviour {
 	void Start () {
 		// Direction from the target to this object. If both start at the same position, this
 		// vector is zero and the object stays on the target.
-		this.rotationVector = this.transform.position - this.target.position;
-		this.rotationVector.Normalize();
+		this.direction = this.transform.position - this.target.position;
+		this.direction.Normalize();
 		this.crtVelocity = 0f;
 		this.lastTargetPosition = this.target.position;
 	}
@@ -52,7 +52,7 @@ public class DistanceUponVelocity : MonoBehaviour {
 	private void SetDistance () {
 		// Example: target at the origin, direction (0,0,1) and distance 12 give the position
 		// (0,0,12).
-		this.transform.position = this.target.position + this.rotationVector * this.GetDistanceAtVelocity();
+		this.transform.position = this.target.position + this.direction * this.GetDistanceAtVelocity();
 	}
 
 	/// <summary>
