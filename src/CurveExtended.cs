@@ -63,7 +63,7 @@ public class CurveExtended
 		{
 			return Sin(0f, 1f, 1f, .5f, 0f, 0f, samples);
 		}
-		public static AnimationCurve Sin(float startTime, float endTime, float amplitude, float speed, float phase, float e, int resolution)
+		public static AnimationCurve Sin(float startTime, float endTime, float amplitude, float speed, float phase, float offset, int resolution)
 		{
 			// A resolution of 0 gives an empty curve; a negative value throws.
 			Keyframe[] keyframes = new Keyframe[resolution];
@@ -74,7 +74,7 @@ public class CurveExtended
 			for (int i = 0; i < resolution; i++)
 			{
 				float time = startTime + i * (endTime - startTime) / resolution;
-				float value = amplitude * Mathf.Sin(speed * i * radians + phase) + e;
+				float value = amplitude * Mathf.Sin(speed * i * radians + phase) + offset;
 				keyframes[i] = new Keyframe(time, value);
 			}
 			return new AnimationCurve(keyframes);

@@ -35,9 +35,9 @@ public class GLPostRenderer : MonoBehaviour
             _mat = GLDraw.lineMaterial;
         }
 
-        GLPostRenderBaseElement[] array = FindObjectsOfType(typeof(GLPostRenderBaseElement)) as GLPostRenderBaseElement[];
+        GLPostRenderBaseElement[] elements = FindObjectsOfType(typeof(GLPostRenderBaseElement)) as GLPostRenderBaseElement[];
         _glElements.Clear();
-        _glElements = array.ToList();
+        _glElements = elements.ToList();
     }
 
 
