@@ -105,9 +105,7 @@ public class AutoZoom : MonoBehaviour
 		float top = GetFieldOfView(ray, 200, transform.up, target);
 
 		// The widest of the four half-angle results is taken so the target fits on every side.
-		float b = Mathf.Max(left, right, bottom, top);
-
-		aimFOV = b;
+		aimFOV = Mathf.Max(left, right, bottom, top);
 	}
 
 	private float GetFieldOfView(Ray ray, float distance, Vector3 localAxis, Transform target)

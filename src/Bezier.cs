@@ -46,16 +46,11 @@ public class Bezier
 
 		public static Vector3 GetPoint(Vector3 a, Vector3 b, Vector3 c, float t)
 		{
-			Vector3 nextPos = Vector3.zero;
-
 			// Expanded form of (1-t)^2 a + 2(1-t)t b + t^2 c; t = 0 gives a, t = 1 gives c, t =
 			// 0.5 gives a/4 + b/2 + c/4.
-			nextPos =
-				(a - 2 * b + c) * (t * t)
+			return (a - 2 * b + c) * (t * t)
 				+ (-2 * a + 2 * b) * t
 				+ a;
-
-			return nextPos;
 		}
 	}
 
@@ -90,13 +85,10 @@ public class Bezier
 		public static Vector3 GetPoint(Vector3 a, Vector3 b, Vector3 c, Vector3 d, float t)
 		{
 			// Expanded form of the cubic Bernstein polynomial; t = 0 gives a and t = 1 gives d.
-			Vector3 nextPos =
-				(-a + 3 * b - 3 * c + d) * (t * t * t)
+			return (-a + 3 * b - 3 * c + d) * (t * t * t)
 				+ (3 * a - 6 * b + 3 * c) * (t * t)
 				+ (-3 * a + 3 * b) * t
 				+ a;
-
-			return nextPos;
 		}
 	}
 
@@ -141,16 +133,12 @@ public class Bezier
 
 			public static Vector3 GetPoint(Vector3 a, Vector3 b, Vector3 c, float t)
 			{
-				Vector3 nextPos = Vector3.zero;
-
 				Vector3 q0 = Vector3.Lerp(a, b, t);
 				Vector3 q1 = Vector3.Lerp(b, c, t);
 
 				// Interpolating the two interpolated points again gives the same quadratic as
 				// Bezier.Square.GetPoint.
-				nextPos = Vector3.Lerp(q0, q1, t);
-
-				return nextPos;
+				return Vector3.Lerp(q0, q1, t);
 			}
 		}
 
@@ -187,8 +175,6 @@ public class Bezier
 
 			public static Vector3 GetPoint(Vector3 a, Vector3 b, Vector3 c, Vector3 d, float t)
 			{
-				Vector3 nextPos = Vector3.zero;
-
 				Vector3 q0 = Vector3.Lerp(a, b, t);
 				Vector3 q1 = Vector3.Lerp(b, c, t);
 				Vector3 q2 = Vector3.Lerp(c, d, t);
@@ -197,9 +183,7 @@ public class Bezier
 				Vector3 q4 = Vector3.Lerp(q1, q2, t);
 
 				// Three levels of Lerp: four points reduce to three, then two, then one.
-				nextPos = Vector3.Lerp(q3, q4, t);
-
-				return nextPos;
+				return Vector3.Lerp(q3, q4, t);
 			}
 		}
 
