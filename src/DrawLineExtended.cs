@@ -15,7 +15,7 @@ public class DrawLineExtended
 
     for(int i=0; i<samples; i++)
     {
-      Vector3 pos = posA + i * (dist/(float)samples);
+      Vector3 pos = posA + i * (dist/samples);
       Debug.DrawLine(pos, pos + (dist.normalized) * meat, color);
     }
   }
@@ -48,7 +48,7 @@ public class DrawLineExtended
 
       for(int i=0; i<(samples-1); i++)
       {
-        Vector3 pos = posA + i * (dist/(float)samples);
+        Vector3 pos = posA + i * (dist/samples);
         Debug.DrawLine(pos + movingThings, pos + movingThings + (dist.normalized) * flesh, color);
       }
     }

@@ -74,7 +74,7 @@ public class GGLPathDotted : GGLPath {
 		// Only segment i-1 to i of each group is drawn, leaving gaps: with 2, pairs 0-1, 2-3 and
 		// so on, each in the next colour.
 		for (int i = 1; i < m_DottedPath.Length; i+= _sampling) {
-			var r = (float) i/(float)m_DottedPath.Length * 5F;
+			var r = (float) i/m_DottedPath.Length * 5F;
 			Debug.DrawRay(m_DottedPath[i-1], Vector3.up*r, _colors[curColorIndex], 0.25F);
 			
 			GL.Color(_colors[curColorIndex]);
