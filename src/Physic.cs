@@ -59,9 +59,9 @@ public class Physic
     {
         // Circumference times revolutions per second. Example: r 0.5 at 600 rpm gives 3.14 × 10,
         // about 31.4 m/s.
-        float osu = 2 * Mathf.PI * r;
+        float circumference = 2 * Mathf.PI * r;
         float n = rpm / 60;
-        return osu * n;
+        return circumference * n;
     }
 
     /// <summary>
@@ -204,9 +204,8 @@ public class Physic
     public static float ForceForVelocityInTime(float kmh, float t, float kg)
     {
         // kmh to ms/s and second to t
-        float a = kmh * 0.2777778f / t;
-        float f = a * kg;
-        return f;
+        float a = kmh * kmh2ms / t;
+        return a * kg;
     }
 
     #endregion
