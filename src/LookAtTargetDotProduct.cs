@@ -18,10 +18,10 @@ public class LookAtTargetDotProduct : LookAtTarget
 	
 	public override void Target ()
 	{
-        Vector3 vector = (_target.position - transform.position).normalized;
-		float f = Vector3.Dot (initialForward, vector);
+        Vector3 toTarget = (_target.position - transform.position).normalized;
+		float dot = Vector3.Dot (initialForward, toTarget);
 		
-		if (f < minDotProduct)
+		if (dot < minDotProduct)
 		{
 			lookAtPos = transform.position + initialForward;
 		} else 
