@@ -25,8 +25,7 @@ public class IdProvider {
 	public static byte[] GetShaHashByteArrayFor(string input)
 	{
 		using (SHA1Managed sha1 = new SHA1Managed()) {
-		   var hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(input));
-		   return hash;
+		   return sha1.ComputeHash(Encoding.UTF8.GetBytes(input));
 		}		
 	}
 }

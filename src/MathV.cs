@@ -21,8 +21,7 @@ public static class MathV
 	public static float PlusMinusRandom(float min, float max)
 	{
 		// Uniform between min and max.
-		float val = min + (-1f * min + max) * Random.value;
-		return val;
+		return min + (-1f * min + max) * Random.value;
 	}
 	
 	public static Vector3 ModifyDirectionByEulerY(Vector3 dir, float y)
@@ -30,8 +29,7 @@ public static class MathV
 		// Only the yaw survives, so the result is a horizontal unit vector with pitch dropped.
 		Vector3 euler = Quaternion.LookRotation(dir).eulerAngles;
     	euler.y += y;
-    	Vector3 v = new Vector3(Mathf.Sin(euler.y * Mathf.Deg2Rad), 0f, Mathf.Cos(euler.y * Mathf.Deg2Rad));
-		return v;
+		return new Vector3(Mathf.Sin(euler.y * Mathf.Deg2Rad), 0f, Mathf.Cos(euler.y * Mathf.Deg2Rad));
 	}
 	
 	public static bool CompareVector3(Vector3 a, Vector3 b, float precision)

@@ -17,8 +17,7 @@ public class MeshExtended
 			return Vector3.zero;
 		}
 		// Mesh bounds are in mesh space, ignoring position, rotation and scale.
-		Vector3 size = mesh.bounds.size;
-		return size;
+		return mesh.bounds.size;
 	}
 	/// <summary>
 	/// Returns the local bounds in Vector3.
@@ -45,8 +44,7 @@ public class MeshExtended
 			Debug.LogError("Mesh is NULL!");
 			return Vector3.zero;
 		}
-		Vector3 center = mesh.bounds.center;
-		return center;
+		return mesh.bounds.center;
 	}
 	/// <summary>
 	/// Returns the Local Center.

@@ -15,7 +15,6 @@ public static class VReflection
 		FieldInfo field		= obj.GetType ().GetField( fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic );
 		Delegate  del		= (Delegate)field.GetValue(obj);
 		// An event with no subscribers holds null, which counts as zero.
-		int       invCount	= del != null ? del.GetInvocationList().Length : 0;
-		return invCount;
+		return del != null ? del.GetInvocationList().Length : 0;
 	}
 }

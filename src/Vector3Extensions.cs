@@ -9,8 +9,7 @@ public static class Vector3Extensions
 	{
 		// Vector3 is a struct, so the caller's vector is unchanged; the returned value must be
 		// used.
-		Vector3 vector3 = new Vector3(instance.x, newY, instance.z);
-		return vector3;
+		return new Vector3(instance.x, newY, instance.z);
 	}
 
 	/// <summary>
@@ -18,8 +17,7 @@ public static class Vector3Extensions
 	/// </summary>
 	public static Vector3 SetZ (this Vector3 instance, float newZ)
 	{
-		Vector3 vector3 = new Vector3(instance.x, instance.y, newZ);
-		return vector3;
+		return new Vector3(instance.x, instance.y, newZ);
 	}
 
 	/// <summary>

@@ -65,11 +65,10 @@ public class Vector3MinMax
 		Vector3 diff 		= GetDifference();
 		// Negative inputs scale by -_min and positive inputs by _max, so -1 maps to _min and 1 to
 		// _max. With min -2 and max 4, -0.5 gives -1 and 0.5 gives 2.
-		var newVector		= new Vector3(
+		return new Vector3(
 			normalized.x <= 0f ? normalized.x * -_min.x : normalized.x * _max.x,
 			normalized.y <= 0f ? normalized.y * -_min.y : normalized.y * _max.y,
 			normalized.z <= 0f ? normalized.z * -_min.z : normalized.z * _max.z );
-		return newVector;
 	}
 	
 	public Vector3 GetDifference()
