@@ -38,11 +38,11 @@ public class WCSetting {
     /// </summary>
     public WheelFrictionCurve2 SetFrictionCurve2(WheelFrictionCurve2 frictionCurve, float lerp) {
         WheelFrictionCurve2 _wfc = frictionCurve;
-        WheelFrictionClass _in = new WheelFrictionClass();
-        WheelFrictionClass _out = new WheelFrictionClass();
+        WheelFrictionClass forward = new WheelFrictionClass();
+        WheelFrictionClass sideways = new WheelFrictionClass();
 
-        _in = frictionCurve._forward.ToFrictionClass();
-        _out = frictionCurve._sideways.ToFrictionClass();
+        forward = frictionCurve._forward.ToFrictionClass();
+        sideways = frictionCurve._sideways.ToFrictionClass();
 
         if (_fadeMode == EFadeMode.Lerp) {
             _wfc._forward = _forward.ToWheelFrictionCurveLerped(_wfc._forward, lerp);
