@@ -183,9 +183,9 @@ public class HTTPCommunicationTest : MonoBehaviour
 
 		if( _showResponseHeaders )
 		{
-			foreach( System.Collections.Generic.KeyValuePair< string, string > HeaderKey in wwwResponse.responseHeaders )
+			foreach( System.Collections.Generic.KeyValuePair< string, string > header in wwwResponse.responseHeaders )
 			{ 
-				toLog += HeaderKey.Key + " = " + HeaderKey.Value + "\n";
+				toLog += header.Key + " = " + header.Value + "\n";
 			}
          }
 
