@@ -67,15 +67,15 @@ namespace Norvatia.Backend
 
 			// Test: HTTP://1.1 200 OK
 
-			int slashPos = statusKeyValue.IndexOf(" ", 0);
+			int spacePos = statusKeyValue.IndexOf(" ", 0);
 			// The code lies between the first and second space, e.g. "HTTP/1.1 200 OK" gives "
 			// 200", which Convert.ToInt32 accepts with the leading space; without a reason phrase
 			// it runs to the end of the line.
-			int secondSlashPos = statusKeyValue.IndexOf(" ", slashPos + 1);
-			if (secondSlashPos < 0)
-				secondSlashPos = statusKeyValue.Length;
+			int secondSpacePos = statusKeyValue.IndexOf(" ", spacePos + 1);
+			if (secondSpacePos < 0)
+				secondSpacePos = statusKeyValue.Length;
 
-			string codeString = statusKeyValue.Substring(slashPos, secondSlashPos - slashPos);
+			string codeString = statusKeyValue.Substring(spacePos, secondSpacePos - spacePos);
 
 			return Convert.ToInt32(codeString);
 		}
@@ -91,8 +91,8 @@ namespace Norvatia.Backend
 			var credentials = string.Format("{0}:{1}", username, password);
 			// ASCII encoding turns characters outside ASCII into '?', which changes the
 			// credentials.
-			var basicPre = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(credentials));
-			return string.Format("Basic {0}", basicPre);
+			var encodedCredentials = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(credentials));
+			return string.Format("Basic {0}", encodedCredentials);
 		}
 	}
 }
