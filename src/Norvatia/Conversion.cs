@@ -44,52 +44,52 @@ public class Conversion
 	// Geometry classes
 	// Vector3 are slow. So it is better to convert to Vector2
 	public static Vector2[] GetVector2ArrayFrom(Vector3[] array){
-		Vector2[] array2 = new Vector2[array.Length];
-		for (int i=0; i< array2.Length; i++) {
+		Vector2[] result = new Vector2[array.Length];
+		for (int i=0; i< result.Length; i++) {
 			// The implicit Vector3 to Vector2 conversion keeps x and y and drops z.
-			array2[i] = array[i]; // no really. No need to do anything else., unless somehow the x component needs to be reversed.
+			result[i] = array[i]; // no really. No need to do anything else., unless somehow the x component needs to be reversed.
 		}
 		
-		return array2;
+		return result;
 	}
 	
 	// since the geometry was built for XY coordinate with 2 components (x,y)
 	// then we need to turn those into Unity's Vector3 XZ coordinates.
 	public static Vector3[] GetVector3ArrayFrom(Vector2[] array){
-		Vector3[] array2 = new Vector3[array.Length];
+		Vector3[] result = new Vector3[array.Length];
 		for (int i=0; i< array.Length; i++) {
 			// Plane y becomes world z, and height is always 0: (3,4) becomes (3,0,4).
-			array2[i] = new Vector3(array[i].x, 0, array[i].y); // no really
+			result[i] = new Vector3(array[i].x, 0, array[i].y); // no really
 		}
 		
-		return array2;
+		return result;
 	}
 	
 	// will convert _array of 2d coordinates (XY) into 3d (XZ) coordinates and scaling it correspondingly
 	public static Vector3[] GetVector3ArrayFrom(Vector2[] array, Vector2 scaling)
 	{
-		Vector3[] array2 = new Vector3[array.Length];
+		Vector3[] result = new Vector3[array.Length];
 
 		for (int i=0; i<array.Length; i++)
 		{
 			// Each axis is scaled separately: (3,4) with scaling (2,0.5) becomes (6,0,2).
-			array2[i] = new Vector3(array[i].x * scaling.x, 0, array[i].y * scaling.y);
+			result[i] = new Vector3(array[i].x * scaling.x, 0, array[i].y * scaling.y);
 		}
 		
-		return array2;
+		return result;
 	}
 
 	public static Vector3[] XYToXZ(Vector3[] array, Vector2 scaling)
 	{
-		Vector3[] array2 = new Vector3[array.Length]; // all of them are in XY local coordinates with their z clamped at Zero
+		Vector3[] result = new Vector3[array.Length]; // all of them are in XY local coordinates with their z clamped at Zero
 		
 		for (int i=0; i<array.Length; i++)
 		{
 			// Local XY coordinates are converted into world XZ coordinates
-			array2[i] = new Vector3(array[i].x * scaling.x, 0, array[i].y * scaling.y);
+			result[i] = new Vector3(array[i].x * scaling.x, 0, array[i].y * scaling.y);
 		}
 		
-		return array2;
+		return result;
 	}
 
 	// Nothing else is changed compared to GetVector2ArrayFrom(Vector3[] array), except the new List<Vector3>
