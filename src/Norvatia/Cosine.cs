@@ -9,13 +9,13 @@ namespace Norvatia
 		{
 		}
 		/// <summary>
-		/// The speed argument is stored as the interval of one full turn.
+		/// The interval is the time of one full turn.
 		/// </summary>
-		public Cosine(float offset, float amplitude, float phase, float speed)
+		public Cosine(float offset, float amplitude, float phase, float interval)
 		{
 			this.phase = phase;
 			this.amplitude = amplitude;
-			this.interval = speed;
+			this.interval = interval;
 			this.offset = offset;
 		}
 		public override float Update(float dTime)

@@ -12,10 +12,10 @@ namespace Norvatia
 		public LerpSetting():this(false, 1)  {}
 		public float time = 1f;
 		
-		public LerpSetting(bool use, float multiplier)
+		public LerpSetting(bool use, float time)
 		{
 			this.use = use;
-			this.time = multiplier;
+			this.time = time;
 		}
 	}
 }
