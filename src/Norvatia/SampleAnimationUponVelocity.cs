@@ -9,7 +9,7 @@ namespace Norvatia
         public AnimationCurve translation = AnimationCurve.EaseInOut(0, 0, 1, 1);
 
         private float crtVelocity;
-        private float f_velocity;
+        private float normalizedVelocity;
 
         private Vector3 lastPosition = Vector3.zero;
 
@@ -29,13 +29,13 @@ namespace Norvatia
             
             // Maps velocity.min to 0 and velocity.max to 1 without clamping; LateUpdate passes it
             // through translation.
-            f_velocity = (crtVelocity - velocity.min) / (velocity.max - velocity.min);
+            normalizedVelocity = (crtVelocity - velocity.min) / (velocity.max - velocity.min);
         }
 
         private void LateUpdate()
         {
             // Sampled in LateUpdate, after the speed for this frame has been measured in Update.
-            AnimationUtil.SampleAnimation(animation, translation.Evaluate(f_velocity));
+            AnimationUtil.SampleAnimation(animation, translation.Evaluate(normalizedVelocity));
         }
     }
 }
