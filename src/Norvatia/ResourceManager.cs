@@ -159,9 +159,7 @@ namespace Norvatia
             }
 
             Debug.Log(string.Format("Opening file {0} ..", filepath));
-            string text = Conversion.GetString(File.ReadAllBytes(filepath));
-
-            return text;
+            return Conversion.GetString(File.ReadAllBytes(filepath));
         }
 
         public static void LoadTextfileAsync(string filename, Action<string> callback)

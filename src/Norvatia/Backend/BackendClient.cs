@@ -288,8 +288,7 @@ namespace Norvatia.Backend
 			if (addDeviceUniqueIdHeader)
 				request.AddHeader(deviceUniqueIdKey, SystemInfo.deviceUniqueIdentifier);
 
-			string message = string.Format("Sending {0}", url);
-			Debug.Log(message);
+			Debug.Log(string.Format("Sending {0}", url));
 			WWW www = new WWW(url, request.wwwForm);
 
 			// Let listeners know the web request has been started, send progress details
@@ -351,12 +350,10 @@ namespace Norvatia.Backend
 		{
 			if (currentRequest == null)
 			{
-				string message = string.Format("There is no current request that can be aborted!");
-				Debug.LogWarning(message);
+				Debug.LogWarning("There is no current request that can be aborted!");
 				return;
 			}
-			string m = "Aborting current request ..";
-			Debug.Log(m);
+			Debug.Log("Aborting current request ..");
 			currentRequest.abort = true;
 		}
 
