@@ -20,7 +20,7 @@ namespace Norvatia.Audio
         {
             if (analyzerToUse == null)
             {
-                analyzerToUse = SingletonMonoBehaviour<Analyzer>.Instance;
+                analyzerToUse = Analyzer.Instance;
                 if (analyzerToUse == null)
                 {
                     enabled = false;

@@ -32,8 +32,8 @@ namespace Norvatia.Audio
         void LateUpdate()
         {
             // Waits until the Analyzer exists and has allocated its spectrum.
-            if ((SingletonMonoBehaviour<Analyzer>.Instance == null) || 
-                (SingletonMonoBehaviour<Analyzer>.Instance.Spectrum == null) )
+            if ((Analyzer.Instance == null) || 
+                (Analyzer.Instance.Spectrum == null) )
                 return;
             // The array length is fixed by amount on the first frame, so amount must not grow
             // afterwards.
@@ -53,12 +53,12 @@ namespace Norvatia.Audio
                     frequencyObjects[i].transform.parent = this.transform;
                 }
                 evalFrequ = frequencyRange.min + (evalStep * i);
-                int index = SingletonMonoBehaviour<Analyzer>.Instance.GetIndexOfFrequency(evalFrequ);
+                int index = Analyzer.Instance.GetIndexOfFrequency(evalFrequ);
                 frequencyObjects[i].transform.localPosition = new Vector3(i * posStep, 0, 0);
                 // Object i is weighted by 1 + frequAntiMultiplier * i. The last of 10 gets 5.5x.
                 frequencyObjects[i].transform.localScale = Vector3.one + Vector3.up * 
-                    SingletonMonoBehaviour<Analyzer>.Instance.Spectrum[index] * 
-                    SingletonMonoBehaviour<Analyzer>.Instance.Normalizer * intesityMultiplier * (1 + frequAntiMultiplier * i);
+                    Analyzer.Instance.Spectrum[index] * 
+                    Analyzer.Instance.Normalizer * intesityMultiplier * (1 + frequAntiMultiplier * i);
             }
             
             // Changes the shared material, which tints every renderer using it, including the
@@ -72,10 +72,10 @@ namespace Norvatia.Audio
             {
                 case ColorizeType.AnalyzerWavelengthFunc:
                     // The current pitch is coloured against the top of the frequency range.
-                    mat.color = Analyzer.GetColorFromFrequency(SingletonMonoBehaviour<Analyzer>.Instance.Pitch, frequencyRange.max);
+                    mat.color = Analyzer.GetColorFromFrequency(Analyzer.Instance.Pitch, frequencyRange.max);
                     break;
                 case ColorizeType.CustomColorRamp:
-                    mat.color = spectrumColorRamp.Evaluate(SingletonMonoBehaviour<Analyzer>.Instance.PitchLerped);
+                    mat.color = spectrumColorRamp.Evaluate(Analyzer.Instance.PitchLerped);
                     break;
                 default:
                 case ColorizeType.None:
