@@ -138,8 +138,8 @@ namespace CYNONIA.RailSystem
             RailNode[] nodes = rail._nodes;
 
             Vector3 currentValidLerpedPosition = Vector3.zero;
-            float currentBestASquaredDistance = 0;
-            float currentBestBSquaredDistance = 0;
+            float currentBestACosine = 0;
+            float currentBestBCosine = 0;
             float closestSquaredDistance = float.PositiveInfinity;
             bool targetTooCloseTonode = false;
 
@@ -150,11 +150,11 @@ namespace CYNONIA.RailSystem
                 Vector3 b = followerPos - targetRail._nodes[i + 1].transform.position;
                 Vector3 c = targetRail._nodes[i + 1].transform.position - targetRail._nodes[i].transform.position;
 
-                // Despite their names, these are the cosines between each node-to-follower vector
+                // These are the cosines between each node-to-follower vector
                 // and the segment. A value of 0 or more for a and 0 or less for b means the
                 // follower lies between the perpendicular planes through both nodes.
-                float aSquaredMagnitude = Vector3.Dot(a.normalized, c.normalized);
-                float bSquaredMagnitude = Vector3.Dot(b.normalized, c.normalized);
+                float aCosine = Vector3.Dot(a.normalized, c.normalized);
+                float bCosine = Vector3.Dot(b.normalized, c.normalized);
                 // Sum of squared distances to both end nodes. Example: for a segment of length 10
                 // and a follower 3 to the side of its midpoint, the sum is 68. That is below 100,
                 // so the segment is kept. At 6 to the side the sum is 122, so it is skipped.
@@ -176,19 +176,19 @@ namespace CYNONIA.RailSystem
                 else if (c.sqrMagnitude < squaredDistance)
                     continue;
                 else
-                    if (0 <= aSquaredMagnitude && bSquaredMagnitude <= 0 && squaredDistance < closestSquaredDistance)
+                    if (0 <= aCosine && bCosine <= 0 && squaredDistance < closestSquaredDistance)
                     {
                         Debug.DrawRay(targetRail._nodes[i + 1].transform.position, b, Color.gray);
                         Debug.DrawRay(targetRail._nodes[i].transform.position, a, Color.white);
 
                         // Both best cosines start at 0, so the first winner needs a strictly
                         // positive a and a strictly negative b.
-                        if (currentBestASquaredDistance < aSquaredMagnitude && bSquaredMagnitude < currentBestBSquaredDistance)
+                        if (currentBestACosine < aCosine && bCosine < currentBestBCosine)
                         {
                             Debug.DrawRay(targetRail._nodes[i].transform.position, c, Color.green);
                             Debug.DrawRay(currentValidLerpedPosition, Vector3.up, Color.red);
-                            currentBestASquaredDistance = aSquaredMagnitude;
-                            currentBestBSquaredDistance = bSquaredMagnitude;
+                            currentBestACosine = aCosine;
+                            currentBestBCosine = bCosine;
                             closestSquaredDistance = squaredDistance;
                             m_LastNode = i;
                         }
