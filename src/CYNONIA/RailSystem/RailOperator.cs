@@ -162,10 +162,10 @@ namespace CYNONIA.RailSystem
                
                 Debug.DrawRay(targetRail._nodes[i].transform.position, c, Color.yellow);
 
-                float dd = (targetRail._nodes[i].transform.position - followerPos).magnitude;
+                float distanceToNode = (targetRail._nodes[i].transform.position - followerPos).magnitude;
                 // Being within node i's _radius selects segment i at once and ends the search. The
                 // last node is never tested here.
-                targetTooCloseTonode = dd < targetRail._nodes[i]._radius;
+                targetTooCloseTonode = distanceToNode < targetRail._nodes[i]._radius;
                 if (targetTooCloseTonode)
                 {
                     Debug.DrawLine(targetRail._nodes[i].transform.position, followerPos, Color.cyan, 0.5f);
@@ -205,12 +205,12 @@ namespace CYNONIA.RailSystem
             // A curve value of 1 on an axis reaches the next node's coordinate on that axis.
             Vector3 curved = new Vector3(dir.x * nodes[m_LastNode]._curveToNext.x.Evaluate(relativeValue), dir.y * nodes[m_LastNode]._curveToNext.y.Evaluate(relativeValue), dir.z * nodes[m_LastNode]._curveToNext.z.Evaluate(relativeValue));
 
-            float ll = (targetRail._nodes[m_LastNode].transform.position - targetRail._nodes[m_LastNode + 1].transform.position).magnitude;
+            float segmentLength = (targetRail._nodes[m_LastNode].transform.position - targetRail._nodes[m_LastNode + 1].transform.position).magnitude;
             // _rangeSubtract is a distance, turned into a fraction of the target segment. Example:
             // with length 10 and 2 at both ends, factors below 0.2 become 0 and factors above 0.8
             // become 1.
-            float rA = targetRail._nodes[m_LastNode]._rangeSubtract / ll;
-            float rB = 1.0f - targetRail._nodes[m_LastNode + 1]._rangeSubtract / ll;
+            float rA = targetRail._nodes[m_LastNode]._rangeSubtract / segmentLength;
+            float rB = 1.0f - targetRail._nodes[m_LastNode + 1]._rangeSubtract / segmentLength;
 
             if (relativeValue < rA)
                 relativeValue = 0;
