@@ -64,8 +64,7 @@ namespace CYNONIA.RailSystem
             // two nodes.
             float relation = (a % step) / step;
 
-            Vector3 pos = _nodes[index_0].transform.position + ((_nodes[index_1].transform.position - _nodes[index_0].transform.position)) * relation;
-            return pos;
+            return _nodes[index_0].transform.position + ((_nodes[index_1].transform.position - _nodes[index_0].transform.position)) * relation;
         }
 
         public float UnsignedAngleBetweenTwoV3(Vector3 v1, Vector3 v2)
@@ -73,8 +72,7 @@ namespace CYNONIA.RailSystem
             v1.Normalize();
             v2.Normalize();
 
-            double angle = Mathf.Acos(Vector3.Dot(v1, v2));
-            return (float)angle;
+            return Mathf.Acos(Vector3.Dot(v1, v2));
         }
 
         public static double GetSignedAngleBetween2DVectors(Vector3 FromVector, Vector3 DestVector, Vector3 DestVectorsRight)

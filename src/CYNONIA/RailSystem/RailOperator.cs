@@ -328,8 +328,7 @@ namespace CYNONIA.RailSystem
         {
             float squaredMagnitudeA = (targetPos - vA).sqrMagnitude;
             float squaredMagnitudeB = (vB - targetPos).sqrMagnitude;
-            float fraction = squaredMagnitudeA / (squaredMagnitudeA + squaredMagnitudeB);
-            return fraction;
+            return squaredMagnitudeA / (squaredMagnitudeA + squaredMagnitudeB);
         }
 
         /// <summary>
