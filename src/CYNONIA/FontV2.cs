@@ -103,13 +103,13 @@ namespace CYNONIA
 							{
 								// A stroke lists points separated by ';', each point written as
 								// "x,y". For example, "0,0;1,1" gives two points.
-								string[] awIndexedCoords = parts[index].Split(new char[] {';'});
+								string[] pointTexts = parts[index].Split(new char[] {';'});
 
-								points[internalIndex] = new Vector2[awIndexedCoords.Length];
+								points[internalIndex] = new Vector2[pointTexts.Length];
 
-								for (int i = 0; i < awIndexedCoords.Length; i++)
+								for (int i = 0; i < pointTexts.Length; i++)
 								{
-									string[] subParts = awIndexedCoords[i].Split(',');
+									string[] subParts = pointTexts[i].Split(',');
 									// The file writes dot decimals, whatever the machine's culture.
 									float x = System.Convert.ToSingle( subParts[0], System.Globalization.CultureInfo.InvariantCulture );
 									float y = System.Convert.ToSingle( subParts[1], System.Globalization.CultureInfo.InvariantCulture );
