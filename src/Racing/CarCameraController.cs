@@ -387,9 +387,9 @@ namespace Racing
 
 		CarCameraPoint GetPosition (EPositions position)
 		{
-			foreach (CarCameraPoint collider in m_CameraPointList) {
-				if (collider._position == position)
-					return collider;
+			foreach (CarCameraPoint point in m_CameraPointList) {
+				if (point._position == position)
+					return point;
 			}
 			Debug.LogError ("Desired Camera Position was not in List!");
 			return null;
@@ -541,9 +541,9 @@ namespace Racing
 
 		public CarCameraPoint GetCameraPoint (EPositions position)
 		{
-			foreach (CarCameraPoint collider in m_CameraPointList) {
-				if (position == collider._position) 
-					return collider;
+			foreach (CarCameraPoint point in m_CameraPointList) {
+				if (position == point._position) 
+					return point;
 			}
 			return null;
 		}
@@ -554,8 +554,8 @@ namespace Racing
 		public int GetPositionIndex (EPositions position)
 		{
 			int i = 0;
-			foreach (CarCameraPoint collider in m_CameraPointList) {
-				if (position == collider._position) {
+			foreach (CarCameraPoint point in m_CameraPointList) {
+				if (position == point._position) {
 					return i;
 				}
 				i++;
