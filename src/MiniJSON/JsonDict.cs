@@ -131,7 +131,7 @@ namespace MiniJSON
 				if(obj is List<object>) {
 					List<object> aList = obj as List<object>;
 					return aList.ConvertAll(delegate(object e) {
-						return (T)((object)e);
+						return (T)e;
 					});
 				} else {
 					return aDefault;
