@@ -138,8 +138,8 @@ namespace CYNONIA.RailSystem
             RailNode[] nodes = rail._nodes;
 
             Vector3 currentValidLerpedPosition = Vector3.zero;
-            float currentBestASquaredDistance = 0;
-            float currentBestBSquaredDistance = 0;
+            float currentBestACosine = 0;
+            float currentBestBCosine = 0;
             float closestSquaredDistance = float.PositiveInfinity;
             bool targetTooCloseTonode = false;
 
@@ -150,11 +150,11 @@ namespace CYNONIA.RailSystem
                 Vector3 b = followerPos - targetRail._nodes[i + 1].transform.position;
                 Vector3 c = targetRail._nodes[i + 1].transform.position - targetRail._nodes[i].transform.position;
 
-                // Despite their names, these are the cosines between each node-to-follower vector
+                // These are the cosines between each node-to-follower vector
                 // and the segment. A value of 0 or more for a and 0 or less for b means the
                 // follower lies between the perpendicular planes through both nodes.
-                float aSquaredMagnitude = Vector3.Dot(a.normalized, c.normalized);
-                float bSquaredMagnitude = Vector3.Dot(b.normalized, c.normalized);
+                float aCosine = Vector3.Dot(a.normalized, c.normalized);
+                float bCosine = Vector3.Dot(b.normalized, c.normalized);
                 // Sum of squared distances to both end nodes. Example: for a segment of length 10
                 // and a follower 3 to the side of its midpoint, the sum is 68. That is below 100,
                 // so the segment is kept. At 6 to the side the sum is 122, so it is skipped.
@@ -162,10 +162,10 @@ namespace CYNONIA.RailSystem
                
                 Debug.DrawRay(targetRail._nodes[i].transform.position, c, Color.yellow);
 
-                float dd = (targetRail._nodes[i].transform.position - followerPos).magnitude;
+                float distanceToNode = (targetRail._nodes[i].transform.position - followerPos).magnitude;
                 // Being within node i's _radius selects segment i at once and ends the search. The
                 // last node is never tested here.
-                targetTooCloseTonode = dd < targetRail._nodes[i]._radius;
+                targetTooCloseTonode = distanceToNode < targetRail._nodes[i]._radius;
                 if (targetTooCloseTonode)
                 {
                     Debug.DrawLine(targetRail._nodes[i].transform.position, followerPos, Color.cyan, 0.5f);
@@ -176,19 +176,19 @@ namespace CYNONIA.RailSystem
                 else if (c.sqrMagnitude < squaredDistance)
                     continue;
                 else
-                    if (0 <= aSquaredMagnitude && bSquaredMagnitude <= 0 && squaredDistance < closestSquaredDistance)
+                    if (0 <= aCosine && bCosine <= 0 && squaredDistance < closestSquaredDistance)
                     {
                         Debug.DrawRay(targetRail._nodes[i + 1].transform.position, b, Color.gray);
                         Debug.DrawRay(targetRail._nodes[i].transform.position, a, Color.white);
 
                         // Both best cosines start at 0, so the first winner needs a strictly
                         // positive a and a strictly negative b.
-                        if (currentBestASquaredDistance < aSquaredMagnitude && bSquaredMagnitude < currentBestBSquaredDistance)
+                        if (currentBestACosine < aCosine && bCosine < currentBestBCosine)
                         {
                             Debug.DrawRay(targetRail._nodes[i].transform.position, c, Color.green);
                             Debug.DrawRay(currentValidLerpedPosition, Vector3.up, Color.red);
-                            currentBestASquaredDistance = aSquaredMagnitude;
-                            currentBestBSquaredDistance = bSquaredMagnitude;
+                            currentBestACosine = aCosine;
+                            currentBestBCosine = bCosine;
                             closestSquaredDistance = squaredDistance;
                             m_LastNode = i;
                         }
@@ -205,12 +205,12 @@ namespace CYNONIA.RailSystem
             // A curve value of 1 on an axis reaches the next node's coordinate on that axis.
             Vector3 curved = new Vector3(dir.x * nodes[m_LastNode]._curveToNext.x.Evaluate(relativeValue), dir.y * nodes[m_LastNode]._curveToNext.y.Evaluate(relativeValue), dir.z * nodes[m_LastNode]._curveToNext.z.Evaluate(relativeValue));
 
-            float ll = (targetRail._nodes[m_LastNode].transform.position - targetRail._nodes[m_LastNode + 1].transform.position).magnitude;
+            float segmentLength = (targetRail._nodes[m_LastNode].transform.position - targetRail._nodes[m_LastNode + 1].transform.position).magnitude;
             // _rangeSubtract is a distance, turned into a fraction of the target segment. Example:
             // with length 10 and 2 at both ends, factors below 0.2 become 0 and factors above 0.8
             // become 1.
-            float rA = targetRail._nodes[m_LastNode]._rangeSubtract / ll;
-            float rB = 1.0f - targetRail._nodes[m_LastNode + 1]._rangeSubtract / ll;
+            float rA = targetRail._nodes[m_LastNode]._rangeSubtract / segmentLength;
+            float rB = 1.0f - targetRail._nodes[m_LastNode + 1]._rangeSubtract / segmentLength;
 
             if (relativeValue < rA)
                 relativeValue = 0;
@@ -328,8 +328,7 @@ namespace CYNONIA.RailSystem
         {
             float squaredMagnitudeA = (targetPos - vA).sqrMagnitude;
             float squaredMagnitudeB = (vB - targetPos).sqrMagnitude;
-            float fraction = squaredMagnitudeA / (squaredMagnitudeA + squaredMagnitudeB);
-            return fraction;
+            return squaredMagnitudeA / (squaredMagnitudeA + squaredMagnitudeB);
         }
 
         /// <summary>
